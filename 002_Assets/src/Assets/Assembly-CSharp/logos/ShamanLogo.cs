@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ShamanLogo : LogoScreen
+{
+    public override void Awake()
+    {
+        base.Awake();
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using UnityEngine;
+
+public class LinearSlider : MonoBehaviourEx
+{
+	private const float m_offset = 20f;
+
+	public Sprite slider;
+
+	public Sprite progressScale;
+
+	public Sprite leftButton;
+
+	public Sprite rightButton;
+
+	public Action<LinearSlider> onChange;
+
+	public float range = 200f;
+
+	private bool m_isEnabled = true;
+
+	private float m_value = -1f;
+
+	private float m_prevValue;
+
+	public float Value
+	{
+		get
+		{
+			return m_value;
+		}
+		set
+		{
+			float num = Mathf.Clamp01(value);
+			if (m_value != num)
+			{
+				m_value = num;
+				UpdateKnobPosition();
+				RecalcProgressScale();
+				if (onChange != null)
+				{
+					onChange(this);
+				}
+			}
+		}
+	}
+
+	public void Start()
+	{
+		if (leftButton != null && rightButton != null)
+		{
+			leftButton.onMouseClick += delegate
+			{
+				Value -= 0.1f;
+			};
+			rightButton.onMouseClick += delegate
+			{
+				Value += 0.1f;
+			};
+		}
+		slider.onMouseDown += delegate
+		{
+			if (m_isEnabled)
+			{
+				App.OverrideCursor(Cursor.Type.Hand);
+				App.TrackMouse(UpdateTracking, FinishTracking);
+			}
+		};
+	}
+
+	private void UpdateTracking(Vector2 mp)
+	{
+		Value = Mathf.Clamp01((mp.x - base.transform.position.x) / range + 0.5f);
+	}
+
+	private void FinishTracking(Vector2 mp)
+	{
+		App.OverrideCursor();
+	}
+
+	protected virtual void UpdateKnobPosition()
+	{
+		slider.x = (m_value - 0.5f) * range;
+	}
+
+	protected virtual void RecalcProgressScale()
+	{
+		if (!(progressScale == null))
+		{
+			float num = range / progressScale.width * Value;
+			progressScale.transform.localScale = new Vector3(num, 1f, 1f);
+			Vector3 localPosition = progressScale.transform.localPosition;
+			progressScale.transform.localPosition = new Vector3(0f - progressScale.width - 20f, localPosition.y, localPosition.z);
+		}
+	}
+
+	public void Enable()
+	{
+		m_isEnabled = true;
+	}
+
+	public void Disable()
+	{
+		m_isEnabled = false;
+	}
+}

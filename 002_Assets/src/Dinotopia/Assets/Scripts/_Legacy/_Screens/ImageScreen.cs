@@ -1,0 +1,13 @@
+using UnityEngine;
+using System;
+
+public class ImageScreen : Screen
+{
+	public ImageScreen(){}
+	
+	public static void Show (Sprite imageName, Action<ImageScreen> onFinishCallback)
+	{
+	}
+	
+	static float m_showDelay = -1f;
+}
