@@ -146,7 +146,7 @@ public class ScrolledView : MonoBehaviourEx
 
     private void BeginTracking()
     {
-        if (!Application.isEditor && Input.touchCount != 1
+        if (!Application.isEditor && UnityEngine.Input.touchCount != 1
             || transform.localScale.x == 1f && transform.localScale.y == 1f && leftFrontier + rightFrontier + upFrontier + downFrontier == 0f) return;
 
         Screen screen = gameObject.GetComponent<Screen>();
@@ -287,7 +287,7 @@ public class ScrolledView : MonoBehaviourEx
 
     private Vector2 ScrollMainObject(GameElement obj, Vector2 startPosition)
     {
-        m_currShift = App.mousePosition - m_statrtScrollPoint;
+        m_currShift = App.mousePosition2D - m_statrtScrollPoint;
 		
         m_currShift = startPosition + m_currShift;
 		
@@ -327,7 +327,7 @@ public class ScrolledView : MonoBehaviourEx
 
     private void ScrollObject(GameElement obj, Vector2 startPosiiton)
     {
-        Vector2 diff = App.mousePosition - m_statrtScrollPoint;
+        Vector2 diff = App.mousePosition2D - m_statrtScrollPoint;
         Vector2 newPos = startPosiiton + diff;
         obj.globalPos = newPos;
     }

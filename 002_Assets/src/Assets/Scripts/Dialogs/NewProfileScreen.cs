@@ -20,7 +20,7 @@ public class NewProfileScreen : RequestDialog<string>
 	{
 		base.Start();
 		base.z = -1600f;
-		if (RequestDialog<string>.m_userInfo != null && RequestDialog<string>.m_userInfo)
+		if (RequestDialog<string>.m_userInfo != null && (bool)RequestDialog<string>.m_userInfo)
 		{
 			m_btnCancel.Disable();
 		}

@@ -12,7 +12,7 @@ public static class Input
 
 	static Input()
 	{
-		m_distanceFactor = Screen.width/App.ScreenWidth;
+		m_distanceFactor = UnityEngine.Screen.width/App.ScreenWidth;
 		DISTANCE_BETWEEN_MULTY_TAPS *= m_distanceFactor; 
 	}
 
@@ -47,7 +47,7 @@ public static class Input
 	{
 		get
 		{
-			Vector2 otm = new Vector2((float)App.ScreenWidth / (float)Screen.width, (float)App.ScreenHeight / (float)Screen.height);
+			Vector2 otm = new Vector2((float)App.ScreenWidth / (float)UnityEngine.Screen.width, (float)App.ScreenHeight / (float)UnityEngine.Screen.height);
 			Vector2[] pos = new Vector2[UnityEngine.Input.touches.Length];
 
 			for (int i = 0; i < UnityEngine.Input.touches.Length; i ++)
@@ -64,7 +64,7 @@ public static class Input
 	{
 		get
 		{
-			Vector2 otm = new Vector2((float)App.ScreenWidth / (float)Screen.width, (float)App.ScreenHeight / (float)Screen.height); 
+			Vector2 otm = new Vector2((float)App.ScreenWidth / (float)UnityEngine.Screen.width, (float)App.ScreenHeight / (float)UnityEngine.Screen.height); 
 			Vector2[] pos = new Vector2[UnityEngine.Input.touches.Length];
 				
 			for (int i = 0; i < UnityEngine.Input.touches.Length; i ++)

@@ -75,7 +75,7 @@ public class LinearSlider : MonoBehaviourEx
 
 	private void FinishTracking(Vector2 mp)
 	{
-		App.OverrideCursor();
+		App.OverrideCursor(null);
 	}
 
 	protected virtual void UpdateKnobPosition()

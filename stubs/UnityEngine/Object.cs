@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine.
+namespace UnityEngine
+{
+	public class Object
+	{
+	}
+}
