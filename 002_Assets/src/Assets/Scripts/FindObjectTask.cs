@@ -1,0 +1,28 @@
+using UnityEngine;
+
+// Find a hidden object: a click on it finds it.
+public class FindObjectTask : Task
+{
+	private GameElement m_reference;
+
+	public FindObjectTask(GameElement reference)
+		: base("find_object_" + reference.name)
+	{
+		m_reference = reference;
+		m_reference.onMouseClick += OnReferenceClick;
+	}
+
+	public GameElement reference
+	{
+		get { return m_reference; }
+	}
+
+	private void OnReferenceClick(MouseResponder responder)
+	{
+		if (complete || DropActiveTool())
+		{
+			return;
+		}
+		Complete();
+	}
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The game's textures by resource path, each loaded once through Resources.
+public static class WebPTexturesCache
+{
+	private static Dictionary<string, Texture> s_textures = new Dictionary<string, Texture>();
+
+	// The texture at the path under Resources, or null if there is none.
+	public static Texture GetTextureEx(string resourcePath)
+	{
+		Texture texture;
+		if (s_textures.TryGetValue(resourcePath, out texture) && texture != null)
+		{
+			return texture;
+		}
+		texture = Resources.Load(resourcePath) as Texture;
+		if (texture != null)
+		{
+			s_textures[resourcePath] = texture;
+		}
+		return texture;
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+// The tips a thing shows on click, one after another, round again after the last.
+public class ShowTipInfo
+{
+	private string[] m_tips;
+	private int m_next;
+
+	public ShowTipInfo(params string[] tips)
+	{
+		m_tips = tips;
+	}
+
+	public string GetNext()
+	{
+		string tip = m_tips[m_next];
+		m_next = (m_next + 1) % m_tips.Length;
+		return tip;
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+// Click a thing: a click on the trigger does it.
+public class TriggerTask : Task
+{
+	private MouseResponder m_trigger;
+
+	public TriggerTask(string name, MouseResponder trigger)
+		: base(name)
+	{
+		m_trigger = trigger;
+		m_trigger.onMouseClick += OnTriggerClick;
+	}
+
+	public MouseResponder trigger
+	{
+		get { return m_trigger; }
+	}
+
+	private void OnTriggerClick(MouseResponder responder)
+	{
+		if (complete || DropActiveTool())
+		{
+			return;
+		}
+		Complete();
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+// The application's log lines, written to the engine's log.
+public static class LOG
+{
+	public static void Log(string message)
+	{
+		Debug.Log(message);
+	}
+
+	public static void LogError(string message)
+	{
+		Debug.LogError(message);
+	}
+}

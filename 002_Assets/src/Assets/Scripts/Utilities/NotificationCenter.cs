@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+
+// Named notifications: observers add a handler for a name, and Post calls every handler of that name.
+public static class NotificationCenter
+{
+	private static Dictionary<string, List<Action<Notification>>> s_observers = new Dictionary<string, List<Action<Notification>>>();
+
+	public static void AddObserver(string name, Action<Notification> observer)
+	{
+		List<Action<Notification>> observers;
+		if (!s_observers.TryGetValue(name, out observers))
+		{
+			observers = new List<Action<Notification>>();
+			s_observers.Add(name, observers);
+		}
+		observers.Add(observer);
+	}
+
+	// Removes the handler (compared as delegates: the same method of the same object) from every name.
+	public static void RemoveObserver(Action<Notification> observer)
+	{
+		foreach (List<Action<Notification>> observers in s_observers.Values)
+		{
+			observers.RemoveAll(delegate(Action<Notification> o) { return o.Equals(observer); });
+		}
+	}
+
+	public static void RemoveAllObserversByNotifiName(string name)
+	{
+		s_observers.Remove(name);
+	}
+
+	public static void Post(string name, object sender, object data = null)
+	{
+		List<Action<Notification>> observers;
+		if (!s_observers.TryGetValue(name, out observers))
+		{
+			return;
+		}
+		Notification notification = new Notification(name, sender, data);
+		// A handler may add or remove observers.
+		foreach (Action<Notification> observer in observers.ToArray())
+		{
+			observer(notification);
+		}
+	}
+}

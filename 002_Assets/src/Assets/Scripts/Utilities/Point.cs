@@ -1,0 +1,45 @@
+using UnityEngine;
+
+// A point or size in whole pixels (screen sizes, grid cells).
+public struct Point
+{
+	public int x;
+	public int y;
+
+	public Point(int x, int y)
+	{
+		this.x = x;
+		this.y = y;
+	}
+
+	public Point(float x, float y)
+	{
+		this.x = Mathf.RoundToInt(x);
+		this.y = Mathf.RoundToInt(y);
+	}
+
+	public static bool operator ==(Point a, Point b)
+	{
+		return a.x == b.x && a.y == b.y;
+	}
+
+	public static bool operator !=(Point a, Point b)
+	{
+		return !(a == b);
+	}
+
+	public override bool Equals(object obj)
+	{
+		return obj is Point && this == (Point)obj;
+	}
+
+	public override int GetHashCode()
+	{
+		return x * 397 ^ y;
+	}
+
+	public override string ToString()
+	{
+		return x + "x" + y;
+	}
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+// Making TextMeshes, wrapping their text to a width, and fading them (the old way: a small fading component on the
+// text's object).
+public static class TextMeshExtensions
+{
+	// How long FadeInOldWay and FadeOutOldWay (with no time given) take, in seconds.
+	public const float FADE_TIME = 0.5f;
+
+	// Cuts a line of text into the pieces a line may break after; set by Localization for the current language.
+	public static Func<string, List<string>> LANG_PARSER = DoParseLatin;
+
+	// Words, each with the spaces that follow it.
+	public static List<string> DoParseLatin(string text)
+	{
+		List<string> pieces = new List<string>();
+		int start = 0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			bool endOfWord = text[i] == ' ' && (i + 1 == text.Length || text[i + 1] != ' ');
+			if (endOfWord)
+			{
+				pieces.Add(text.Substring(start, i + 1 - start));
+				start = i + 1;
+			}
+		}
+		if (start < text.Length)
+		{
+			pieces.Add(text.Substring(start));
+		}
+		return pieces;
+	}
+
+	// Single characters (a line of Chinese or Japanese may break anywhere), a space staying with the one before it.
+	public static List<string> DoParseAsian(string text)
+	{
+		List<string> pieces = new List<string>();
+		foreach (char c in text)
+		{
+			if (c == ' ' && pieces.Count > 0)
+			{
+				pieces[pieces.Count - 1] += c;
+			}
+			else
+			{
+				pieces.Add(c.ToString());
+			}
+		}
+		return pieces;
+	}
+
+	// A TextMesh on a new object in the font of that name (gui/font/<name>) with its own material; when align is set
+	// its text is wrapped to alignWidth.
+	public static TextMesh CreateTextMesh(string text, string fontName, float characterSize, bool align, float alignWidth, string newLinePrefix)
+	{
+		GameObject obj = new GameObject("text");
+		TextMesh textMesh = obj.AddComponent<TextMesh>();
+		Font font = Resources.Load("gui/font/" + fontName) as Font;
+		if (font != null)
+		{
+			textMesh.font = font;
+		}
+		textMesh.GetComponent<Renderer>().sharedMaterial = new Material(textMesh.font.material);
+		textMesh.characterSize = characterSize;
+		textMesh.text = text;
+		if (align)
+		{
+			textMesh.AlignWords(alignWidth, newLinePrefix);
+		}
+		return textMesh;
+	}
+
+	public static void AlignWords(this TextMesh textMesh, float width)
+	{
+		AlignWords(textMesh, width, string.Empty);
+	}
+
+	// Breaks the text into lines no wider than width (in the world); each line after a break starts with newLinePrefix.
+	public static void AlignWords(this TextMesh textMesh, float width, string newLinePrefix)
+	{
+		textMesh.text = Wrap(textMesh, textMesh.text, width, newLinePrefix);
+	}
+
+	// Wraps to width, then makes the characters smaller while the text is higher than height.
+	public static void AlignWords(this TextMesh textMesh, float width, float height)
+	{
+		string original = textMesh.text;
+		textMesh.text = Wrap(textMesh, original, width, string.Empty);
+		for (int i = 0; i < 10; i++)
+		{
+			float textHeight = textMesh.GetComponent<Renderer>().bounds.size.y;
+			if (height <= 0f || textHeight <= height)
+			{
+				break;
+			}
+			textMesh.characterSize *= Mathf.Max(0.5f, height / textHeight);
+			textMesh.text = Wrap(textMesh, original, width, string.Empty);
+		}
+	}
+
+	private static string Wrap(TextMesh textMesh, string text, float width, string newLinePrefix)
+	{
+		Renderer textRenderer = textMesh.GetComponent<Renderer>();
+		string[] paragraphs = text.Replace("\r", string.Empty).Split('\n');
+		StringBuilder result = new StringBuilder();
+		for (int p = 0; p < paragraphs.Length; p++)
+		{
+			if (p > 0)
+			{
+				result.Append('\n');
+			}
+			string line = string.Empty;
+			foreach (string piece in LANG_PARSER(paragraphs[p]))
+			{
+				string candidate = line + piece;
+				textMesh.text = candidate.TrimEnd();
+				if (line.Length > 0 && textRenderer.bounds.size.x > width)
+				{
+					result.Append(line.TrimEnd()).Append('\n');
+					line = newLinePrefix + piece;
+				}
+				else
+				{
+					line = candidate;
+				}
+			}
+			result.Append(line.TrimEnd());
+		}
+		return result.ToString();
+	}
+
+	// Fades the text from transparent to the given alpha.
+	public static void FadeInOldWay(this TextMesh textMesh, float to)
+	{
+		Fade.Begin(textMesh, 0f, to, FADE_TIME);
+	}
+
+	// Fades the text from its alpha to transparent over the given seconds.
+	public static void FadeOutOldWay(this TextMesh textMesh, float time = FADE_TIME)
+	{
+		Renderer textRenderer = textMesh.GetComponent<Renderer>();
+		float from = textRenderer.sharedMaterial != null ? textRenderer.sharedMaterial.color.a : 1f;
+		Fade.Begin(textMesh, from, 0f, time);
+	}
+
+	// Changes the alpha of a text's material over time, then removes itself.
+	public class Fade : MonoBehaviour
+	{
+		private Renderer m_renderer;
+		private float m_from;
+		private float m_to;
+		private float m_time;
+		private float m_elapsed;
+
+		public static void Begin(TextMesh textMesh, float from, float to, float time)
+		{
+			Fade fade = textMesh.GetComponent<Fade>();
+			if (fade == null)
+			{
+				fade = textMesh.gameObject.AddComponent<Fade>();
+			}
+			fade.m_renderer = textMesh.GetComponent<Renderer>();
+			fade.m_from = from;
+			fade.m_to = to;
+			fade.m_time = time;
+			fade.m_elapsed = 0f;
+			fade.SetAlpha(time > 0f ? from : to);
+		}
+
+		private void Update()
+		{
+			m_elapsed += Time.deltaTime;
+			float progress = m_time > 0f ? Mathf.Clamp01(m_elapsed / m_time) : 1f;
+			SetAlpha(Mathf.Lerp(m_from, m_to, progress));
+			if (progress >= 1f)
+			{
+				Destroy(this);
+			}
+		}
+
+		private void SetAlpha(float alpha)
+		{
+			if (m_renderer == null || m_renderer.sharedMaterial == null)
+			{
+				return;
+			}
+			Material m = m_renderer.material;
+			Color c = m.color;
+			c.a = alpha;
+			m.color = c;
+		}
+	}
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+// A text element: the TextMesh on its GameObject shows the string of its key in its localization table, wrapped to
+// alignWidth (when set) once built. Text reads and writes the shown string directly.
+public class LocalizedText : GameElement
+{
+	[SerializeField]
+	private string m_key = string.Empty;
+
+	[SerializeField]
+	private string m_table = "common";
+
+	[SerializeField]
+	private float m_alignWidth = -1f;
+
+	private bool m_built;
+
+	public static LocalizedText Create(string key, string table)
+	{
+		GameObject obj = new GameObject(key);
+		obj.AddComponent<TextMesh>();
+		LocalizedText text = obj.AddComponent<LocalizedText>();
+		text.m_key = key;
+		text.m_table = table;
+		text.Build();
+		return text;
+	}
+
+	private TextMesh textMesh
+	{
+		get
+		{
+			TextMesh mesh = GetComponent<TextMesh>();
+			if (mesh == null)
+			{
+				mesh = gameObject.AddComponent<TextMesh>();
+			}
+			return mesh;
+		}
+	}
+
+	public string Text
+	{
+		get { return textMesh.text; }
+		set { textMesh.text = value; }
+	}
+
+	// A text placed in a scene shows its key's string unless it was built already.
+	public override void Start()
+	{
+		base.Start();
+		if (!m_built)
+		{
+			Build();
+			Autoalign();
+		}
+	}
+
+	// Shows the key's string (nothing changes without a key).
+	public void Build()
+	{
+		m_built = true;
+		if (!string.IsNullOrEmpty(m_key))
+		{
+			textMesh.text = Localization.GetString(m_key, m_table);
+		}
+	}
+
+	// Wraps the text to alignWidth, when it has one.
+	public void Autoalign()
+	{
+		if (m_alignWidth > 0f)
+		{
+			textMesh.AlignWords(m_alignWidth);
+		}
+	}
+}

@@ -1,0 +1,344 @@
+// Stand-in for the Unity engine: Application (paths, quit, log callback, screenshots) and level loading from the
+// level table that the player registers (a level is built from its root component's type; no scene files).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+		LinuxEditor = 16,
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		class Level
+		{
+			public Type rootType;
+			public List<KeyValuePair<string, Type>> children = new List<KeyValuePair<string, Type>>();
+		}
+
+		class PendingLoad
+		{
+			public string name;
+			public bool additive;
+			public AsyncOperation operation;
+		}
+
+		static Dictionary<string, Level> s_levels = new Dictionary<string, Level>();
+		static List<PendingLoad> s_pendingLoads = new List<PendingLoad>();
+		static string s_dataPath;
+		// The 12x9 grid of 160x120 cells over the view where level-made children are put, and who holds each cell.
+		static GameObject[] s_cells = new GameObject[12 * 9];
+		static int s_cellsUsed;
+		internal static LogCallback s_logCallback;
+		internal static bool s_quitting;
+
+		// <checkout>/002_Assets/src/Assets, the checkout being the folder above the current directory (or this assembly)
+		// that holds Program.sln; the player and the tests may set it.
+		public static string dataPath
+		{
+			get
+			{
+				if (s_dataPath == null)
+				{
+					string root = FindCheckout(Directory.GetCurrentDirectory()) ?? FindCheckout(AppContext.BaseDirectory);
+					s_dataPath = Path.Combine(root ?? Directory.GetCurrentDirectory(), "002_Assets", "src", "Assets").Replace('\\', '/');
+				}
+				return s_dataPath;
+			}
+			set { s_dataPath = value; }
+		}
+
+		static string FindCheckout(string dir)
+		{
+			for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
+			{
+				if (File.Exists(Path.Combine(d.FullName, "Program.sln")))
+					return d.FullName;
+			}
+			return null;
+		}
+
+		// As Unity's Linux player: $XDG_CONFIG_HOME (or ~/.config)/unity3d/<company>/<product>.
+		public static string persistentDataPath
+		{
+			get
+			{
+				string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+				if (string.IsNullOrEmpty(config))
+					config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config");
+				return Path.Combine(config, "unity3d", "QuaraVio", "Spirit of the Ancient Forest");
+			}
+		}
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		public static RuntimePlatform platform
+		{
+			get { return RuntimePlatform.LinuxPlayer; }
+		}
+
+		public static bool runInBackground { get; set; }
+
+		public static int targetFrameRate { get; set; } = -1;
+
+		// Sends OnApplicationQuit to every live behaviour (once) and marks the application as quitting (Engine.QuitRequested).
+		public static void Quit()
+		{
+			if (s_quitting)
+				return;
+			s_quitting = true;
+			Engine.SendToLive("OnApplicationQuit", null);
+		}
+
+		// Nothing is opened: the URL is logged.
+		public static void OpenURL(string url)
+		{
+			Debug.Log("OpenURL: " + url);
+		}
+
+		// Writes a blank (black) PNG of the screen's size.
+		public static void CaptureScreenshot(string filename)
+		{
+			int w = Screen.width, h = Screen.height;
+			MemoryStream raw = new MemoryStream();
+			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
+			{
+				byte[] row = new byte[1 + w * 3];
+				for (int y = 0; y < h; y++)
+					z.Write(row, 0, row.Length);
+			}
+			using (FileStream f = File.Create(filename))
+			{
+				f.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+				byte[] ihdr = new byte[13];
+				PutInt(ihdr, 0, w);
+				PutInt(ihdr, 4, h);
+				ihdr[8] = 8;
+				ihdr[9] = 2;
+				WriteChunk(f, "IHDR", ihdr);
+				WriteChunk(f, "IDAT", raw.ToArray());
+				WriteChunk(f, "IEND", new byte[0]);
+			}
+		}
+
+		static void PutInt(byte[] b, int at, int v)
+		{
+			b[at] = (byte)(v >> 24);
+			b[at + 1] = (byte)(v >> 16);
+			b[at + 2] = (byte)(v >> 8);
+			b[at + 3] = (byte)v;
+		}
+
+		static void WriteChunk(Stream s, string type, byte[] data)
+		{
+			byte[] head = new byte[8];
+			PutInt(head, 0, data.Length);
+			for (int i = 0; i < 4; i++)
+				head[4 + i] = (byte)type[i];
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in new ArraySegment<byte>(head, 4, 4))
+				crc = Crc(crc, b);
+			foreach (byte b in data)
+				crc = Crc(crc, b);
+			byte[] tail = new byte[4];
+			PutInt(tail, 0, (int)(crc ^ 0xFFFFFFFF));
+			s.Write(head, 0, 8);
+			s.Write(data, 0, data.Length);
+			s.Write(tail, 0, 4);
+		}
+
+		static uint Crc(uint crc, byte b)
+		{
+			crc ^= b;
+			for (int k = 0; k < 8; k++)
+				crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+			return crc;
+		}
+
+		// One handler (a new one replaces the old; null removes it), called for every Debug log.
+		public static void RegisterLogCallback(LogCallback handler)
+		{
+			s_logCallback = handler;
+		}
+
+		// ---- the level table (filled by the player) and level loading ----
+
+		// Registers (or replaces) a level: loading it creates a GameObject named levelName holding a rootType component.
+		public static void RegisterLevel(string levelName, Type rootType)
+		{
+			s_levels[levelName] = new Level { rootType = rootType };
+		}
+
+		// A child GameObject named childName with a childType component, created under the level's root when it loads.
+		public static void RegisterLevelChild(string levelName, string childName, Type childType)
+		{
+			s_levels[levelName].children.Add(new KeyValuePair<string, Type>(childName, childType));
+		}
+
+		// Loading replaces the scene (every object is destroyed) at the end of the current frame.
+		public static void LoadLevel(string name)
+		{
+			Queue(name, false);
+		}
+
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			return Queue(name, false);
+		}
+
+		// The level is added to the scene at the end of the current frame.
+		public static void LoadLevelAdditive(string name)
+		{
+			Queue(name, true);
+		}
+
+		public static AsyncOperation LoadLevelAdditiveAsync(string name)
+		{
+			return Queue(name, true);
+		}
+
+		// An unknown level is an error, and nothing is loaded (null operation), as in Unity.
+		static AsyncOperation Queue(string name, bool additive)
+		{
+			if (name == null || !s_levels.ContainsKey(name))
+			{
+				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.\nTo add a level to the build settings use the menu File->Build Settings...");
+				return null;
+			}
+			PendingLoad load = new PendingLoad { name = name, additive = additive, operation = new AsyncOperation() };
+			s_pendingLoads.Add(load);
+			return load.operation;
+		}
+
+		// Called by Engine.Frame after LateUpdate: builds the levels asked for so far.
+		internal static void ProcessPendingLoads()
+		{
+			if (s_pendingLoads.Count == 0)
+				return;
+			List<PendingLoad> loads = new List<PendingLoad>(s_pendingLoads);
+			s_pendingLoads.Clear();
+			foreach (PendingLoad load in loads)
+			{
+				if (!load.additive)
+				{
+					foreach (GameObject go in new List<GameObject>(Engine.AllObjects))
+					{
+						if (go && go.transform.parent == null)
+							Engine.DestroyNow(go);
+					}
+				}
+				Build(load.name);
+				load.operation.m_isDone = true;
+			}
+		}
+
+		// The root object with its component; each null serialized field of the root filled (a child object named as
+		// the field for a GameObject/Component field, a blank texture, an empty array/list/string); then the table's
+		// children. Children lie each in its own cell of a 160x120 grid over the 1920x1080 view (root at the origin), z 0.
+		// Awake/OnEnable run at the end.
+		static void Build(string levelName)
+		{
+			Level level = s_levels[levelName];
+			Engine.BeginBuild();
+			try
+			{
+				GameObject root = new GameObject(levelName);
+				Component rootComponent = root.AddComponent(level.rootType);
+				if (rootComponent != null)
+					FillReferences(rootComponent, root.transform);
+				foreach (KeyValuePair<string, Type> child in level.children)
+					NewChild(child.Key, root.transform).AddComponent(child.Value);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+			finally
+			{
+				Engine.EndBuild();
+			}
+		}
+
+		// A child in the first grid cell that no living level-made child holds.
+		static GameObject NewChild(string name, Transform parent)
+		{
+			int cell = Array.FindIndex(s_cells, c => c == null);
+			if (cell < 0)
+				cell = s_cellsUsed % s_cells.Length;
+			s_cellsUsed++;
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			go.transform.localPosition = new Vector3(80f + 160f * (cell % 12), 1020f - 120f * (cell / 12), 0f);
+			s_cells[cell] = go;
+			return go;
+		}
+
+		static void FillReferences(Component component, Transform parent)
+		{
+			List<Type> chain = new List<Type>();
+			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+				chain.Insert(0, t);
+			foreach (Type t in chain)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+						continue;
+					if (f.GetValue(component) != null)
+						continue;
+					Type ft = f.FieldType;
+					object made = null;
+					if (ft == typeof(GameObject))
+						made = NewChild(f.Name, parent);
+					else if (ft == typeof(Transform))
+						made = NewChild(f.Name, parent).transform;
+					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
+						made = NewChild(f.Name, parent).AddComponent(ft);
+					else if (typeof(Texture).IsAssignableFrom(ft) && ft.IsAssignableFrom(typeof(Texture2D)))
+						made = new Texture2D(64, 64) { name = f.Name };
+					else if (ft.IsArray)
+						made = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+						made = Activator.CreateInstance(ft);
+					else if (ft == typeof(string))
+						made = string.Empty;
+					if (made != null)
+						f.SetValue(component, made);
+				}
+			}
+		}
+
+		internal static void ResetState()
+		{
+			s_pendingLoads.Clear();
+			Array.Clear(s_cells, 0, s_cells.Length);
+			s_cellsUsed = 0;
+			s_logCallback = null;
+			s_quitting = false;
+			runInBackground = false;
+			targetFrameRate = -1;
+		}
+	}
+}

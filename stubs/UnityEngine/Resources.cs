@@ -1,0 +1,204 @@
+// Stand-in for the Unity engine: Resources, reading Application.dataPath + "/Resources" (text files as TextAsset,
+// png/jpg as Texture2D of the image's size with blank pixels, ttf/otf as Font); a missing asset is null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly string[] s_textExtensions = { ".txt", ".xml", ".bytes", ".ini", ".json", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+		static readonly string[] s_imageExtensions = { ".png", ".jpg", ".jpeg" };
+		static readonly string[] s_fontExtensions = { ".ttf", ".otf" };
+
+		// Loaded assets by file, so that loading again returns the same object.
+		static Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+
+		static string Root
+		{
+			get { return Path.Combine(Application.dataPath, "Resources"); }
+		}
+
+		// The asset at the path (relative to Resources, no extension, '\' read as '/'), or null.
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null)
+				return null;
+			path = path.Replace('\\', '/').Trim('/');
+			string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? string.Empty);
+			string name = Path.GetFileName(path);
+			if (!Directory.Exists(dir))
+				return null;
+			List<string> files = new List<string>(Directory.GetFiles(dir));
+			files.Sort(StringComparer.Ordinal);
+			foreach (string file in files)
+			{
+				if (!string.Equals(Path.GetFileNameWithoutExtension(file), name, StringComparison.OrdinalIgnoreCase))
+					continue;
+				Object asset = LoadFile(file);
+				if (asset != null && systemTypeInstance.IsInstanceOfType(asset))
+					return asset;
+			}
+			return null;
+		}
+
+		// Every asset of the type in the folder at the path and its subfolders (or the asset at the path), by file name.
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			path = (path ?? string.Empty).Replace('\\', '/').Trim('/');
+			List<Object> found = new List<Object>();
+			string dir = Path.Combine(Root, path);
+			if (Directory.Exists(dir))
+			{
+				List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+				files.Sort(StringComparer.Ordinal);
+				foreach (string file in files)
+				{
+					Object asset = LoadFile(file);
+					if (asset != null && systemTypeInstance.IsInstanceOfType(asset))
+						found.Add(asset);
+				}
+			}
+			else
+			{
+				Object asset = Load(path, systemTypeInstance);
+				if (asset != null)
+					found.Add(asset);
+			}
+			return Object.ToArray(found, systemTypeInstance);
+		}
+
+		public static Object[] LoadAll(string path)
+		{
+			return LoadAll(path, typeof(Object));
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			return (T[])LoadAll(path, typeof(T));
+		}
+
+		// Assets are kept while loaded; this only gives a finished operation.
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			op.m_isDone = true;
+			return op;
+		}
+
+		// Forgets the loaded asset: the next Load reads it again.
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(s_cache))
+			{
+				if (ReferenceEquals(pair.Value, assetToUnload))
+					s_cache.Remove(pair.Key);
+			}
+		}
+
+		// Every live object of the type: assets, and GameObjects and components, active or not.
+		public static Object[] FindObjectsOfTypeAll(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (Object asset in Engine.Assets())
+			{
+				if (type.IsInstanceOfType(asset))
+					found.Add(asset);
+			}
+			foreach (GameObject go in Engine.AllObjects)
+			{
+				if (type.IsInstanceOfType(go))
+					found.Add(go);
+				foreach (Component c in go.m_components)
+				{
+					if (!c.m_destroyed && type.IsInstanceOfType(c))
+						found.Add(c);
+				}
+			}
+			return Object.ToArray(found, type);
+		}
+
+		internal static void ClearCache()
+		{
+			s_cache.Clear();
+		}
+
+		static Object LoadFile(string file)
+		{
+			Object asset;
+			if (s_cache.TryGetValue(file, out asset) && asset)
+				return asset;
+			string ext = Path.GetExtension(file).ToLowerInvariant();
+			string name = Path.GetFileNameWithoutExtension(file);
+			if (Array.IndexOf(s_textExtensions, ext) >= 0)
+			{
+				asset = new TextAsset(File.ReadAllBytes(file));
+			}
+			else if (Array.IndexOf(s_imageExtensions, ext) >= 0)
+			{
+				int w, h;
+				ImageSize(File.ReadAllBytes(file), out w, out h);
+				asset = new Texture2D(w, h);
+			}
+			else if (Array.IndexOf(s_fontExtensions, ext) >= 0)
+			{
+				asset = new Font();
+			}
+			else
+			{
+				return null;
+			}
+			asset.name = name;
+			s_cache[file] = asset;
+			return asset;
+		}
+
+		// Width and height from a PNG's IHDR or a JPEG's SOF segment (2x2 if unreadable).
+		static void ImageSize(byte[] data, out int width, out int height)
+		{
+			width = height = 2;
+			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+			{
+				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				return;
+			}
+			if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
+				return;
+			int i = 2;
+			while (i + 9 < data.Length)
+			{
+				if (data[i] != 0xFF)
+				{
+					i++;
+					continue;
+				}
+				byte marker = data[i + 1];
+				if (marker == 0xFF)
+				{
+					i++;
+					continue;
+				}
+				int length = (data[i + 2] << 8) | data[i + 3];
+				if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+				{
+					height = (data[i + 5] << 8) | data[i + 6];
+					width = (data[i + 7] << 8) | data[i + 8];
+					return;
+				}
+				i += 2 + length;
+			}
+		}
+	}
+}

@@ -1,0 +1,141 @@
+// Stand-in for the Unity engine: TextMesh, Font and the text enums (values kept; the text's box is estimated, nothing drawn).
+using System;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+	public enum TextAnchor
+	{
+		UpperLeft = 0,
+		UpperCenter = 1,
+		UpperRight = 2,
+		MiddleLeft = 3,
+		MiddleCenter = 4,
+		MiddleRight = 5,
+		LowerLeft = 6,
+		LowerCenter = 7,
+		LowerRight = 8,
+	}
+
+	public enum TextAlignment
+	{
+		Left = 0,
+		Center = 1,
+		Right = 2,
+	}
+
+	public enum FontStyle
+	{
+		Normal = 0,
+		Bold = 1,
+		Italic = 2,
+		BoldAndItalic = 3,
+	}
+
+	public sealed class Font : Object
+	{
+		static Font s_default;
+		Material m_material;
+
+		public Font()
+		{
+		}
+
+		public Font(string name)
+		{
+			this.name = name;
+		}
+
+		// The built-in font a TextMesh starts with (Unity's Arial).
+		internal static Font defaultFont
+		{
+			get
+			{
+				if (s_default == null)
+					s_default = new Font("Arial");
+				return s_default;
+			}
+		}
+
+		// The font's own material (made on first use, like the one a font asset carries).
+		public Material material
+		{
+			get
+			{
+				if (m_material == null)
+				{
+					m_material = new Material(Shader.Find("GUI/Text Shader"));
+					m_material.name = "Font Material";
+				}
+				return m_material;
+			}
+			set { m_material = value; }
+		}
+
+		// The size the font was imported at; a TextMesh with fontSize 0 uses it.
+		public int fontSize
+		{
+			get { return 16; }
+		}
+	}
+
+	[RequireComponent(typeof(MeshRenderer))]
+	public sealed class TextMesh : Component
+	{
+		static readonly Regex s_tags = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>", RegexOptions.Compiled);
+		Font m_font;
+
+		// As the editor sets a new TextMesh up (and as a scene holds one): its renderer draws with the font's material.
+		public TextMesh()
+		{
+			MeshRenderer r = gameObject != null ? gameObject.GetComponent<MeshRenderer>() : null;
+			if (r != null && r.sharedMaterial == null)
+				r.sharedMaterial = font.material;
+		}
+
+		public string text { get; set; } = string.Empty;
+
+		public Font font
+		{
+			get { return m_font != null ? m_font : Font.defaultFont; }
+			set { m_font = value; }
+		}
+
+		public int fontSize { get; set; }
+		public FontStyle fontStyle { get; set; } = FontStyle.Normal;
+		public float characterSize { get; set; } = 1f;
+		public float lineSpacing { get; set; } = 1f;
+		public float offsetZ { get; set; }
+		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
+		public TextAlignment alignment { get; set; } = TextAlignment.Left;
+		public float tabSize { get; set; } = 4f;
+		public bool richText { get; set; } = true;
+		public Color color { get; set; } = Color.white;
+
+		// The text's box in the object's own space, placed by the anchor. A line is (font size x characterSize / 10) high,
+		// as in Unity; a character is taken to be half as wide as a line is high.
+		internal Bounds GetLocalBounds()
+		{
+			string s = text ?? string.Empty;
+			if (richText)
+				s = s_tags.Replace(s, string.Empty);
+			string[] lines = s.Replace("\r", string.Empty).Split('\n');
+			int size = fontSize > 0 ? fontSize : font.fontSize;
+			float lineHeight = size * characterSize * 0.1f;
+			int longest = 0;
+			foreach (string line in lines)
+			{
+				int n = line.Replace("\t", new string(' ', Math.Max(1, (int)tabSize))).Length;
+				if (n > longest)
+					longest = n;
+			}
+			float w = longest * lineHeight * 0.5f;
+			float h = s.Length == 0 ? 0f : lineHeight * (1f + (lines.Length - 1) * lineSpacing);
+			int column = (int)anchor % 3;
+			int row = (int)anchor / 3;
+			float x = column == 0 ? w / 2f : (column == 1 ? 0f : -w / 2f);
+			float y = row == 0 ? -h / 2f : (row == 1 ? 0f : h / 2f);
+			return new Bounds(new Vector3(x, y, offsetZ), new Vector3(w, h, 0f));
+		}
+	}
+}

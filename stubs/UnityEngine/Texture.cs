@@ -1,0 +1,433 @@
+// Stand-in for the Unity engine: Texture, Texture2D, RenderTexture and their enums (sizes and pixels kept, nothing drawn).
+using System;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		Alpha8 = 1,
+		ARGB4444 = 2,
+		RGB24 = 3,
+		RGBA32 = 4,
+		ARGB32 = 5,
+		RGB565 = 7,
+		DXT1 = 10,
+		DXT5 = 12,
+		RGBA4444 = 13,
+		BGRA32 = 14,
+	}
+
+	public enum RenderTextureFormat
+	{
+		ARGB32 = 0,
+		Depth = 1,
+		ARGBHalf = 2,
+		RGB565 = 4,
+		ARGB4444 = 5,
+		ARGB1555 = 6,
+		Default = 7,
+	}
+
+	public enum TextureWrapMode
+	{
+		Repeat = 0,
+		Clamp = 1,
+	}
+
+	public enum FilterMode
+	{
+		Point = 0,
+		Bilinear = 1,
+		Trilinear = 2,
+	}
+
+	public class Texture : Object
+	{
+		protected Texture()
+		{
+		}
+
+		public virtual int width
+		{
+			get { return 0; }
+			set { throw new NotSupportedException("Texture.width can't be set on this texture type."); }
+		}
+
+		public virtual int height
+		{
+			get { return 0; }
+			set { throw new NotSupportedException("Texture.height can't be set on this texture type."); }
+		}
+
+		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+		public int anisoLevel { get; set; } = 1;
+		public float mipMapBias { get; set; }
+	}
+
+	public sealed class Texture2D : Texture
+	{
+		int m_width;
+		int m_height;
+		TextureFormat m_format;
+		bool m_mipChain;
+		// Made on first use; until then every pixel is m_fill.
+		Color32[] m_pixels;
+		Color32 m_fill;
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+		{
+		}
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+		{
+			m_width = width;
+			m_height = height;
+			m_format = format;
+			m_mipChain = mipChain;
+			m_fill = new Color32(0, 0, 0, 0);
+		}
+
+		public override int width
+		{
+			get { return m_width; }
+		}
+
+		public override int height
+		{
+			get { return m_height; }
+		}
+
+		public TextureFormat format
+		{
+			get { return m_format; }
+		}
+
+		Color32[] Pixels()
+		{
+			if (m_pixels == null)
+			{
+				m_pixels = new Color32[m_width * m_height];
+				for (int i = 0; i < m_pixels.Length; i++)
+					m_pixels[i] = m_fill;
+			}
+			return m_pixels;
+		}
+
+		int Index(int x, int y)
+		{
+			if (wrapMode == TextureWrapMode.Repeat)
+			{
+				x = ((x % m_width) + m_width) % m_width;
+				y = ((y % m_height) + m_height) % m_height;
+			}
+			else
+			{
+				x = Mathf.Clamp(x, 0, m_width - 1);
+				y = Mathf.Clamp(y, 0, m_height - 1);
+			}
+			return y * m_width + x;
+		}
+
+		public Color GetPixel(int x, int y)
+		{
+			if (m_width == 0 || m_height == 0)
+				return new Color(0f, 0f, 0f, 0f);
+			return Pixels()[Index(x, y)];
+		}
+
+		public void SetPixel(int x, int y, Color color)
+		{
+			if (x < 0 || y < 0 || x >= m_width || y >= m_height)
+				return;
+			Pixels()[y * m_width + x] = color;
+		}
+
+		public Color[] GetPixels()
+		{
+			return GetPixels(0, 0, m_width, m_height);
+		}
+
+		// Row by row from the bottom-left corner, as Unity lays them out.
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			CheckBlock(x, y, blockWidth, blockHeight);
+			Color32[] pixels = Pixels();
+			Color[] result = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++)
+					result[j * blockWidth + i] = pixels[(y + j) * m_width + x + i];
+			return result;
+		}
+
+		public void SetPixels(Color[] colors)
+		{
+			SetPixels(0, 0, m_width, m_height, colors);
+		}
+
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			CheckBlock(x, y, blockWidth, blockHeight);
+			if (colors == null || colors.Length < blockWidth * blockHeight)
+				throw new ArgumentException("Texture2D.SetPixels: not enough pixels in the array.");
+			Color32[] pixels = Pixels();
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++)
+					pixels[(y + j) * m_width + x + i] = colors[j * blockWidth + i];
+		}
+
+		void CheckBlock(int x, int y, int blockWidth, int blockHeight)
+		{
+			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_width || y + blockHeight > m_height)
+				throw new ArgumentException("Texture2D: the block " + x + "," + y + " " + blockWidth + "x" + blockHeight + " is outside the " + m_width + "x" + m_height + " texture.");
+		}
+
+		// Uploading to the GPU: nothing to do here.
+		public void Apply()
+		{
+		}
+
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
+		{
+		}
+
+		// Takes the size from a PNG's or JPG's header; the pixels are not decoded and stay blank (clear).
+		// As in Unity, data that is neither leaves an 8x8 texture and returns false.
+		public bool LoadImage(byte[] data)
+		{
+			int w, h;
+			bool png;
+			bool ok = ReadImageSize(data, out w, out h, out png);
+			m_pixels = null;
+			if (!ok)
+			{
+				m_width = 8;
+				m_height = 8;
+				m_fill = new Color32(255, 0, 0, 255);
+				return false;
+			}
+			m_width = w;
+			m_height = h;
+			m_format = png ? TextureFormat.RGBA32 : TextureFormat.RGB24;
+			m_fill = new Color32(0, 0, 0, 0);
+			return true;
+		}
+
+		internal static bool ReadImageSize(byte[] data, out int width, out int height, out bool png)
+		{
+			width = height = 0;
+			png = false;
+			if (data == null)
+				return false;
+			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G'
+				&& data[12] == 'I' && data[13] == 'H' && data[14] == 'D' && data[15] == 'R')
+			{
+				width = BigEndian(data, 16, 4);
+				height = BigEndian(data, 20, 4);
+				png = true;
+				return width > 0 && height > 0;
+			}
+			if (data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8)
+			{
+				int p = 2;
+				while (p + 3 < data.Length)
+				{
+					if (data[p] != 0xFF)
+					{
+						p++;
+						continue;
+					}
+					byte marker = data[p + 1];
+					if (marker == 0xFF)
+					{
+						p++;
+						continue;
+					}
+					if (marker == 0x01 || (marker >= 0xD0 && marker <= 0xD9))
+					{
+						p += 2;
+						continue;
+					}
+					int length = BigEndian(data, p + 2, 2);
+					bool sof = marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC;
+					if (sof && p + 8 < data.Length)
+					{
+						height = BigEndian(data, p + 5, 2);
+						width = BigEndian(data, p + 7, 2);
+						return width > 0 && height > 0;
+					}
+					p += 2 + length;
+				}
+			}
+			return false;
+		}
+
+		static int BigEndian(byte[] data, int offset, int count)
+		{
+			int v = 0;
+			for (int i = 0; i < count; i++)
+				v = (v << 8) | data[offset + i];
+			return v;
+		}
+
+		// A valid 8-bit RGBA PNG of the texture's pixels.
+		public byte[] EncodeToPNG()
+		{
+			Color32[] pixels = Pixels();
+			MemoryStream raw = new MemoryStream();
+			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
+			{
+				byte[] row = new byte[1 + m_width * 4];
+				// PNG rows run from the top; Unity's from the bottom.
+				for (int y = m_height - 1; y >= 0; y--)
+				{
+					row[0] = 0;
+					for (int x = 0; x < m_width; x++)
+					{
+						Color32 c = pixels[y * m_width + x];
+						row[1 + x * 4] = c.r;
+						row[2 + x * 4] = c.g;
+						row[3 + x * 4] = c.b;
+						row[4 + x * 4] = c.a;
+					}
+					z.Write(row, 0, row.Length);
+				}
+			}
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+			byte[] ihdr = new byte[13];
+			PutBigEndian(ihdr, 0, m_width);
+			PutBigEndian(ihdr, 4, m_height);
+			ihdr[8] = 8;
+			ihdr[9] = 6;
+			WriteChunk(png, "IHDR", ihdr);
+			WriteChunk(png, "IDAT", raw.ToArray());
+			WriteChunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		static void PutBigEndian(byte[] buffer, int offset, int value)
+		{
+			buffer[offset] = (byte)(value >> 24);
+			buffer[offset + 1] = (byte)(value >> 16);
+			buffer[offset + 2] = (byte)(value >> 8);
+			buffer[offset + 3] = (byte)value;
+		}
+
+		static void WriteChunk(Stream s, string type, byte[] data)
+		{
+			byte[] head = new byte[8];
+			PutBigEndian(head, 0, data.Length);
+			for (int i = 0; i < 4; i++)
+				head[4 + i] = (byte)type[i];
+			s.Write(head, 0, 8);
+			s.Write(data, 0, data.Length);
+			uint crc = 0xFFFFFFFFu;
+			crc = Crc(crc, head, 4, 4);
+			crc = Crc(crc, data, 0, data.Length);
+			byte[] tail = new byte[4];
+			PutBigEndian(tail, 0, (int)(crc ^ 0xFFFFFFFFu));
+			s.Write(tail, 0, 4);
+		}
+
+		static uint Crc(uint crc, byte[] data, int offset, int count)
+		{
+			for (int i = offset; i < offset + count; i++)
+			{
+				crc ^= data[i];
+				for (int k = 0; k < 8; k++)
+					crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
+			}
+			return crc;
+		}
+
+		internal int BytesPerPixel()
+		{
+			switch (m_format)
+			{
+				case TextureFormat.Alpha8: return 1;
+				case TextureFormat.ARGB4444:
+				case TextureFormat.RGBA4444:
+				case TextureFormat.RGB565: return 2;
+				case TextureFormat.RGB24: return 3;
+				default: return 4;
+			}
+		}
+
+		internal bool hasMipChain
+		{
+			get { return m_mipChain; }
+		}
+	}
+
+	public class RenderTexture : Texture
+	{
+		static RenderTexture s_active;
+
+		int m_width;
+		int m_height;
+		int m_depth;
+		RenderTextureFormat m_format;
+		bool m_created;
+
+		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
+		{
+		}
+
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+		{
+			m_width = width;
+			m_height = height;
+			m_depth = depth;
+			m_format = format == RenderTextureFormat.Default ? RenderTextureFormat.ARGB32 : format;
+		}
+
+		public override int width
+		{
+			get { return m_width; }
+			set { m_width = value; }
+		}
+
+		public override int height
+		{
+			get { return m_height; }
+			set { m_height = value; }
+		}
+
+		public int depth
+		{
+			get { return m_depth; }
+			set { m_depth = value; }
+		}
+
+		public RenderTextureFormat format
+		{
+			get { return m_format; }
+			set { m_format = value; }
+		}
+
+		public static RenderTexture active
+		{
+			get { return s_active; }
+			set { s_active = value; }
+		}
+
+		public bool Create()
+		{
+			m_created = true;
+			return true;
+		}
+
+		public void Release()
+		{
+			m_created = false;
+		}
+
+		public bool IsCreated()
+		{
+			return m_created;
+		}
+	}
+}
