@@ -255,7 +255,8 @@ namespace UnityEngine
 		}
 
 		// The root object with its component; each null serialized field of the root filled (a child object named as
-		// the field for a GameObject/Component field, a blank texture, an empty array/list/string); then the table's
+		// the field for a GameObject/Component field, whose own fields are filled the same way, a blank texture, an
+		// empty array/list/string; a Camera field, a scene's optional scroll camera, stays null); then the table's
 		// children. Children lie each in its own cell of a 160x120 grid over the 1920x1080 view (root at the origin), z 0.
 		// Awake/OnEnable run at the end.
 		static void Build(string levelName)
@@ -267,7 +268,7 @@ namespace UnityEngine
 				GameObject root = new GameObject(levelName);
 				Component rootComponent = root.AddComponent(level.rootType);
 				if (rootComponent != null)
-					FillReferences(rootComponent, root.transform);
+					FillReferences(rootComponent, root.transform, 0);
 				foreach (KeyValuePair<string, Type> child in level.children)
 					NewChild(child.Key, root.transform).AddComponent(child.Value);
 			}
@@ -290,12 +291,12 @@ namespace UnityEngine
 			s_cellsUsed++;
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent, false);
-			go.transform.localPosition = new Vector3(80f + 160f * (cell % 12), 1020f - 120f * (cell / 12), 0f);
+			go.transform.position = new Vector3(80f + 160f * (cell % 12), 1020f - 120f * (cell / 12), 0f);
 			s_cells[cell] = go;
 			return go;
 		}
 
-		static void FillReferences(Component component, Transform parent)
+		static void FillReferences(Component component, Transform parent, int depth)
 		{
 			List<Type> chain = new List<Type>();
 			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -314,8 +315,13 @@ namespace UnityEngine
 						made = NewChild(f.Name, parent);
 					else if (ft == typeof(Transform))
 						made = NewChild(f.Name, parent).transform;
-					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
-						made = NewChild(f.Name, parent).AddComponent(ft);
+					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour) && ft != typeof(Camera))
+					{
+						GameObject child = NewChild(f.Name, parent);
+						made = child.AddComponent(ft);
+						if (depth < 2)
+							FillReferences((Component)made, child.transform, depth + 1);
+					}
 					else if (typeof(Texture).IsAssignableFrom(ft) && ft.IsAssignableFrom(typeof(Texture2D)))
 						made = new Texture2D(64, 64) { name = f.Name };
 					else if (ft.IsArray)

@@ -57,10 +57,10 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 
-		// Playing from Play or PlayOneShot until Stop or Pause (the stand-in does not end a clip when its length has passed).
+		// Playing from Play or PlayOneShot until Stop or Pause, or until a clip that does not loop has played to its end.
 		public bool isPlaying
 		{
-			get { return m_playing; }
+			get { return m_playing && (loop || clip == null || m_position + (Time.unscaledTime - m_startedAt) * pitch < clip.length); }
 		}
 
 		// Seconds into the clip; it advances with unscaled game time while playing, wrapping when looping.

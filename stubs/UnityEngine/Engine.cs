@@ -68,7 +68,18 @@ namespace UnityEngine
 			ProcessDestroys();
 			Application.ProcessPendingLoads();
 
-			SendToLive("OnRenderObject", null);
+			foreach (Camera camera in Object.FindObjectsOfType<Camera>())
+			{
+				Camera.s_current = camera;
+				foreach (MonoBehaviour b in LiveBehaviours())
+				{
+					Renderer r = b.GetComponent<Renderer>();
+					if (r != null && r.enabled && !b.m_destroyed && FindMethod(b.GetType(), "OnWillRenderObject", 0) != null)
+						Send(b, "OnWillRenderObject");
+				}
+				SendToLive("OnRenderObject", null);
+			}
+			Camera.s_current = null;
 
 			List<Event> events = new List<Event>(Input.s_events);
 			events.Add(new Event { type = EventType.Layout });

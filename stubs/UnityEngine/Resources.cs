@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Resources, reading Application.dataPath + "/Resources" (text files as TextAsset,
-// png/jpg as Texture2D of the image's size with blank pixels, ttf/otf as Font); a missing asset is null.
+// png/jpg as Texture2D of the image's size with blank pixels, ttf/otf as Font, wav as AudioClip of the sound's
+// length); a missing asset is null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -155,6 +156,10 @@ namespace UnityEngine
 			{
 				asset = new Font();
 			}
+			else if (ext == ".wav")
+			{
+				asset = WavClip(File.ReadAllBytes(file), name);
+			}
 			else
 			{
 				return null;
@@ -162,6 +167,27 @@ namespace UnityEngine
 			asset.name = name;
 			s_cache[file] = asset;
 			return asset;
+		}
+
+		// A clip of the length a RIFF/WAVE file's "fmt " and "data" chunks give.
+		static AudioClip WavClip(byte[] b, string name)
+		{
+			int channels = 1, frequency = 44100, bits = 16, dataBytes = 0;
+			for (int at = 12; at + 8 <= b.Length; at += 8 + BitConverter.ToInt32(b, at + 4))
+			{
+				string chunk = System.Text.Encoding.ASCII.GetString(b, at, 4);
+				if (chunk == "fmt ")
+				{
+					channels = BitConverter.ToInt16(b, at + 10);
+					frequency = BitConverter.ToInt32(b, at + 12);
+					bits = BitConverter.ToInt16(b, at + 22);
+				}
+				else if (chunk == "data")
+				{
+					dataBytes = BitConverter.ToInt32(b, at + 4);
+				}
+			}
+			return AudioClip.Create(name, dataBytes / Math.Max(1, channels * bits / 8), channels, frequency, false);
 		}
 
 		// Width and height from a PNG's IHDR or a JPEG's SOF segment (2x2 if unreadable).

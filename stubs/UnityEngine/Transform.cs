@@ -11,8 +11,6 @@ namespace UnityEngine
 		Vector3 m_localPosition = Vector3.zero;
 		Quaternion m_localRotation = Quaternion.identity;
 		Vector3 m_localScale = Vector3.one;
-		Vector3 m_localEulerHint;
-		bool m_hasEulerHint;
 
 		protected Transform()
 		{
@@ -27,11 +25,7 @@ namespace UnityEngine
 		public Quaternion localRotation
 		{
 			get { return m_localRotation; }
-			set
-			{
-				m_localRotation = value;
-				m_hasEulerHint = false;
-			}
+			set { m_localRotation = value; }
 		}
 
 		public Vector3 localScale
@@ -40,16 +34,11 @@ namespace UnityEngine
 			set { m_localScale = value; }
 		}
 
-		// The angles last set are read back as they were set (as Unity's hint does).
+		// Read back from the rotation, in 0..360 (setting -90 reads 270, as in Unity).
 		public Vector3 localEulerAngles
 		{
-			get { return m_hasEulerHint ? m_localEulerHint : m_localRotation.eulerAngles; }
-			set
-			{
-				m_localRotation = Quaternion.Euler(value);
-				m_localEulerHint = value;
-				m_hasEulerHint = true;
-			}
+			get { return m_localRotation.eulerAngles; }
+			set { m_localRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position
@@ -66,14 +55,8 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles
 		{
-			get { return m_parent == null ? localEulerAngles : rotation.eulerAngles; }
-			set
-			{
-				if (m_parent == null)
-					localEulerAngles = value;
-				else
-					rotation = Quaternion.Euler(value);
-			}
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
 		}
 
 		// World scale, ignoring rotation (as Unity's lossyScale approximates).
@@ -158,11 +141,8 @@ namespace UnityEngine
 
 			if (worldPositionStays)
 			{
-				Quaternion oldLocal = m_localRotation;
-				bool hint = m_hasEulerHint;
 				position = worldPosition;
 				rotation = worldRotation;
-				m_hasEulerHint = hint && m_localRotation == oldLocal;
 				Vector3 ps = parent != null ? parent.lossyScale : Vector3.one;
 				m_localScale = new Vector3(ps.x != 0f ? worldScale.x / ps.x : m_localScale.x, ps.y != 0f ? worldScale.y / ps.y : m_localScale.y, ps.z != 0f ? worldScale.z / ps.z : m_localScale.z);
 			}

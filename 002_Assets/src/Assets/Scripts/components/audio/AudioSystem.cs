@@ -127,6 +127,7 @@ public class AudioSystem
 	{
 		if (m_currentMusic != null && m_currentMusic.name == name)
 		{
+			m_currentMusic.cyclic = m_musicRandomList == null;
 			return;
 		}
 		DoStopMusic();

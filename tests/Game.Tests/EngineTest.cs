@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Engine and game state are static: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts from an empty engine; a test that saves or reads data gets its own temporary folder.
+public abstract class EngineTest : IDisposable
+{
+	private string m_tempDir;
+	private bool m_tempSaveFolder;
+	private readonly string m_oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+	private readonly string m_oldDataPath = Application.dataPath;
+
+	protected EngineTest()
+	{
+		Engine.Reset();
+	}
+
+	protected string TempDir
+	{
+		get
+		{
+			if (m_tempDir == null)
+			{
+				m_tempDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+				Directory.CreateDirectory(m_tempDir);
+			}
+			return m_tempDir;
+		}
+	}
+
+	// Profiles are saved under $XDG_CONFIG_HOME: point it at a fresh folder and forget the profiles held.
+	protected void UseTempSaveFolder()
+	{
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(TempDir, "config"));
+		m_tempSaveFolder = true;
+		Profiles.Clear();
+	}
+
+	// Resources read from a temporary folder: writes the files (path under Resources, content) there.
+	protected void UseTempResources(params (string path, byte[] content)[] files)
+	{
+		Application.dataPath = TempDir;
+		foreach (var file in files)
+		{
+			string full = Path.Combine(TempDir, "Resources", file.path);
+			Directory.CreateDirectory(Path.GetDirectoryName(full));
+			File.WriteAllBytes(full, file.content);
+		}
+	}
+
+	public virtual void Dispose()
+	{
+		Engine.Reset();
+		if (m_tempSaveFolder)
+		{
+			Profiles.Clear();
+		}
+		Application.dataPath = m_oldDataPath;
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_oldConfigHome);
+		if (m_tempDir != null)
+		{
+			Directory.Delete(m_tempDir, true);
+		}
+	}
+}
