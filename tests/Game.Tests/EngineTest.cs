@@ -32,10 +32,14 @@ public abstract class EngineTest : IDisposable
 		}
 	}
 
-	// Profiles are saved under $XDG_CONFIG_HOME: point it at a fresh folder and forget the profiles held.
+	// Profiles are saved under $XDG_CONFIG_HOME: point it at a fresh folder (it must exist, or .NET gives no
+	// application data folder) and forget the profiles held.
 	protected void UseTempSaveFolder()
 	{
-		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(TempDir, "config"));
+		string config = Path.Combine(TempDir, "config");
+		Directory.CreateDirectory(config);
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+		Assert.StartsWith(config, Profiles.GetSavePath());
 		m_tempSaveFolder = true;
 		Profiles.Clear();
 	}

@@ -17,11 +17,11 @@ public class FoundationTests : EngineTest
 		GameState.Set("door_open");
 		GameState.Set("ratio", 2.5f);
 		GameState.Set("word", "forest");
+		Profile saved = Profiles.current;
 		Profiles.Save();
-		Profiles.Clear();
-		Assert.Null(Profiles.current);
 
 		Assert.True(Profiles.Load());
+		Assert.NotSame(saved, Profiles.current);
 		Assert.Equal("Alice", Profiles.current.name);
 		Assert.Equal("7", Profiles.current.lastLevel);
 		Assert.Equal(0.25f, Profiles.current.options.musicVolume);
