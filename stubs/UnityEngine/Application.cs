@@ -256,7 +256,7 @@ namespace UnityEngine
 
 		// The root object with its component; each null serialized field of the root filled (a child object named as
 		// the field for a GameObject/Component field, whose own fields are filled the same way, a blank texture, an
-		// empty array/list/string; a Camera field, a scene's optional scroll camera, stays null); then the table's
+		// empty array/list/string, a default font; a Camera field, a scene's optional scroll camera, stays null); then the table's
 		// children. Children lie each in its own cell of a 160x120 grid over the 1920x1080 view (root at the origin), z 0.
 		// Awake/OnEnable run at the end.
 		static void Build(string levelName)
@@ -324,6 +324,8 @@ namespace UnityEngine
 					}
 					else if (typeof(Texture).IsAssignableFrom(ft) && ft.IsAssignableFrom(typeof(Texture2D)))
 						made = new Texture2D(64, 64) { name = f.Name };
+					else if (ft == typeof(Font))
+						made = new Font();
 					else if (ft.IsArray)
 						made = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
