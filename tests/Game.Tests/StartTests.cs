@@ -1,0 +1,55 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The start as a player runs it: the publisher's logo, the main menu, and the first profile.
+public class StartTests : EngineTest
+{
+	private static string TopScreen()
+	{
+		return App.screenStack.Top().name;
+	}
+
+	private static void StartGame()
+	{
+		Player.Start();
+		Player.Execute("wait 6");
+	}
+
+	[Fact]
+	public void FirstNameBecomesTheProfileAndIsFoundAgain()
+	{
+		UseTempSaveFolder();
+		StartGame();
+		Assert.Equal("newProfile", TopScreen());
+
+		Player.Execute("type Alice");
+		Player.Execute("key Return");
+		Player.Execute("wait 1");
+		Assert.Equal("main_menu", TopScreen());
+		Assert.Equal("Alice", Profiles.current.name);
+		Assert.Contains("m_playerName (1520, 1020, 0) \"ALICE\"", Player.Execute("screen"));
+		Player.Execute("quit");
+		Assert.True(File.Exists(Profiles.GetSavePath() + "/Alice.xml"));
+
+		Engine.Reset();
+		StartGame();
+		Assert.Equal("main_menu", TopScreen());
+		Assert.Equal("Alice", Profiles.current.name);
+	}
+
+	[Fact]
+	public void EmptyNameCreatesNoProfile()
+	{
+		UseTempSaveFolder();
+		StartGame();
+		Player.Execute("type A");
+		Player.Execute("key Backspace");
+		Player.Execute("click m_btnOk");
+		Player.Execute("key Return");
+		Player.Execute("wait 1");
+		Assert.Equal("newProfile", TopScreen());
+		Assert.Null(Profiles.current);
+		Assert.Empty(Directory.GetFiles(Profiles.GetSavePath(), "*.xml"));
+	}
+}
