@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Reflection;
 
 namespace UnityEngine
@@ -118,63 +117,10 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
-		// Writes a blank (black) PNG of the screen's size.
+		// Writes a blank PNG of the screen's size.
 		public static void CaptureScreenshot(string filename)
 		{
-			int w = Screen.width, h = Screen.height;
-			MemoryStream raw = new MemoryStream();
-			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-			{
-				byte[] row = new byte[1 + w * 3];
-				for (int y = 0; y < h; y++)
-					z.Write(row, 0, row.Length);
-			}
-			using (FileStream f = File.Create(filename))
-			{
-				f.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-				byte[] ihdr = new byte[13];
-				PutInt(ihdr, 0, w);
-				PutInt(ihdr, 4, h);
-				ihdr[8] = 8;
-				ihdr[9] = 2;
-				WriteChunk(f, "IHDR", ihdr);
-				WriteChunk(f, "IDAT", raw.ToArray());
-				WriteChunk(f, "IEND", new byte[0]);
-			}
-		}
-
-		static void PutInt(byte[] b, int at, int v)
-		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
-		}
-
-		static void WriteChunk(Stream s, string type, byte[] data)
-		{
-			byte[] head = new byte[8];
-			PutInt(head, 0, data.Length);
-			for (int i = 0; i < 4; i++)
-				head[4 + i] = (byte)type[i];
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in new ArraySegment<byte>(head, 4, 4))
-				crc = Crc(crc, b);
-			foreach (byte b in data)
-				crc = Crc(crc, b);
-			byte[] tail = new byte[4];
-			PutInt(tail, 0, (int)(crc ^ 0xFFFFFFFF));
-			s.Write(head, 0, 8);
-			s.Write(data, 0, data.Length);
-			s.Write(tail, 0, 4);
-		}
-
-		static uint Crc(uint crc, byte b)
-		{
-			crc ^= b;
-			for (int k = 0; k < 8; k++)
-				crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-			return crc;
+			File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
 		}
 
 		// One handler (a new one replaces the old; null removes it), called for every Debug log.
