@@ -125,7 +125,7 @@ public static class Player
 		return float.Parse(word, CultureInfo.InvariantCulture);
 	}
 
-	// A point "X Y", or the position of the active GameObject of that name.
+	// A point "X Y", or the position of the active GameObject of that name (the frontmost, if several have it).
 	static bool Locate(string[] words, int first, out Vector2 at)
 	{
 		float x, y;
@@ -136,16 +136,16 @@ public static class Player
 			return true;
 		}
 		string name = string.Join(" ", words, first, words.Length - first);
+		GameObject found = null;
 		foreach (GameObject go in Engine.AllObjects)
 		{
-			if (go.activeInHierarchy && go.name == name)
+			if (go.activeInHierarchy && go.name == name && (found == null || go.transform.position.z < found.transform.position.z))
 			{
-				at = go.transform.position;
-				return true;
+				found = go;
 			}
 		}
-		at = Vector2.zero;
-		return false;
+		at = found != null ? (Vector2)found.transform.position : Vector2.zero;
+		return found != null;
 	}
 
 	// The renderer's stand-in: the screen stack and every active object that has a renderer.

@@ -42,6 +42,7 @@ public abstract class EngineTest : IDisposable
 		Assert.StartsWith(config, Profiles.GetSavePath());
 		m_tempSaveFolder = true;
 		Profiles.Clear();
+		Profiles.corruptProfiles.Clear();
 	}
 
 	// Resources read from a temporary folder: writes the files (path under Resources, content) there.

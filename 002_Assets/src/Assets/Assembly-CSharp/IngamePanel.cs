@@ -232,7 +232,7 @@ public class IngamePanel : MouseResponder
 
 				if (LevelController.levelMode != LevelController.LevelMode.Heap && LevelController.levelMode != LevelController.LevelMode.BigSmall)
 				{
-					for (int i = HOGenerator.pairsTotal * xm + 300; i >= xm + 300; i -= xm)
+					for (int i = HOGenerator.pairsTotal * xm + 300; i >= 300; i -= xm)
 					{
 
 						Debug.Log("i = " + i);
@@ -257,7 +257,7 @@ public class IngamePanel : MouseResponder
 				else if (LevelController.levelMode == LevelController.LevelMode.Heap)
 				{
 
-					for (int i = HOGenerator.pairsTotal * 2 * xm + 300; i >= xm + 300; i -= xm)
+					for (int i = HOGenerator.pairsTotal * 2 * xm + 300; i >= 300; i -= xm)
 					{
 
 						Debug.Log("i = " + i);
@@ -299,7 +299,7 @@ public class IngamePanel : MouseResponder
 				}
 				else if (LevelController.levelMode == LevelController.LevelMode.BigSmall)
 				{
-					for (int i = HOGenerator.pairsTotal * xm + 300; i >= xm + 300; i -= xm)
+					for (int i = HOGenerator.pairsTotal * xm + 300; i >= 300; i -= xm)
 					{
 
 						Debug.Log("i = " + i);

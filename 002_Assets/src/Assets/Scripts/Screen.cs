@@ -9,6 +9,9 @@ public class Screen : GameElement
 	// How far in front of the screen's own elements its input blocker lies.
 	private const float INPUT_BLOCKER_Z = -999f;
 
+	// How far behind the screen's own elements the plane that keeps clicks from the screens below lies.
+	private const float COVER_Z = 1f;
+
 	// A transparent plane over the whole screen, hidden until shown: while shown, clicks stop at it.
 	[NonSerialized]
 	public ColorPlane m_inputBlocker;
@@ -60,6 +63,10 @@ public class Screen : GameElement
 
 		CreateInputBlocker();
 		m_screenStack = App.screenStack;
+		if (m_screenStack.Top() != null)
+		{
+			CreateCover();
+		}
 		m_screenStack.Push(this);
 		NotificationCenter.Post("ScreenStarted", this);
 	}
@@ -71,6 +78,17 @@ public class Screen : GameElement
 		m_inputBlocker.transform.position = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, transform.position.z + INPUT_BLOCKER_Z);
 		m_inputBlocker.opacity = 0f;
 		m_inputBlocker.Hide();
+	}
+
+	// A screen opened over another (a menu or a dialog) lies on a transparent plane over the whole view, just behind
+	// its own elements: the clicks that miss them stop there and never reach the screens below, as the full-screen
+	// fade behind each dialog in the game's scenes stops them.
+	private void CreateCover()
+	{
+		ColorPlane cover = ColorPlane.Create("__cover", new Vector2(App.ScreenWidth, App.ScreenHeight));
+		cover.transform.parent = transform;
+		cover.transform.position = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, transform.position.z + COVER_Z);
+		cover.opacity = 0f;
 	}
 
 	// The screen is now the top of the stack (pushed, or uncovered by a pop).

@@ -250,8 +250,9 @@ public class HOGenerator  {
 					resp.RunAction(Actions.ScaleTo.Create(0.2f, 1));
 					resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.middle.y, -800)));
                 }
+                List<MouseResponder> found = new List<MouseResponder>(activeSprites);
                 Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t) {
-                    foreach (MouseResponder resp in activeSprites) {
+                    foreach (MouseResponder resp in found) {
                         resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.topSide + 200, -800)));
                         Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t2) {
                             if (pairsFound == pairsTotal) {
@@ -469,8 +470,9 @@ public class HOGenerator  {
 					resp.RunAction(Actions.ScaleTo.Create(0.2f, 1));
 					resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.middle.y, -800)));
                 }
+                List<MouseResponder> found = new List<MouseResponder>(activeSprites);
                 Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t) {
-                    foreach (MouseResponder resp in activeSprites) {
+                    foreach (MouseResponder resp in found) {
                         resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.topSide+200, -800)));
                         Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t2) {
                             if (pairsFound == pairsTotal) {
@@ -697,8 +699,9 @@ public class HOGenerator  {
 					resp.RunAction(Actions.ScaleTo.Create(0.2f, 1));
 					resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.middle.y, -800)));
                 }
+                List<MouseResponder> found = new List<MouseResponder>(activeSprites);
                 Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t) {
-                    foreach (MouseResponder resp in activeSprites) {
+                    foreach (MouseResponder resp in found) {
                         resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.topSide+200, -800)));
                         Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t2) {
                             if (pairsFound == pairsTotal) {
@@ -1255,8 +1258,9 @@ public class HOGenerator  {
 					resp.RunAction(Actions.ScaleTo.Create(0.2f, 1));
 					resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.middle.y, -800)));
                 }
+                List<MouseResponder> found = new List<MouseResponder>(activeSprites);
                 Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t) {
-                    foreach (MouseResponder resp in activeSprites) {
+                    foreach (MouseResponder resp in found) {
                         resp.RunAction(Actions.MoveTo.Create(0.2f, new Vector3(UI.middle.x, UI.topSide+200, -800)));
                         Scene.CurrentScene.AddTimer(0.3f, delegate (Timer t2) {
                             if (pairsFound == pairsTotal) {
@@ -1550,8 +1554,6 @@ public class HOGenerator  {
 
         currentScore = 0;
         pairsFound = 0;
-        crystalsCount = 0;
-		lastPairTime = 0;
 		comboMultiplier = 1;
 
 		stats.levelScore = 0;
@@ -1594,6 +1596,7 @@ public class HOGenerator  {
 	}
 
 	public static void WinLevel() {
+        if (levelTimer == null) return;
         UnityEngine.Object.Destroy(levelTimer);
 			GameState.Set("score_total", totalScore);
 	        GameState.Set("hints_count", hintsCount);
@@ -1617,6 +1620,7 @@ public class HOGenerator  {
 			GameState.Set("stats_hintsused", stats.hintsUsed);
 			Debug.Log("win!");
 			App.LoadLevel("scene_endlevel");
+			levelTimer = null;
 	}
 
     static void LoseLevel (Timer timer) {

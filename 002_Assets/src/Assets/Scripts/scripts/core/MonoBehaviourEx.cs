@@ -34,6 +34,11 @@ public class MonoBehaviourEx : MonoBehaviour
 		OnFreeze();
 	}
 
+	public bool frozen
+	{
+		get { return m_frozen; }
+	}
+
 	public void UnFreeze()
 	{
 		if (!m_frozen)

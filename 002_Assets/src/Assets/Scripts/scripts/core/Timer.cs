@@ -3,7 +3,8 @@ using UnityEngine;
 
 // A countdown on a GameObject (MonoBehaviourEx.AddTimer adds one). When its time is up it calls back and then
 // destroys itself, unless it repeats or the callback set a new timeToFire. It is a component of its own, so it
-// keeps counting while the behaviours beside it are frozen.
+// counts whether or not the behaviour beside it calls base.DoUpdate; it stands still while that behaviour is
+// frozen (a screen under a dialog, the pause screen or the in-game menu).
 public class Timer : MonoBehaviour
 {
 	private float m_timeToFire;
@@ -28,7 +29,7 @@ public class Timer : MonoBehaviour
 
 	private void Update()
 	{
-		if (m_onFire == null)
+		if (m_onFire == null || OwnerFrozen())
 		{
 			return;
 		}
@@ -49,5 +50,17 @@ public class Timer : MonoBehaviour
 			m_onFire = null;
 			Destroy(this);
 		}
+	}
+
+	private bool OwnerFrozen()
+	{
+		foreach (MonoBehaviourEx owner in GetComponents<MonoBehaviourEx>())
+		{
+			if (owner.frozen)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 }
