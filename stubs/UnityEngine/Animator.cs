@@ -11,11 +11,5 @@ namespace UnityEngine
 		{
 			m_bools[name] = value;
 		}
-
-		public bool GetBool(string name)
-		{
-			bool b;
-			return m_bools.TryGetValue(name, out b) && b;
-		}
 	}
 }

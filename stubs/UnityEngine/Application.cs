@@ -7,18 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-	}
-
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -32,7 +20,6 @@ namespace UnityEngine
 		class PendingLoad
 		{
 			public string name;
-			public bool additive;
 			public AsyncOperation operation;
 		}
 
@@ -71,36 +58,10 @@ namespace UnityEngine
 			return null;
 		}
 
-		// As Unity's Linux player: $XDG_CONFIG_HOME (or ~/.config)/unity3d/<company>/<product>.
-		public static string persistentDataPath
-		{
-			get
-			{
-				string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-				if (string.IsNullOrEmpty(config))
-					config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config");
-				return Path.Combine(config, "unity3d", "QuaraVio", "Spirit of the Ancient Forest");
-			}
-		}
-
 		public static bool isEditor
 		{
 			get { return false; }
 		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.LinuxPlayer; }
-		}
-
-		public static bool runInBackground { get; set; }
-
-		public static int targetFrameRate { get; set; } = -1;
 
 		// Sends OnApplicationQuit to every live behaviour (once) and marks the application as quitting (Engine.QuitRequested).
 		public static void Quit()
@@ -143,37 +104,26 @@ namespace UnityEngine
 			s_levels[levelName].children.Add(new KeyValuePair<string, Type>(childName, childType));
 		}
 
-		// Loading replaces the scene (every object is destroyed) at the end of the current frame.
-		public static void LoadLevel(string name)
-		{
-			Queue(name, false);
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			return Queue(name, false);
-		}
-
 		// The level is added to the scene at the end of the current frame.
 		public static void LoadLevelAdditive(string name)
 		{
-			Queue(name, true);
+			Queue(name);
 		}
 
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
 		{
-			return Queue(name, true);
+			return Queue(name);
 		}
 
 		// An unknown level is an error, and nothing is loaded (null operation), as in Unity.
-		static AsyncOperation Queue(string name, bool additive)
+		static AsyncOperation Queue(string name)
 		{
 			if (name == null || !s_levels.ContainsKey(name))
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.\nTo add a level to the build settings use the menu File->Build Settings...");
 				return null;
 			}
-			PendingLoad load = new PendingLoad { name = name, additive = additive, operation = new AsyncOperation() };
+			PendingLoad load = new PendingLoad { name = name, operation = new AsyncOperation() };
 			s_pendingLoads.Add(load);
 			return load.operation;
 		}
@@ -187,14 +137,6 @@ namespace UnityEngine
 			s_pendingLoads.Clear();
 			foreach (PendingLoad load in loads)
 			{
-				if (!load.additive)
-				{
-					foreach (GameObject go in new List<GameObject>(Engine.AllObjects))
-					{
-						if (go && go.transform.parent == null)
-							Engine.DestroyNow(go);
-					}
-				}
 				Build(load.name);
 				load.operation.m_isDone = true;
 			}
@@ -291,8 +233,6 @@ namespace UnityEngine
 			s_cellsUsed = 0;
 			s_logCallback = null;
 			s_quitting = false;
-			runInBackground = false;
-			targetFrameRate = -1;
 		}
 	}
 }

@@ -36,11 +36,6 @@ namespace UnityEngine
 		{
 			get { return m_channels; }
 		}
-
-		public int frequency
-		{
-			get { return m_frequency; }
-		}
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -52,15 +47,13 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 
 		// Playing from Play or PlayOneShot until Stop or Pause, or until a clip that does not loop has played to its end.
 		public bool isPlaying
 		{
-			get { return m_playing && (loop || clip == null || m_position + (Time.unscaledTime - m_startedAt) * pitch < clip.length); }
+			get { return m_playing && (loop || clip == null || m_position + Time.unscaledTime - m_startedAt < clip.length); }
 		}
 
 		// Seconds into the clip; it advances with unscaled game time while playing, wrapping when looping.
@@ -70,7 +63,7 @@ namespace UnityEngine
 			{
 				float t = m_position;
 				if (m_playing)
-					t += (Time.unscaledTime - m_startedAt) * pitch;
+					t += Time.unscaledTime - m_startedAt;
 				float length = clip != null ? clip.length : 0f;
 				if (length <= 0f)
 					return 0f;
@@ -95,11 +88,6 @@ namespace UnityEngine
 		}
 
 		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip == null)
 				return;
@@ -128,7 +116,6 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public static class AudioSettings

@@ -61,9 +61,8 @@ namespace UnityEngine
 				return false;
 			Vector3 lo = Mul(inv, ray.origin - p0);
 			Vector3 ld = Mul(inv, ray.direction);
-			float tmin, tmax;
-			int axis;
-			if (!Bounds.SlabTest(local.min, local.max, lo, ld, 0f, maxDistance, out tmin, out tmax, out axis))
+			float tmin;
+			if (!Bounds.SlabTest(local.min, local.max, lo, ld, 0f, maxDistance, out tmin))
 				return false;
 			Vector3 lp = lo + ld * tmin;
 			Vector3 size = local.size;
@@ -72,16 +71,6 @@ namespace UnityEngine
 			hit.distance = tmin;
 			hit.point = ray.origin + ray.direction * tmin;
 			hit.m_UV = new Vector2(size.x != 0f ? (lp.x - min.x) / size.x : 0f, size.y != 0f ? (lp.y - min.y) / size.y : 0f);
-			Vector3 n = Vector3.zero;
-			if (axis >= 0)
-				n[axis] = ld[axis] > 0f ? -1f : 1f;
-			else
-				n = -ld;
-			// Normals go to world space through the inverse transpose.
-			hit.normal = new Vector3(
-				inv[0, 0] * n.x + inv[1, 0] * n.y + inv[2, 0] * n.z,
-				inv[0, 1] * n.x + inv[1, 1] * n.y + inv[2, 1] * n.z,
-				inv[0, 2] * n.x + inv[1, 2] * n.y + inv[2, 2] * n.z).normalized;
 			return true;
 		}
 

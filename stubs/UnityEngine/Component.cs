@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component (a part of a GameObject) and Behaviour (a component that can be enabled).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -36,19 +34,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_gameObject.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_gameObject.GetComponents(type);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -61,29 +49,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			return m_gameObject.GetComponentInChildren<T>();
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return m_gameObject.GetComponentInParent<T>();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			m_gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_gameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, value, options);
 		}
 	}
 
@@ -108,11 +76,6 @@ namespace UnityEngine
 				else
 					Engine.SendOnDisable(this);
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_enabled && !m_destroyed && m_gameObject.activeInHierarchy; }
 		}
 	}
 }

@@ -21,17 +21,7 @@ namespace UnityEngine
 			Write(LogType.Log, message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(LogType.Log, message);
-		}
-
 		public static void LogWarning(object message)
-		{
-			Write(LogType.Warning, message);
-		}
-
-		public static void LogWarning(object message, Object context)
 		{
 			Write(LogType.Warning, message);
 		}
@@ -41,38 +31,12 @@ namespace UnityEngine
 			Write(LogType.Error, message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			Write(LogType.Error, message);
-		}
-
 		public static void LogException(Exception exception)
-		{
-			LogException(exception, null);
-		}
-
-		public static void LogException(Exception exception, Object context)
 		{
 			string condition = exception.GetType().Name + ": " + exception.Message;
 			System.Console.Out.WriteLine("Exception: " + exception);
 			System.Console.Out.Flush();
 			Notify(condition, exception.StackTrace ?? string.Empty, LogType.Exception);
-		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-				Write(LogType.Assert, "Assertion failed");
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-				Write(LogType.Assert, message);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-		{
 		}
 
 		// "Warning: ", "Error: " or "Assert: " before all but plain logs.

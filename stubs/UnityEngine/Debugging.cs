@@ -16,23 +16,7 @@ namespace UnityEngine
 
 	public static class GL
 	{
-		public const int TRIANGLES = 4;
-		public const int TRIANGLE_STRIP = 5;
-		public const int QUADS = 7;
 		public const int LINES = 1;
-		public const int LINE_STRIP = 2;
-
-		public static void PushMatrix()
-		{
-		}
-
-		public static void PopMatrix()
-		{
-		}
-
-		public static void LoadOrtho()
-		{
-		}
 
 		public static void Begin(int mode)
 		{

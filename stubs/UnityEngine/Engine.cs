@@ -16,19 +16,13 @@ namespace UnityEngine
 		static List<Component> s_pendingAwake = new List<Component>();
 		static List<Coroutine> s_coroutines = new List<Coroutine>();
 		static List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-		static List<DestroyEntry> s_destroys = new List<DestroyEntry>();
+		static List<Object> s_destroys = new List<Object>();
 		static Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		class InvokeEntry
 		{
 			public MonoBehaviour behaviour;
 			public string methodName;
-			public float time;
-		}
-
-		class DestroyEntry
-		{
-			public Object obj;
 			public float time;
 		}
 
@@ -134,13 +128,11 @@ namespace UnityEngine
 			Resources.ClearCache();
 		}
 
-		// The window gains or loses focus: OnApplicationFocus(focus) to every live behaviour, then (not runInBackground)
-		// OnApplicationPause(!focus).
+		// The window gains or loses focus: OnApplicationFocus(focus) to every live behaviour, then OnApplicationPause(!focus).
 		public static void SetFocus(bool focus)
 		{
 			SendToLive("OnApplicationFocus", focus);
-			if (!Application.runInBackground)
-				SendToLive("OnApplicationPause", !focus);
+			SendToLive("OnApplicationPause", !focus);
 		}
 
 		// Runs build (which creates objects) holding Awake/OnEnable back until it returns, as loading a scene does.
@@ -185,28 +177,16 @@ namespace UnityEngine
 			Frame();
 		}
 
-		// Presses a key: GetKeyDown in the next frame, and a KeyDown event for OnGUI.
-		public static void KeyDown(KeyCode key)
-		{
-			Input.PressKey(key);
-		}
-
-		// Releases a key: GetKeyUp in the next frame, and a KeyUp event for OnGUI.
-		public static void KeyUp(KeyCode key)
-		{
-			Input.ReleaseKey(key);
-		}
-
-		// Presses the key for one frame and releases it for one frame.
+		// Presses the key for one frame (GetKeyDown, and a KeyDown event for OnGUI) and releases it for one frame (GetKeyUp, a KeyUp event).
 		public static void PressKey(KeyCode key)
 		{
-			KeyDown(key);
+			Input.PressKey(key);
 			Frame();
-			KeyUp(key);
+			Input.ReleaseKey(key);
 			Frame();
 		}
 
-		// Typed characters for the next frame: Input.inputString and a KeyDown event with each character for OnGUI.
+		// Typed characters for the next frame: a KeyDown event with each character for OnGUI.
 		public static void TypeText(string text)
 		{
 			Input.TypeText(text);
@@ -382,14 +362,14 @@ namespace UnityEngine
 						continue;
 					IEnumerator routine = Call(b, m, null) as IEnumerator;
 					if (routine != null && !b.m_destroyed && b.m_gameObject.activeInHierarchy)
-						StartCoroutine(b, routine, null);
+						StartCoroutine(b, routine);
 				}
 			}
 		}
 
 		// ---- messages ----
 
-		// The most-derived instance method of that name (any visibility) taking paramCount parameters (-1: none or one).
+		// The most-derived instance method of that name (any visibility) taking paramCount parameters.
 		internal static MethodInfo FindMethod(Type type, string name, int paramCount)
 		{
 			var key = (type, name, paramCount);
@@ -402,8 +382,7 @@ namespace UnityEngine
 				{
 					if (m.Name != name || m.IsGenericMethodDefinition)
 						continue;
-					int n = m.GetParameters().Length;
-					if (paramCount >= 0 ? n == paramCount : n <= 1)
+					if (m.GetParameters().Length == paramCount)
 					{
 						found = m;
 						break;
@@ -423,11 +402,11 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				Debug.LogException(e.InnerException ?? e, target);
+				Debug.LogException(e.InnerException ?? e);
 			}
 			catch (Exception e)
 			{
-				Debug.LogException(e, target);
+				Debug.LogException(e);
 			}
 			return null;
 		}
@@ -439,16 +418,6 @@ namespace UnityEngine
 			if (m == null)
 				return false;
 			Call(b, m, null);
-			return true;
-		}
-
-		// SendMessage: the method may take the value or nothing.
-		internal static bool SendMessageTo(MonoBehaviour b, string methodName, object value)
-		{
-			MethodInfo m = FindMethod(b.GetType(), methodName, -1);
-			if (m == null)
-				return false;
-			Call(b, m, m.GetParameters().Length == 1 ? new object[] { value } : null);
 			return true;
 		}
 
@@ -467,12 +436,11 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine();
 			c.m_owner = owner;
 			c.m_routine = routine;
-			c.m_methodName = methodName;
 			s_coroutines.Add(c);
 			Step(c);
 			return c;
@@ -489,7 +457,7 @@ namespace UnityEngine
 			}
 			catch (Exception e)
 			{
-				Debug.LogException(e, c.m_owner);
+				Debug.LogException(e);
 				more = false;
 			}
 			if (!more || c.m_done)
@@ -503,7 +471,7 @@ namespace UnityEngine
 			if (w != null)
 				c.m_resumeTime = Time.time + w.m_Seconds;
 			else if (y is IEnumerator && !c.m_owner.m_destroyed && c.m_owner.m_gameObject.activeInHierarchy)
-				c.m_waitFor = StartCoroutine(c.m_owner, (IEnumerator)y, null);
+				c.m_waitFor = StartCoroutine(c.m_owner, (IEnumerator)y);
 		}
 
 		// Resumes the coroutines whose wait is over: yield null / WaitForSeconds / a Coroutine / an AsyncOperation
@@ -555,16 +523,6 @@ namespace UnityEngine
 			s_invokes.Add(new InvokeEntry { behaviour = b, methodName = methodName, time = Time.time + delay });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour b, string methodName)
-		{
-			s_invokes.RemoveAll(e => ReferenceEquals(e.behaviour, b) && (methodName == null || e.methodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour b, string methodName)
-		{
-			return s_invokes.Exists(e => ReferenceEquals(e.behaviour, b) && e.methodName == methodName);
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in s_invokes.ToArray())
@@ -587,21 +545,19 @@ namespace UnityEngine
 
 		// ---- destroying ----
 
-		internal static void ScheduleDestroy(Object obj, float delay)
+		internal static void ScheduleDestroy(Object obj)
 		{
-			s_destroys.Add(new DestroyEntry { obj = obj, time = Time.time + delay });
+			s_destroys.Add(obj);
 		}
 
 		static void ProcessDestroys()
 		{
-			for (int pass = 0; pass < 10; pass++)
+			for (int pass = 0; pass < 10 && s_destroys.Count > 0; pass++)
 			{
-				List<DestroyEntry> due = s_destroys.FindAll(e => e.time <= Time.time);
-				if (due.Count == 0)
-					return;
-				s_destroys.RemoveAll(e => e.time <= Time.time);
-				foreach (DestroyEntry e in due)
-					DestroyNow(e.obj);
+				List<Object> due = new List<Object>(s_destroys);
+				s_destroys.Clear();
+				foreach (Object obj in due)
+					DestroyNow(obj);
 			}
 		}
 

@@ -32,11 +32,5 @@ namespace UnityEngine
 		public KeyCode keyCode { get; set; }
 
 		public char character { get; set; }
-
-		// Marks the event handled: later OnGUI calls see EventType.Used.
-		public void Use()
-		{
-			type = EventType.Used;
-		}
 	}
 }

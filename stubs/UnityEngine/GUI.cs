@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the immediate-mode GUI (GUI, GUILayout, GUILayoutOption); nothing is drawn, nothing is clicked.
+// Stand-in for the Unity engine: the immediate-mode GUI (GUILayout, GUILayoutOption); nothing is drawn.
 namespace UnityEngine
 {
 	public sealed class GUILayoutOption
@@ -12,27 +12,6 @@ namespace UnityEngine
 	{
 		public static void Label(string text, params GUILayoutOption[] options)
 		{
-		}
-	}
-
-	public static class GUI
-	{
-		public static void Label(Rect position, string text)
-		{
-		}
-
-		public static void Box(Rect position, string text)
-		{
-		}
-
-		public static bool Button(Rect position, string text)
-		{
-			return false;
-		}
-
-		public static string TextField(Rect position, string text)
-		{
-			return text;
 		}
 	}
 }

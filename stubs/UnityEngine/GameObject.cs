@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions
-	{
-		RequireReceiver = 0,
-		DontRequireReceiver = 1,
-	}
-
 	public sealed class GameObject : Object
 	{
 		internal List<Component> m_components = new List<Component>();
@@ -31,31 +25,15 @@ namespace UnityEngine
 			m_components.Add(m_transform);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		public Transform transform
 		{
 			get { return m_transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public string tag
 		{
 			get { return m_tag; }
 			set { m_tag = value; }
-		}
-
-		public bool activeSelf
-		{
-			get { return m_activeSelf; }
 		}
 
 		public bool activeInHierarchy
@@ -102,11 +80,9 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (t != null && t != componentType && GetComponent(t) == null)
-						AddComponent(t);
-				}
+				Type t = req.m_Type0;
+				if (t != null && t != componentType && GetComponent(t) == null)
+					AddComponent(t);
 			}
 			Component c = Engine.CreateComponent(componentType, this);
 			m_components.Add(c);
@@ -140,17 +116,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_components)
-			{
-				if (!c.m_destroyed && type.IsInstanceOfType(c))
-					list.Add(c);
-			}
-			return list.ToArray();
-		}
-
 		// Components on this object and its descendants (depth first), active objects only unless includeInactive.
 		public T[] GetComponentsInChildren<T>()
 		{
@@ -177,12 +142,6 @@ namespace UnityEngine
 				CollectInChildren(child.m_gameObject, includeInactive, list);
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = m_transform; t != null; t = t.m_parent)
@@ -194,35 +153,6 @@ namespace UnityEngine
 					return c;
 			}
 			return default(T);
-		}
-
-		// Calls the named method (any visibility, no argument or one) on every MonoBehaviour of this object, if it is active.
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (Component c in activeInHierarchy ? m_components.ToArray() : new Component[0])
-			{
-				MonoBehaviour b = c as MonoBehaviour;
-				if (b != null && !b.m_destroyed && Engine.SendMessageTo(b, methodName, value))
-					received = true;
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		// The active GameObject of that name, or a path "a/b/c" from a root object.

@@ -6,9 +6,7 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		Vector3[] m_vertices = new Vector3[0];
-		Vector3[] m_normals = new Vector3[0];
 		Vector2[] m_uv = new Vector2[0];
-		Color[] m_colors = new Color[0];
 		int[] m_triangles = new int[0];
 		Bounds m_bounds;
 
@@ -32,22 +30,10 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_normals.Clone(); }
-			set { m_normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-		}
-
 		public Vector2[] uv
 		{
 			get { return (Vector2[])m_uv.Clone(); }
 			set { m_uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-		}
-
-		public Color[] colors
-		{
-			get { return (Color[])m_colors.Clone(); }
-			set { m_colors = value != null ? (Color[])value.Clone() : new Color[0]; }
 		}
 
 		public int[] triangles
@@ -68,15 +54,12 @@ namespace UnityEngine
 		public Bounds bounds
 		{
 			get { return m_bounds; }
-			set { m_bounds = value; }
 		}
 
 		public void Clear()
 		{
 			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
 			m_uv = new Vector2[0];
-			m_colors = new Color[0];
 			m_triangles = new int[0];
 			m_bounds = new Bounds();
 		}
@@ -92,23 +75,6 @@ namespace UnityEngine
 			for (int i = 1; i < m_vertices.Length; i++)
 				b.Encapsulate(m_vertices[i]);
 			m_bounds = b;
-		}
-
-		// Each vertex gets the normalized sum of the (area-weighted) normals of the triangles that use it.
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_vertices.Length];
-			for (int i = 0; i + 2 < m_triangles.Length; i += 3)
-			{
-				int a = m_triangles[i], b = m_triangles[i + 1], c = m_triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			m_normals = n;
 		}
 	}
 }

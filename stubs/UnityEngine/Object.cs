@@ -7,15 +7,11 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int s_nextInstanceID;
-
-		int m_instanceID;
 		string m_name = string.Empty;
 		internal bool m_destroyed;
 
 		public Object()
 		{
-			m_instanceID = ++s_nextInstanceID;
 			if (!(this is GameObject) && !(this is Component))
 				Engine.RegisterAsset(this);
 		}
@@ -38,11 +34,6 @@ namespace UnityEngine
 				else
 					m_name = value ?? string.Empty;
 			}
-		}
-
-		public int GetInstanceID()
-		{
-			return m_instanceID;
 		}
 
 		public override string ToString()
@@ -74,17 +65,12 @@ namespace UnityEngine
 			return !IsNull(exists);
 		}
 
-		// Removes the object at the end of the frame (or t seconds later); a GameObject takes its components and children along.
+		// Removes the object at the end of the frame; a GameObject takes its components and children along.
 		public static void Destroy(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj))
 				return;
-			Engine.ScheduleDestroy(obj, t);
+			Engine.ScheduleDestroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -94,21 +80,10 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
-		}
-
 		[Obsolete("use Object.Destroy instead.")]
 		public static void DestroyObject(Object obj)
 		{
-			Destroy(obj, 0f);
-		}
-
-		[Obsolete("use Object.Destroy instead.")]
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
+			Destroy(obj);
 		}
 
 		// Scene objects of the type: GameObjects and components of active GameObjects; the array's element type is `type`.
@@ -117,33 +92,27 @@ namespace UnityEngine
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in Engine.s_gameObjects)
 			{
-				if (go.m_destroyed || !go.activeInHierarchy)
-					continue;
-				if (type.IsInstanceOfType(go))
-					found.Add(go);
-				foreach (Component c in go.m_components)
-				{
-					if (!c.m_destroyed && type.IsInstanceOfType(c))
-						found.Add(c);
-				}
+				if (!go.m_destroyed && go.activeInHierarchy)
+					AddOfType(go, type, found);
 			}
 			return ToArray(found, type);
+		}
+
+		// The GameObject and its live components, those of the type.
+		internal static void AddOfType(GameObject go, Type type, List<Object> found)
+		{
+			if (type.IsInstanceOfType(go))
+				found.Add(go);
+			foreach (Component c in go.m_components)
+			{
+				if (!c.m_destroyed && type.IsInstanceOfType(c))
+					found.Add(c);
+			}
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			return (T[])FindObjectsOfType(typeof(T));
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
 		}
 
 		internal static Object[] ToArray(List<Object> list, Type type)
@@ -188,15 +157,9 @@ namespace UnityEngine
 				return comp != null ? map[comp] : copy;
 			}
 			Object clone = (Object)original.MemberwiseClone();
-			clone.m_instanceID = ++s_nextInstanceID;
 			clone.m_name = original.m_name + "(Clone)";
 			Engine.RegisterAsset(clone);
 			return clone;
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original);
 		}
 
 		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)

@@ -11,10 +11,7 @@ namespace UnityEngine.Profiling
 			Texture2D tex = o as Texture2D;
 			if (tex != null)
 			{
-				long bytes = (long)tex.width * tex.height * tex.BytesPerPixel();
-				if (tex.hasMipChain)
-					bytes = bytes * 4 / 3;
-				return (int)bytes;
+				return (int)((long)tex.width * tex.height * tex.BytesPerPixel() * 4 / 3);
 			}
 			RenderTexture rt = o as RenderTexture;
 			if (rt != null)

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static uint s_x, s_y, s_z, s_w;
-		static int s_seed;
 
 		static Random()
 		{
@@ -13,17 +12,10 @@ namespace UnityEngine
 
 		public static void InitState(int seed)
 		{
-			s_seed = seed;
 			s_x = (uint)seed;
 			s_y = s_x * 1812433253u + 1u;
 			s_z = s_y * 1812433253u + 1u;
 			s_w = s_z * 1812433253u + 1u;
-		}
-
-		public static int seed
-		{
-			get { return s_seed; }
-			set { InitState(value); }
 		}
 
 		static uint Next()

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		bool m_enabled = true;
-		Material[] m_materials = new Material[0];
 		// The material the `material` getter cloned for this renderer, which it hands out from then on.
 		Material m_instance;
 
@@ -20,24 +19,7 @@ namespace UnityEngine
 
 		public bool receiveShadows { get; set; } = true;
 
-		public int sortingOrder { get; set; }
-
-		public Material sharedMaterial
-		{
-			get { return m_materials.Length > 0 ? m_materials[0] : null; }
-			set
-			{
-				if (m_materials.Length == 0)
-					m_materials = new Material[1];
-				m_materials[0] = value;
-			}
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_materials.Clone(); }
-			set { m_materials = value != null ? (Material[])value.Clone() : new Material[0]; }
-		}
+		public Material sharedMaterial { get; set; }
 
 		// As in Unity: the first read clones the shared material for this renderer only, and later reads return that clone.
 		public Material material
@@ -56,19 +38,6 @@ namespace UnityEngine
 				return m_instance;
 			}
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material first = material;
-				Material[] result = (Material[])m_materials.Clone();
-				if (result.Length > 0)
-					result[0] = first;
-				return result;
-			}
-			set { sharedMaterials = value; }
 		}
 
 		// The world-space box around what the renderer draws: its mesh (or its TextMesh's text); a point at the position when it has none.
@@ -110,24 +79,14 @@ namespace UnityEngine
 	{
 		Vector3[] m_positions = new Vector3[2];
 
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-
-		public int positionCount
-		{
-			get { return m_positions.Length; }
-			set { Array.Resize(ref m_positions, Math.Max(0, value)); }
-		}
-
+		// Nothing is drawn.
 		public void SetWidth(float start, float end)
 		{
-			startWidth = start;
-			endWidth = end;
 		}
 
 		public void SetVertexCount(int count)
 		{
-			positionCount = count;
+			Array.Resize(ref m_positions, Math.Max(0, count));
 		}
 
 		public void SetPosition(int index, Vector3 position)
@@ -146,24 +105,6 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		Mesh m_mesh;
-
-		public Mesh sharedMesh
-		{
-			get { return m_mesh; }
-			set { m_mesh = value; }
-		}
-
-		// Every mesh here is made at run time and owned by its filter, so `mesh` hands out the same mesh (a new empty one when there is none).
-		public Mesh mesh
-		{
-			get
-			{
-				if (m_mesh == null)
-					m_mesh = new Mesh();
-				return m_mesh;
-			}
-			set { m_mesh = value; }
-		}
+		public Mesh sharedMesh { get; set; }
 	}
 }

@@ -27,11 +27,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null)
@@ -80,11 +75,6 @@ namespace UnityEngine
 			return Object.ToArray(found, systemTypeInstance);
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			return (T[])LoadAll(path, typeof(T));
@@ -118,15 +108,7 @@ namespace UnityEngine
 					found.Add(asset);
 			}
 			foreach (GameObject go in Engine.AllObjects)
-			{
-				if (type.IsInstanceOfType(go))
-					found.Add(go);
-				foreach (Component c in go.m_components)
-				{
-					if (!c.m_destroyed && type.IsInstanceOfType(c))
-						found.Add(c);
-				}
-			}
+				Object.AddOfType(go, type, found);
 			return Object.ToArray(found, type);
 		}
 
@@ -149,7 +131,9 @@ namespace UnityEngine
 			else if (Array.IndexOf(s_imageExtensions, ext) >= 0)
 			{
 				int w, h;
-				ImageSize(File.ReadAllBytes(file), out w, out h);
+				bool png;
+				if (!Texture2D.ReadImageSize(File.ReadAllBytes(file), out w, out h, out png))
+					w = h = 2;
 				asset = new Texture2D(w, h);
 			}
 			else if (Array.IndexOf(s_fontExtensions, ext) >= 0)
@@ -188,43 +172,6 @@ namespace UnityEngine
 				}
 			}
 			return AudioClip.Create(name, dataBytes / Math.Max(1, channels * bits / 8), channels, frequency, false);
-		}
-
-		// Width and height from a PNG's IHDR or a JPEG's SOF segment (2x2 if unreadable).
-		static void ImageSize(byte[] data, out int width, out int height)
-		{
-			width = height = 2;
-			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-			{
-				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-				return;
-			}
-			if (data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
-				return;
-			int i = 2;
-			while (i + 9 < data.Length)
-			{
-				if (data[i] != 0xFF)
-				{
-					i++;
-					continue;
-				}
-				byte marker = data[i + 1];
-				if (marker == 0xFF)
-				{
-					i++;
-					continue;
-				}
-				int length = (data[i + 2] << 8) | data[i + 3];
-				if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-				{
-					height = (data[i + 5] << 8) | data[i + 6];
-					width = (data[i + 7] << 8) | data[i + 8];
-					return;
-				}
-				i += 2 + length;
-			}
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen
@@ -23,20 +22,10 @@ namespace UnityEngine
 
 		public static bool fullScreen { get; set; } = true;
 
-		public static float dpi
-		{
-			get { return 96f; }
-		}
-
 		// The desktop's resolution.
 		public static Resolution currentResolution
 		{
-			get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; }
-		}
-
-		public static Resolution[] resolutions
-		{
-			get { return new Resolution[] { currentResolution }; }
+			get { return new Resolution { width = 1920, height = 1080 }; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)

@@ -8,16 +8,6 @@ namespace UnityEngine
 		string m_text;
 		byte[] m_bytes;
 
-		public TextAsset() : this(string.Empty)
-		{
-		}
-
-		public TextAsset(string text)
-		{
-			m_text = text ?? string.Empty;
-			m_bytes = Encoding.UTF8.GetBytes(m_text);
-		}
-
 		// The file's bytes; `text` reads them as UTF-8 (or the encoding a byte-order mark names), the mark left out.
 		public TextAsset(byte[] bytes)
 		{

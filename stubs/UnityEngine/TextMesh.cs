@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: TextMesh, Font and the text enums (values kept; the text's box is estimated, nothing drawn).
-using System;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
@@ -37,22 +36,13 @@ namespace UnityEngine
 		static Font s_default;
 		Material m_material;
 
-		public Font()
-		{
-		}
-
-		public Font(string name)
-		{
-			this.name = name;
-		}
-
 		// The built-in font a TextMesh starts with (Unity's Arial).
 		internal static Font defaultFont
 		{
 			get
 			{
 				if (s_default == null)
-					s_default = new Font("Arial");
+					s_default = new Font { name = "Arial" };
 				return s_default;
 			}
 		}
@@ -69,13 +59,6 @@ namespace UnityEngine
 				}
 				return m_material;
 			}
-			set { m_material = value; }
-		}
-
-		// The size the font was imported at; a TextMesh with fontSize 0 uses it.
-		public int fontSize
-		{
-			get { return 16; }
 		}
 	}
 
@@ -105,27 +88,22 @@ namespace UnityEngine
 		public FontStyle fontStyle { get; set; } = FontStyle.Normal;
 		public float characterSize { get; set; } = 1f;
 		public float lineSpacing { get; set; } = 1f;
-		public float offsetZ { get; set; }
 		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
 		public TextAlignment alignment { get; set; } = TextAlignment.Left;
-		public float tabSize { get; set; } = 4f;
-		public bool richText { get; set; } = true;
-		public Color color { get; set; } = Color.white;
 
-		// The text's box in the object's own space, placed by the anchor. A line is (font size x characterSize / 10) high,
-		// as in Unity; a character is taken to be half as wide as a line is high.
+		// The text's box in the object's own space, placed by the anchor. A line is (font size x characterSize / 10) high
+		// (fontSize 0: the size the font was imported at, 16 here),
+		// as in Unity; a character is taken to be half as wide as a line is high. Rich text tags take no room, a tab four spaces.
 		internal Bounds GetLocalBounds()
 		{
-			string s = text ?? string.Empty;
-			if (richText)
-				s = s_tags.Replace(s, string.Empty);
+			string s = s_tags.Replace(text ?? string.Empty, string.Empty);
 			string[] lines = s.Replace("\r", string.Empty).Split('\n');
-			int size = fontSize > 0 ? fontSize : font.fontSize;
+			int size = fontSize > 0 ? fontSize : 16;
 			float lineHeight = size * characterSize * 0.1f;
 			int longest = 0;
 			foreach (string line in lines)
 			{
-				int n = line.Replace("\t", new string(' ', Math.Max(1, (int)tabSize))).Length;
+				int n = line.Replace("\t", "    ").Length;
 				if (n > longest)
 					longest = n;
 			}
@@ -135,7 +113,7 @@ namespace UnityEngine
 			int row = (int)anchor / 3;
 			float x = column == 0 ? w / 2f : (column == 1 ? 0f : -w / 2f);
 			float y = row == 0 ? -h / 2f : (row == 1 ? 0f : h / 2f);
-			return new Bounds(new Vector3(x, y, offsetZ), new Vector3(w, h, 0f));
+			return new Bounds(new Vector3(x, y, 0f), new Vector3(w, h, 0f));
 		}
 	}
 }

@@ -30,74 +30,41 @@ namespace UnityEngine
 		Default = 7,
 	}
 
-	public enum TextureWrapMode
-	{
-		Repeat = 0,
-		Clamp = 1,
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2,
-	}
-
 	public class Texture : Object
 	{
+		// The size, which each kind of texture sets.
+		internal int m_width;
+		internal int m_height;
+
 		protected Texture()
 		{
 		}
 
-		public virtual int width
-		{
-			get { return 0; }
-			set { throw new NotSupportedException("Texture.width can't be set on this texture type."); }
-		}
-
-		public virtual int height
-		{
-			get { return 0; }
-			set { throw new NotSupportedException("Texture.height can't be set on this texture type."); }
-		}
-
-		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-	}
-
-	public sealed class Texture2D : Texture
-	{
-		int m_width;
-		int m_height;
-		TextureFormat m_format;
-		bool m_mipChain;
-		// Made on first use; until then every pixel is m_fill.
-		Color32[] m_pixels;
-		Color32 m_fill;
-
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-		{
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
-		{
-			m_width = width;
-			m_height = height;
-			m_format = format;
-			m_mipChain = mipChain;
-			m_fill = new Color32(0, 0, 0, 0);
-		}
-
-		public override int width
+		public int width
 		{
 			get { return m_width; }
 		}
 
-		public override int height
+		public int height
 		{
 			get { return m_height; }
+		}
+
+		public int anisoLevel { get; set; } = 1;
+	}
+
+	// RGBA32 with a mip chain; LoadImage may make it RGB24.
+	public sealed class Texture2D : Texture
+	{
+		TextureFormat m_format = TextureFormat.RGBA32;
+		// Made on first use; until then every pixel is m_fill (clear).
+		Color32[] m_pixels;
+		Color32 m_fill;
+
+		public Texture2D(int width, int height)
+		{
+			m_width = width;
+			m_height = height;
 		}
 
 		public TextureFormat format
@@ -116,44 +83,11 @@ namespace UnityEngine
 			return m_pixels;
 		}
 
-		int Index(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Repeat)
-			{
-				x = ((x % m_width) + m_width) % m_width;
-				y = ((y % m_height) + m_height) % m_height;
-			}
-			else
-			{
-				x = Mathf.Clamp(x, 0, m_width - 1);
-				y = Mathf.Clamp(y, 0, m_height - 1);
-			}
-			return y * m_width + x;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			if (m_width == 0 || m_height == 0)
-				return new Color(0f, 0f, 0f, 0f);
-			return Pixels()[Index(x, y)];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_width || y >= m_height)
-				return;
-			Pixels()[y * m_width + x] = color;
-		}
-
-		public Color[] GetPixels()
-		{
-			return GetPixels(0, 0, m_width, m_height);
-		}
-
 		// Row by row from the bottom-left corner, as Unity lays them out.
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
-			CheckBlock(x, y, blockWidth, blockHeight);
+			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_width || y + blockHeight > m_height)
+				throw new ArgumentException("Texture2D: the block " + x + "," + y + " " + blockWidth + "x" + blockHeight + " is outside the " + m_width + "x" + m_height + " texture.");
 			Color32[] pixels = Pixels();
 			Color[] result = new Color[blockWidth * blockHeight];
 			for (int j = 0; j < blockHeight; j++)
@@ -164,32 +98,15 @@ namespace UnityEngine
 
 		public void SetPixels(Color[] colors)
 		{
-			SetPixels(0, 0, m_width, m_height, colors);
-		}
-
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			CheckBlock(x, y, blockWidth, blockHeight);
-			if (colors == null || colors.Length < blockWidth * blockHeight)
-				throw new ArgumentException("Texture2D.SetPixels: not enough pixels in the array.");
 			Color32[] pixels = Pixels();
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					pixels[(y + j) * m_width + x + i] = colors[j * blockWidth + i];
-		}
-
-		void CheckBlock(int x, int y, int blockWidth, int blockHeight)
-		{
-			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_width || y + blockHeight > m_height)
-				throw new ArgumentException("Texture2D: the block " + x + "," + y + " " + blockWidth + "x" + blockHeight + " is outside the " + m_width + "x" + m_height + " texture.");
+			if (colors == null || colors.Length < pixels.Length)
+				throw new ArgumentException("Texture2D.SetPixels: not enough pixels in the array.");
+			for (int i = 0; i < pixels.Length; i++)
+				pixels[i] = colors[i];
 		}
 
 		// Uploading to the GPU: nothing to do here.
 		public void Apply()
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
 		{
 		}
 
@@ -355,79 +272,23 @@ namespace UnityEngine
 				default: return 4;
 			}
 		}
-
-		internal bool hasMipChain
-		{
-			get { return m_mipChain; }
-		}
 	}
 
 	public class RenderTexture : Texture
 	{
-		static RenderTexture s_active;
-
-		int m_width;
-		int m_height;
-		int m_depth;
-		RenderTextureFormat m_format;
-		bool m_created;
-
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-		{
-		}
-
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+		public RenderTexture(int width, int height, int depth)
 		{
 			m_width = width;
 			m_height = height;
-			m_depth = depth;
-			m_format = format == RenderTextureFormat.Default ? RenderTextureFormat.ARGB32 : format;
+			this.depth = depth;
 		}
 
-		public override int width
-		{
-			get { return m_width; }
-			set { m_width = value; }
-		}
+		public int depth { get; }
 
-		public override int height
-		{
-			get { return m_height; }
-			set { m_height = value; }
-		}
-
-		public int depth
-		{
-			get { return m_depth; }
-			set { m_depth = value; }
-		}
-
+		// The default format, as the platform resolves it.
 		public RenderTextureFormat format
 		{
-			get { return m_format; }
-			set { m_format = value; }
-		}
-
-		public static RenderTexture active
-		{
-			get { return s_active; }
-			set { s_active = value; }
-		}
-
-		public bool Create()
-		{
-			m_created = true;
-			return true;
-		}
-
-		public void Release()
-		{
-			m_created = false;
-		}
-
-		public bool IsCreated()
-		{
-			return m_created;
+			get { return RenderTextureFormat.ARGB32; }
 		}
 	}
 }

@@ -12,16 +12,6 @@ namespace UnityEngine
 		// Scaled time step of the current frame (1/60 s × timeScale).
 		public static float deltaTime { get; private set; } = c_step;
 
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
-		public static float unscaledDeltaTime
-		{
-			get { return c_step; }
-		}
-
 		public static float time
 		{
 			get { return (float)s_time; }
@@ -46,8 +36,6 @@ namespace UnityEngine
 			set { s_timeScale = value; }
 		}
 
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-
 		internal static void BeginFrame()
 		{
 			frameCount++;
@@ -63,7 +51,6 @@ namespace UnityEngine
 			s_timeScale = 1f;
 			deltaTime = c_step;
 			frameCount = 0;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 }

@@ -65,31 +65,11 @@ namespace UnityEngine
 			get { return m_parent != null ? Vector3.Scale(m_parent.lossyScale, m_localScale) : m_localScale; }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
 		// Local point → world point: scale, rotate, move, then the parent's the same way.
 		public Vector3 TransformPoint(Vector3 position)
 		{
 			Vector3 p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, position);
 			return m_parent != null ? m_parent.TransformPoint(p) : p;
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 position)
@@ -109,11 +89,6 @@ namespace UnityEngine
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		public void SetParent(Transform parent, bool worldPositionStays)
@@ -152,31 +127,10 @@ namespace UnityEngine
 				Engine.HierarchyActiveChanged(m_gameObject, nowActive);
 		}
 
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t.m_parent != null)
-					t = t.m_parent;
-				return t;
-			}
-		}
-
-		public int childCount
-		{
-			get { return m_children.Count; }
-		}
-
 		[System.Obsolete("use Transform.childCount instead.")]
 		public int GetChildCount()
 		{
 			return m_children.Count;
-		}
-
-		public Transform GetChild(int index)
-		{
-			return m_children[index];
 		}
 
 		// A direct child by name, or a path "a/b" below this transform (inactive children too).
@@ -211,25 +165,9 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_children.ToArray())
-				child.parent = null;
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += rotation * translation;
-		}
-
 		public void Rotate(Vector3 eulerAngles)
 		{
 			localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle));
 		}
 
 		// The children, in order (a copy, so the loop may reparent them).

@@ -4,6 +4,5 @@ namespace UnityEngine.UI
 	// The base of Unity's UI graphics; here only so that the namespace exists.
 	public abstract class Graphic : Behaviour
 	{
-		public Color color { get; set; } = Color.white;
 	}
 }

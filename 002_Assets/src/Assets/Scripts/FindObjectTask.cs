@@ -9,20 +9,11 @@ public class FindObjectTask : Task
 		: base("find_object_" + reference.name)
 	{
 		m_reference = reference;
-		m_reference.onMouseClick += OnReferenceClick;
+		m_reference.onMouseClick += OnTriggerClick;
 	}
 
 	public GameElement reference
 	{
 		get { return m_reference; }
-	}
-
-	private void OnReferenceClick(MouseResponder responder)
-	{
-		if (complete || DropActiveTool())
-		{
-			return;
-		}
-		Complete();
 	}
 }

@@ -31,13 +31,4 @@ public class FindToolTask : Task
 	{
 		get { return m_trigger; }
 	}
-
-	private void OnTriggerClick(MouseResponder responder)
-	{
-		if (complete || DropActiveTool())
-		{
-			return;
-		}
-		Complete();
-	}
 }

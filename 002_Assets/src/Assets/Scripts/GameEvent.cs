@@ -6,11 +6,6 @@ public class GameEvent
 	private MouseResponder m_author;
 	private bool m_processed;
 
-	public GameEvent(MouseResponder author)
-	{
-		m_author = author;
-	}
-
 	public MouseResponder author
 	{
 		get { return m_author; }

@@ -18,11 +18,6 @@ public class Task
 		m_name = name;
 	}
 
-	public string name
-	{
-		get { return m_name; }
-	}
-
 	public string tag
 	{
 		get { return m_name + "_complete"; }
@@ -113,9 +108,13 @@ public class Task
 		}
 	}
 
-	// A click on a trigger while a tool is held only drops the tool.
-	protected static bool DropActiveTool()
+	// A click on the trigger of a leaf task does it; while a tool is held the click only drops the tool.
+	protected void OnTriggerClick(MouseResponder responder)
 	{
-		return InventoryPanel.instance != null && InventoryPanel.instance.DropActiveTool();
+		if (complete || (InventoryPanel.instance != null && InventoryPanel.instance.DropActiveTool()))
+		{
+			return;
+		}
+		Complete();
 	}
 }

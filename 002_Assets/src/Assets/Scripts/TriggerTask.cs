@@ -16,13 +16,4 @@ public class TriggerTask : Task
 	{
 		get { return m_trigger; }
 	}
-
-	private void OnTriggerClick(MouseResponder responder)
-	{
-		if (complete || DropActiveTool())
-		{
-			return;
-		}
-		Complete();
-	}
 }

@@ -9,11 +9,6 @@ namespace Actions
 		protected GameObject m_target;
 		protected bool m_isDone;
 
-		public GameObject target
-		{
-			get {return m_target;}
-		}
-
 		public bool isDone
 		{
 			get {return m_isDone;}

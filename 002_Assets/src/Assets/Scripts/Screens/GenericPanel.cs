@@ -26,14 +26,6 @@ public class GenericPanel<T> : GameElement where T : GenericPanel<T>
 		}
 	}
 
-	public static new void Show()
-	{
-		if (s_instance != null)
-		{
-			s_instance.ShowThis();
-		}
-	}
-
 	// Hides the panel and everything on it.
 	public virtual void HideThis()
 	{

@@ -38,7 +38,7 @@ public static class NotificationCenter
 		{
 			return;
 		}
-		Notification notification = new Notification(name, sender, data);
+		Notification notification = new Notification(sender);
 		// A handler may add or remove observers.
 		foreach (Action<Notification> observer in observers.ToArray())
 		{

@@ -28,16 +28,6 @@ public struct Point
 		return !(a == b);
 	}
 
-	public override bool Equals(object obj)
-	{
-		return obj is Point && this == (Point)obj;
-	}
-
-	public override int GetHashCode()
-	{
-		return x * 397 ^ y;
-	}
-
 	public override string ToString()
 	{
 		return x + "x" + y;

@@ -8,7 +8,6 @@ public class Tool
 	public const int STATE_USED = 1;
 
 	private string m_name;
-	private string m_iconTexturePath;
 	private string m_texturePath;
 	private string m_localizedName;
 	private int m_pieces = 1;
@@ -20,7 +19,6 @@ public class Tool
 	public Tool(string name, string iconTexturePath, string texturePath)
 	{
 		m_name = name;
-		m_iconTexturePath = iconTexturePath;
 		m_texturePath = texturePath;
 		m_localizedName = name;
 	}
@@ -28,11 +26,6 @@ public class Tool
 	public string name
 	{
 		get { return m_name; }
-	}
-
-	public string iconTexturePath
-	{
-		get { return m_iconTexturePath; }
 	}
 
 	public string texturePath

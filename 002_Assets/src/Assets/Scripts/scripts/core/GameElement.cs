@@ -332,17 +332,23 @@ public class GameElement : MouseResponder
 	// A new element beside this one with its place, size, opacity and visibility.
 	public virtual GameElement CloneElement()
 	{
+		GameElement element = NewCopy<GameElement>();
+		element.SetGeometry(m_width, m_height, m_hotSpot);
+		element.opacity = m_opacity;
+		element.visible = m_visible;
+		return element;
+	}
+
+	// A new object beside this one, in its place and layer, holding a new T.
+	protected T NewCopy<T>() where T : GameElement
+	{
 		GameObject copy = new GameObject(name + "(clone)");
 		copy.transform.parent = transform.parent;
 		copy.transform.localPosition = transform.localPosition;
 		copy.transform.localScale = transform.localScale;
 		copy.transform.localRotation = transform.localRotation;
 		copy.layer = gameObject.layer;
-		GameElement element = copy.AddComponent<GameElement>();
-		element.SetGeometry(m_width, m_height, m_hotSpot);
-		element.opacity = m_opacity;
-		element.visible = m_visible;
-		return element;
+		return copy.AddComponent<T>();
 	}
 
 	// The nearest elements below a transform (the ones whose parent element it is).

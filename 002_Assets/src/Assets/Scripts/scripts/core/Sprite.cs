@@ -313,13 +313,7 @@ public class Sprite : SpriteBase
 	// A new sprite beside this one showing the same texture, frames and place.
 	public Sprite Clone()
 	{
-		GameObject copy = new GameObject(name + "(clone)");
-		copy.transform.parent = transform.parent;
-		copy.transform.localPosition = transform.localPosition;
-		copy.transform.localScale = transform.localScale;
-		copy.transform.localRotation = transform.localRotation;
-		copy.layer = gameObject.layer;
-		Sprite sprite = copy.AddComponent<Sprite>();
+		Sprite sprite = NewCopy<Sprite>();
 		Material m = material;
 		sprite.m_fixedRenderQueue = m_fixedRenderQueue;
 		sprite.Init(m != null ? m.shader : null, texture);
@@ -340,10 +334,5 @@ public class Sprite : SpriteBase
 		sprite.ignoreMouse = ignoreMouse;
 		sprite.autoPlayType = m_autoPlayType;
 		return sprite;
-	}
-
-	public override GameElement CloneElement()
-	{
-		return Clone();
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 // A movie played over the game, with optional subtitles that follow it while it plays.
-public class Movie : MonoBehaviourEx
+public abstract class Movie : MonoBehaviourEx
 {
 	// The Resources folder of movies built into the game.
 	protected static string moviePath = "movie";
@@ -12,19 +12,9 @@ public class Movie : MonoBehaviourEx
 	protected Action m_onFinish;
 	protected MovieSubtitles m_subtitles;
 
-	public virtual void Play()
-	{
-		if (m_onStart != null)
-		{
-			m_onStart();
-		}
-		m_isPlaying = true;
-	}
+	public abstract void Play();
 
-	public virtual void Stop()
-	{
-		m_isPlaying = false;
-	}
+	public abstract void Stop();
 
 	// The player skipped the movie.
 	public void Skipped()
@@ -32,25 +22,12 @@ public class Movie : MonoBehaviourEx
 		m_isPlaying = false;
 	}
 
-	public virtual void SetSubtitles(string text)
-	{
-	}
+	public abstract void SetSubtitles(string text);
 
-	public virtual void ClearSubtitles()
-	{
-	}
+	public abstract void ClearSubtitles();
 
-	// Loads the subtitles from the localization folder; they show through SetSubtitles and ClearSubtitles.
-	public virtual bool LoadSubtitles(string fileName)
-	{
-		m_subtitles = new MovieSubtitles();
-		TextAsset text = Resources.Load(Localization.rootDirectory + "/" + fileName) as TextAsset;
-		bool loaded = text != null && m_subtitles.Load(text.bytes);
-		m_subtitles.Prepare();
-		m_subtitles.onSubtitleShow = (sub) => { SetSubtitles(sub.text); };
-		m_subtitles.onSubtitleHide = (sub) => { ClearSubtitles(); };
-		return loaded;
-	}
+	// Loads the subtitles; they show through SetSubtitles and ClearSubtitles.
+	public abstract bool LoadSubtitles(string fileName);
 
 	public override void DoUpdate(float timeDelta)
 	{
