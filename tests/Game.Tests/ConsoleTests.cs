@@ -33,14 +33,6 @@ public class ConsoleTests : EngineTest
 		return lines[System.Array.IndexOf(lines, "> " + line)..];
 	}
 
-	private static void Play(params string[] lines)
-	{
-		foreach (string line in lines)
-		{
-			Player.Execute(line);
-		}
-	}
-
 	// App reads app.ini once a run; the test's own app.ini (cheats on, beside a temporary data folder) is read anew.
 	private void StartWithCheats()
 	{
@@ -105,9 +97,8 @@ public class ConsoleTests : EngineTest
 	[Fact]
 	public void LoadLevelInALevelStartsThatLevel()
 	{
-		UseTempSaveFolder();
-		Player.Start();
-		Play("wait 6", "type Alice", "key Return", "wait 1", "click m_playButton", "wait 2", "click m_buttonOK", "wait 4");
+		StartWithProfile("Alice");
+		Play("click m_playButton", "wait 2", "click m_buttonOK", "wait 4");
 		Scene first = Scene.CurrentScene;
 		Assert.Equal("scene_pairs", first.name);
 

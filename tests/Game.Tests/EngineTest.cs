@@ -45,6 +45,30 @@ public abstract class EngineTest : IDisposable
 		Profiles.corruptProfiles.Clear();
 	}
 
+	// The name of the screen on top of the stack.
+	protected static string TopScreen()
+	{
+		return App.screenStack.Top().name;
+	}
+
+	// Carries out the player's command lines in turn.
+	protected static void Play(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			Player.Execute(line);
+		}
+	}
+
+	// The game started with an empty save folder, and its first profile made at the new-profile dialog.
+	protected void StartWithProfile(string name)
+	{
+		UseTempSaveFolder();
+		Player.Start();
+		Play("wait 6", "type " + name, "key Return", "wait 1");
+		Assert.Equal("main_menu", TopScreen());
+	}
+
 	// Resources read from a temporary folder: writes the files (path under Resources, content) there.
 	protected void UseTempResources(params (string path, byte[] content)[] files)
 	{

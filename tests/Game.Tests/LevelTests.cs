@@ -7,20 +7,10 @@ using Xunit;
 // hint, the end of a level and the time running out.
 public class LevelTests : EngineTest
 {
-	private static string TopScreen()
-	{
-		return App.screenStack.Top().name;
-	}
-
 	// A new profile plays the given level of scenario.xml (the board laid out from a fixed seed); its help is closed.
 	private void PlayLevel(int level)
 	{
-		UseTempSaveFolder();
-		Player.Start();
-		Player.Execute("wait 6");
-		Player.Execute("type Alice");
-		Player.Execute("key Return");
-		Player.Execute("wait 1");
+		StartWithProfile("Alice");
 		Profiles.current.lastLevel = level.ToString();
 		UnityEngine.Random.InitState(level);
 		Player.Execute("click m_playButton");

@@ -13,11 +13,6 @@ public class MenuTests : EngineTest
 		}
 	}
 
-	private static string TopScreen()
-	{
-		return App.screenStack.Top().name;
-	}
-
 	// The frontmost active object of that name with a T.
 	private static T Find<T>(string name) where T : Component
 	{
@@ -36,15 +31,6 @@ public class MenuTests : EngineTest
 	private string SaveFile(string name)
 	{
 		return Path.Combine(Profiles.GetSavePath(), name + ".xml");
-	}
-
-	// The game started and its first profile made, at the main menu.
-	private void StartWithProfile(string name)
-	{
-		UseTempSaveFolder();
-		Player.Start();
-		Run("wait 6", "type " + name, "key Return", "wait 1");
-		Assert.Equal("main_menu", TopScreen());
 	}
 
 	private static void AddProfileOnProfilesScreen(string name)

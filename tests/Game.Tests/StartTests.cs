@@ -5,11 +5,6 @@ using Xunit;
 // The start as a player runs it: the publisher's logo, the main menu, and the first profile.
 public class StartTests : EngineTest
 {
-	private static string TopScreen()
-	{
-		return App.screenStack.Top().name;
-	}
-
 	private static void StartGame()
 	{
 		Player.Start();

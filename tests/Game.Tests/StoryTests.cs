@@ -4,11 +4,6 @@ using Xunit;
 // The sliders and puzzle levels, their Skip, and the story after them, as a player runs them.
 public class StoryTests : EngineTest
 {
-	private static string TopScreen()
-	{
-		return App.screenStack.Top().name;
-	}
-
 	private static int HintsCount()
 	{
 		return (int)(float)GameState.Get("hints_count");
@@ -17,12 +12,7 @@ public class StoryTests : EngineTest
 	// A new profile plays from the given level of scenario.xml; the level's first help is closed.
 	private void PlayLevel(int level)
 	{
-		UseTempSaveFolder();
-		Player.Start();
-		Player.Execute("wait 6");
-		Player.Execute("type Alice");
-		Player.Execute("key Return");
-		Player.Execute("wait 1");
+		StartWithProfile("Alice");
 		Profiles.current.lastLevel = level.ToString();
 		Player.Execute("click m_playButton");
 		Player.Execute("wait 2");
