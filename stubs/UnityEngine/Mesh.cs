@@ -41,13 +41,7 @@ namespace UnityEngine
 			get { return (int[])m_triangles.Clone(); }
 			set
 			{
-				int[] tris = value != null ? (int[])value.Clone() : new int[0];
-				foreach (int index in tris)
-				{
-					if (index < 0 || index >= m_vertices.Length)
-						throw new ArgumentException("Mesh.triangles: some indices are referencing out of bounds vertices.");
-				}
-				m_triangles = tris;
+				m_triangles = value != null ? (int[])value.Clone() : new int[0];
 			}
 		}
 

@@ -91,8 +91,6 @@ namespace UnityEngine
 
 		public void SetPosition(int index, Vector3 position)
 		{
-			if (index < 0 || index >= m_positions.Length)
-				throw new IndexOutOfRangeException("LineRenderer.SetPosition index out of bounds!");
 			m_positions[index] = position;
 		}
 
