@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Mesh (vertex data kept, never drawn).
-using System;
 
 namespace UnityEngine
 {
