@@ -128,6 +128,7 @@ public class LevelTests : EngineTest
 		Assert.Equal((20 * sets.Count).ToString(), Text("m_levelScore"));
 		Assert.Equal("0", Text("m_bonusScore"));
 		Assert.Equal(crystalsFound + " / " + crystalsTotal, Text("m_crystalsFound"));
+		Assert.Equal(crystalsFound, GameState.Get("crystals_count"));
 		int time = HOGenerator.stats.levelTime;
 		Assert.True(time >= 5 * sets.Count);
 		Assert.Equal(string.Format("{0}:{1:00}", time / 60, time % 60), Text("m_levelTime"));

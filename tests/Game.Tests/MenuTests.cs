@@ -133,11 +133,13 @@ public class MenuTests : EngineTest
 		StartWithProfile("Alice");
 		Run("click m_playButton", "wait 1");
 		Assert.Equal("mode_select", TopScreen());
-		Run("click m_checkBoxHard", "click m_buttonOK", "wait 2");
-		Assert.Equal(2, Profiles.current.options.gameType);
+		Run("click m_checkBoxVeryCasual", "click m_buttonOK", "wait 2");
+		Assert.Equal(0, Profiles.current.options.gameType);
 		Assert.Equal(10f, GameState.Get("hints_count"));
 		Assert.NotNull(IngamePanel.instance);
 		Assert.Equal("1", Profiles.current.lastLevel);
+		Run("wait 1", "click m_btnOk", "wait 1");
+		Assert.False(IngamePanel.instance.m_textTimeLeft.GetComponent<Renderer>().enabled);
 	}
 
 	[Fact]

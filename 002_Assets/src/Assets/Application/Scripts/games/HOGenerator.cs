@@ -1529,6 +1529,8 @@ public class HOGenerator  {
         }
         if (GameState.Has("crystals_count")) {
             int.TryParse(GameState.Get("crystals_count", 0).ToString(), out crystalsCount);
+        } else {
+            crystalsCount = 0;
         }
         pairsTotal = pairsCount;
 

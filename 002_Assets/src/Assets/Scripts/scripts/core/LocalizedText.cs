@@ -2,6 +2,7 @@ using UnityEngine;
 
 // A text element: the TextMesh on its GameObject shows the string of its key in its localization table, wrapped to
 // alignWidth (when set) once built. Text reads and writes the shown string directly.
+[RequireComponent(typeof(TextMesh))]
 public class LocalizedText : GameElement
 {
 	[SerializeField]
@@ -18,7 +19,6 @@ public class LocalizedText : GameElement
 	public static LocalizedText Create(string key, string table)
 	{
 		GameObject obj = new GameObject(key);
-		obj.AddComponent<TextMesh>();
 		LocalizedText text = obj.AddComponent<LocalizedText>();
 		text.m_key = key;
 		text.m_table = table;
@@ -28,15 +28,7 @@ public class LocalizedText : GameElement
 
 	private TextMesh textMesh
 	{
-		get
-		{
-			TextMesh mesh = GetComponent<TextMesh>();
-			if (mesh == null)
-			{
-				mesh = gameObject.AddComponent<TextMesh>();
-			}
-			return mesh;
-		}
+		get { return GetComponent<TextMesh>(); }
 	}
 
 	public string Text
