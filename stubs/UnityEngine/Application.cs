@@ -17,14 +17,8 @@ namespace UnityEngine
 			public List<KeyValuePair<string, Type>> children = new List<KeyValuePair<string, Type>>();
 		}
 
-		class PendingLoad
-		{
-			public string name;
-			public AsyncOperation operation;
-		}
-
 		static Dictionary<string, Level> s_levels = new Dictionary<string, Level>();
-		static List<PendingLoad> s_pendingLoads = new List<PendingLoad>();
+		static List<string> s_pendingLoads = new List<string>();
 		static string s_dataPath;
 		// The 12x9 grid of 160x120 cells over the view where level-made children are put, and who holds each cell.
 		static GameObject[] s_cells = new GameObject[12 * 9];
@@ -120,12 +114,11 @@ namespace UnityEngine
 		{
 			if (name == null || !s_levels.ContainsKey(name))
 			{
-				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.\nTo add a level to the build settings use the menu File->Build Settings...");
+				Debug.LogError("LoadLevel: no level named '" + name + "' in the level table");
 				return null;
 			}
-			PendingLoad load = new PendingLoad { name = name, operation = new AsyncOperation() };
-			s_pendingLoads.Add(load);
-			return load.operation;
+			s_pendingLoads.Add(name);
+			return new AsyncOperation();
 		}
 
 		// Called by Engine.Frame after LateUpdate: builds the levels asked for so far.
@@ -133,12 +126,11 @@ namespace UnityEngine
 		{
 			if (s_pendingLoads.Count == 0)
 				return;
-			List<PendingLoad> loads = new List<PendingLoad>(s_pendingLoads);
+			List<string> loads = new List<string>(s_pendingLoads);
 			s_pendingLoads.Clear();
-			foreach (PendingLoad load in loads)
+			foreach (string load in loads)
 			{
-				Build(load.name);
-				load.operation.m_isDone = true;
+				Build(load);
 			}
 		}
 

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public struct Bounds : IEquatable<Bounds>
+	public struct Bounds
 	{
 		Vector3 m_Center;
 		Vector3 m_Extents;
@@ -55,15 +55,6 @@ namespace UnityEngine
 					return false;
 			}
 			return true;
-		}
-
-		public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
-		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
-		public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
-
-		public override string ToString()
-		{
-			return "Center: " + m_Center + ", Extents: " + m_Extents;
 		}
 	}
 }

@@ -5,11 +5,7 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags
 	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4,
+		Color,
 	}
 
 	public class Camera : Behaviour
@@ -28,8 +24,8 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; }
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
+		public CameraClearFlags clearFlags { get; set; }
+		public Color backgroundColor { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public RenderTexture targetTexture { get; set; }
 

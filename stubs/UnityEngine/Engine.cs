@@ -42,7 +42,7 @@ namespace UnityEngine
 
 		// One frame: Start for new behaviours, Update, Invokes, coroutines, LateUpdate, destroys, pending level loads,
 		// OnRenderObject, OnGUI for each queued input event then Layout and Repaint,
-		// WaitForEndOfFrame coroutines, destroys; then this frame's input Down/Up flags are cleared.
+		// destroys; then this frame's input Down/Up flags are cleared.
 		public static void Frame()
 		{
 			Time.BeginFrame();
@@ -53,7 +53,7 @@ namespace UnityEngine
 					Send(b, "Update");
 			}
 			RunInvokes();
-			RunCoroutines(false);
+			RunCoroutines();
 			foreach (MonoBehaviour b in LiveBehaviours())
 			{
 				if (b.m_started && b.m_onEnableSent && !b.m_destroyed)
@@ -90,7 +90,6 @@ namespace UnityEngine
 			}
 			Event.current = null;
 
-			RunCoroutines(true);
 			ProcessDestroys();
 			Input.EndFrame();
 		}
@@ -470,13 +469,10 @@ namespace UnityEngine
 			WaitForSeconds w = y as WaitForSeconds;
 			if (w != null)
 				c.m_resumeTime = Time.time + w.m_Seconds;
-			else if (y is IEnumerator && !c.m_owner.m_destroyed && c.m_owner.m_gameObject.activeInHierarchy)
-				c.m_waitFor = StartCoroutine(c.m_owner, (IEnumerator)y);
 		}
 
-		// Resumes the coroutines whose wait is over: yield null / WaitForSeconds / a Coroutine / an AsyncOperation
-		// after Update (not in the frame they yielded), WaitForEndOfFrame at the end of the frame.
-		static void RunCoroutines(bool endOfFrame)
+		// Resumes the coroutines whose wait is over: yield null / WaitForSeconds after Update (not in the frame they yielded).
+		static void RunCoroutines()
 		{
 			foreach (Coroutine c in s_coroutines.ToArray())
 			{
@@ -489,16 +485,10 @@ namespace UnityEngine
 				}
 				object y = c.m_waitFor;
 				bool ready;
-				if (y is WaitForEndOfFrame)
-					ready = endOfFrame;
-				else if (endOfFrame || c.m_lastStepFrame >= Time.frameCount)
+				if (c.m_lastStepFrame >= Time.frameCount)
 					ready = false;
 				else if (y is WaitForSeconds)
 					ready = Time.time >= c.m_resumeTime;
-				else if (y is Coroutine)
-					ready = ((Coroutine)y).m_done;
-				else if (y is AsyncOperation)
-					ready = ((AsyncOperation)y).isDone;
 				else
 					ready = true;
 				if (ready)
@@ -537,7 +527,7 @@ namespace UnityEngine
 				s_invokes.Remove(e);
 				MethodInfo m = FindMethod(e.behaviour.GetType(), e.methodName, 0);
 				if (m == null)
-					Debug.LogError("Trying to Invoke method: " + e.behaviour.GetType().Name + "." + e.methodName + " couldn't be called.");
+					Debug.LogError("Invoke: " + e.behaviour.GetType().Name + " has no method " + e.methodName);
 				else
 					Call(e.behaviour, m, null);
 			}
@@ -570,7 +560,7 @@ namespace UnityEngine
 			if (go != null)
 				DestroyGameObject(go);
 			else if (comp is Transform)
-				Debug.LogError("Can't destroy Transform component of '" + comp.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead. Destroying the transform component is not allowed.");
+				Debug.LogError("Destroy: the Transform of '" + comp.name + "' goes only with its GameObject");
 			else if (comp != null)
 				DestroyComponent(comp);
 			else

@@ -3,9 +3,6 @@ namespace UnityEngine
 {
 	public sealed class GUILayoutOption
 	{
-		internal GUILayoutOption()
-		{
-		}
 	}
 
 	public static class GUILayout

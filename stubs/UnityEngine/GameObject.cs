@@ -75,7 +75,7 @@ namespace UnityEngine
 				return m_transform;
 			if (componentType.IsAbstract || !typeof(Component).IsAssignableFrom(componentType))
 			{
-				Debug.LogError("AddComponent asking for invalid type " + componentType.Name + " on " + name);
+				Debug.LogError("AddComponent: " + componentType.Name + " is abstract or not a component (on " + name + ")");
 				return null;
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))

@@ -17,7 +17,7 @@ namespace UnityEngine
 			}
 			if (m_destroyed || !m_gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + name + " is inactive");
 				return null;
 			}
 			return Engine.StartCoroutine(this, routine);
@@ -44,7 +44,7 @@ namespace UnityEngine
 	{
 	}
 
-	// A running coroutine; yield it to wait until it ends.
+	// A running coroutine.
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
@@ -69,19 +69,8 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	// A level load or an unload of assets; done once the work is done.
+	// What a level load or an unload of assets returns.
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool m_isDone;
-
-		public bool isDone
-		{
-			get { return m_isDone; }
-		}
-
 	}
 }

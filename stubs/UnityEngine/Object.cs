@@ -80,7 +80,6 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		[Obsolete("use Object.Destroy instead.")]
 		public static void DestroyObject(Object obj)
 		{
 			Destroy(obj);
@@ -128,7 +127,7 @@ namespace UnityEngine
 		{
 			if (IsNull(original))
 			{
-				Debug.LogError("The Object you want to instantiate is null.");
+				Debug.LogError("Instantiate: the original is null");
 				return null;
 			}
 			GameObject go = original as GameObject;

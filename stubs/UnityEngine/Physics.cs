@@ -16,11 +16,6 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } }
 		public Vector3 direction { get { return m_Direction; } }
-
-		public override string ToString()
-		{
-			return "Origin: " + m_Origin + ", Dir: " + m_Direction;
-		}
 	}
 
 	public struct RaycastHit
@@ -90,8 +85,8 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		// Unity's built-in layers and the user layers this project names, by number.
-		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "GUI", null, "PERSPECTIVE" };
+		// The layers the game names, by number.
+		static readonly string[] s_names = { "Default", null, null, null, null, null, null, null, "GUI", null, "PERSPECTIVE" };
 
 		public static int NameToLayer(string layerName)
 		{

@@ -80,12 +80,10 @@ namespace UnityEngine
 			return (T[])LoadAll(path, typeof(T));
 		}
 
-		// Assets are kept while loaded; this only gives a finished operation.
+		// Assets are kept while loaded; this only gives an operation.
 		public static AsyncOperation UnloadUnusedAssets()
 		{
-			AsyncOperation op = new AsyncOperation();
-			op.m_isDone = true;
-			return op;
+			return new AsyncOperation();
 		}
 
 		// Forgets the loaded asset: the next Load reads it again.

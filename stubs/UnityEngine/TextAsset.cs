@@ -31,10 +31,5 @@ namespace UnityEngine
 		{
 			get { return m_bytes; }
 		}
-
-		public override string ToString()
-		{
-			return text;
-		}
 	}
 }

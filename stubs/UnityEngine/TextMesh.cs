@@ -8,11 +8,8 @@ namespace UnityEngine
 		UpperLeft = 0,
 		UpperCenter = 1,
 		UpperRight = 2,
-		MiddleLeft = 3,
 		MiddleCenter = 4,
-		MiddleRight = 5,
 		LowerLeft = 6,
-		LowerCenter = 7,
 		LowerRight = 8,
 	}
 
@@ -20,15 +17,11 @@ namespace UnityEngine
 	{
 		Left = 0,
 		Center = 1,
-		Right = 2,
 	}
 
 	public enum FontStyle
 	{
 		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3,
 	}
 
 	public sealed class Font : Object

@@ -7,27 +7,13 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12,
-		RGBA4444 = 13,
-		BGRA32 = 14,
+		RGB24,
+		RGBA32,
 	}
 
 	public enum RenderTextureFormat
 	{
-		ARGB32 = 0,
-		Depth = 1,
-		ARGBHalf = 2,
-		RGB565 = 4,
-		ARGB4444 = 5,
-		ARGB1555 = 6,
-		Default = 7,
+		ARGB32,
 	}
 
 	public class Texture : Object
@@ -264,10 +250,6 @@ namespace UnityEngine
 		{
 			switch (m_format)
 			{
-				case TextureFormat.Alpha8: return 1;
-				case TextureFormat.ARGB4444:
-				case TextureFormat.RGBA4444:
-				case TextureFormat.RGB565: return 2;
 				case TextureFormat.RGB24: return 3;
 				default: return 4;
 			}

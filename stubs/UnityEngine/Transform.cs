@@ -127,7 +127,6 @@ namespace UnityEngine
 				Engine.HierarchyActiveChanged(m_gameObject, nowActive);
 		}
 
-		[System.Obsolete("use Transform.childCount instead.")]
 		public int GetChildCount()
 		{
 			return m_children.Count;

@@ -87,7 +87,7 @@ namespace UnityEngine
 					case 0: return x;
 					case 1: return y;
 					case 2: return z;
-					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+					default: throw new IndexOutOfRangeException();
 				}
 			}
 		}

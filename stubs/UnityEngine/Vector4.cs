@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine: Vector4.
-using System;
-
 namespace UnityEngine
 {
-	public struct Vector4 : IEquatable<Vector4>
+	public struct Vector4
 	{
 		public float x;
 		public float y;
@@ -11,14 +9,5 @@ namespace UnityEngine
 		public float w;
 
 		public static Vector4 zero { get { return new Vector4(); } }
-
-		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
-		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-		}
 	}
 }
