@@ -51,12 +51,12 @@ public abstract class EngineTest : IDisposable
 		return App.screenStack.Top().name;
 	}
 
-	// Carries out the player's command lines in turn.
+	// Carries out the player's command lines in turn; each must find the object it names.
 	protected static void Play(params string[] lines)
 	{
 		foreach (string line in lines)
 		{
-			Player.Execute(line);
+			Assert.DoesNotContain("no object", Player.Execute(line));
 		}
 	}
 
@@ -67,6 +67,15 @@ public abstract class EngineTest : IDisposable
 		Player.Start();
 		Play("wait 6", "type " + name, "key Return", "wait 1");
 		Assert.Equal("main_menu", TopScreen());
+	}
+
+	// A new profile plays the given level of scenario.xml (laid out from a fixed seed); its first help is closed.
+	protected void PlayLevel(int level)
+	{
+		StartWithProfile("Alice");
+		Profiles.current.lastLevel = level.ToString();
+		UnityEngine.Random.InitState(level);
+		Play("click m_playButton", "wait 2", "click m_buttonOK", "wait 3", "click m_btnOk", "wait 1");
 	}
 
 	// Resources read from a temporary folder: writes the files (path under Resources, content) there.

@@ -7,22 +7,6 @@ using Xunit;
 // hint, the end of a level and the time running out.
 public class LevelTests : EngineTest
 {
-	// A new profile plays the given level of scenario.xml (the board laid out from a fixed seed); its help is closed.
-	private void PlayLevel(int level)
-	{
-		StartWithProfile("Alice");
-		Profiles.current.lastLevel = level.ToString();
-		UnityEngine.Random.InitState(level);
-		Player.Execute("click m_playButton");
-		Player.Execute("wait 2");
-		Player.Execute("click m_buttonOK");
-		Player.Execute("wait 3");
-		Assert.Equal("message_dialog", TopScreen());
-		Player.Execute("click m_btnOk");
-		Player.Execute("wait 1");
-		Assert.Equal("scene_pairs", TopScreen());
-	}
-
 	private static void Click(Component c)
 	{
 		Vector3 p = c.transform.position;

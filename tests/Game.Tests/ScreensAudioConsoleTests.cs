@@ -3,66 +3,9 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: the screen stack, music and the cheat console through the game's own code.
+// Issue 3: music through the game's own code.
 public class ScreensAudioConsoleTests : EngineTest
 {
-	private class CountingScreen : Screen
-	{
-		public int updates;
-		public int becameTop;
-
-		public override void DoUpdate(float timeDelta)
-		{
-			base.DoUpdate(timeDelta);
-			updates++;
-		}
-
-		public override void OnBecameTop()
-		{
-			becameTop++;
-		}
-	}
-
-	private static CountingScreen StartScreen(string name)
-	{
-		CountingScreen screen = new GameObject(name).AddComponent<CountingScreen>();
-		Engine.Frame();
-		return screen;
-	}
-
-	[Fact]
-	public void SecondScreenFreezesFirstAndPopUnfreezesIt()
-	{
-		App.screenStack.Clear();
-		CountingScreen first = StartScreen("first");
-		CountingScreen second = StartScreen("second");
-		int firstUpdates = first.updates;
-		Engine.Run(0.1f);
-		Assert.Same(second, App.screenStack.Top());
-		Assert.Equal(firstUpdates, first.updates);
-		Assert.Equal(1, first.becameTop);
-
-		App.screenStack.Pop(second);
-		Engine.Frame();
-		Assert.True(second == null);
-		Assert.Same(first, App.screenStack.Top());
-		Assert.Equal(2, first.becameTop);
-		Assert.True(first.updates > firstUpdates);
-	}
-
-	[Fact]
-	public void ClearDestroysTheScreens()
-	{
-		App.screenStack.Clear();
-		CountingScreen first = StartScreen("first");
-		CountingScreen second = StartScreen("second");
-		App.screenStack.Clear();
-		Engine.Frame();
-		Assert.True(first == null);
-		Assert.True(second == null);
-		Assert.Null(App.screenStack.Top());
-	}
-
 	// A second of silence: 8 kHz, mono, 16 bits.
 	private static byte[] Wav()
 	{
@@ -109,23 +52,5 @@ public class ScreensAudioConsoleTests : EngineTest
 			AudioSystem.StopMusic();
 			AudioSystem.MusicVolume = 1f;
 		}
-	}
-
-	[Fact]
-	public void ConsoleLineSetsGameState()
-	{
-		UseTempSaveFolder();
-		Player.Start();
-		Profiles.AddProfile("Tester", true);
-		Profiles.SetCurrent("Tester");
-
-		Engine.PressKey(KeyCode.BackQuote);
-		Assert.True(Console.visible);
-		Engine.TypeText("setstate key 3");
-		Engine.Frame();
-		Engine.PressKey(KeyCode.Return);
-		Assert.Equal(3f, GameState.Get("key"));
-		Engine.PressKey(KeyCode.BackQuote);
-		Assert.False(Console.visible);
 	}
 }

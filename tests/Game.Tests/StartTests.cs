@@ -23,7 +23,7 @@ public class StartTests : EngineTest
 		Player.Execute("wait 1");
 		Assert.Equal("main_menu", TopScreen());
 		Assert.Equal("Alice", Profiles.current.name);
-		Assert.Contains("m_playerName (1520, 1020, 0) \"ALICE\"", Player.Execute("screen"));
+		Assert.Equal("ALICE", GameObject.Find("m_playerName").GetComponent<TextMesh>().text);
 		Player.Execute("quit");
 		Assert.True(File.Exists(Profiles.GetSavePath() + "/Alice.xml"));
 

@@ -9,19 +9,6 @@ public class StoryTests : EngineTest
 		return (int)(float)GameState.Get("hints_count");
 	}
 
-	// A new profile plays from the given level of scenario.xml; the level's first help is closed.
-	private void PlayLevel(int level)
-	{
-		StartWithProfile("Alice");
-		Profiles.current.lastLevel = level.ToString();
-		Player.Execute("click m_playButton");
-		Player.Execute("wait 2");
-		Player.Execute("click m_buttonOK");
-		Player.Execute("wait 3");
-		Player.Execute("click m_btnOk");
-		Player.Execute("wait 1");
-	}
-
 	private static int StripX(int position)
 	{
 		return (int)GameObject.Find("slider_" + position).transform.position.x;

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-// Use a tool on a thing: releasing the mouse over the trigger with that tool held does it
-// (the tool is used up unless it is multiuse); any other tool raises onWrongTool.
 public class ApplyToolTask : Task
 {
 	private string m_toolName;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A sprite that is clicked: its texture has a frame for each state (normal, mouse over, pressed, disabled, from
-// the top row down). A disabled button does not click; it calls onDisabledClick instead.
 public class Button : Sprite
 {
 	protected bool m_enabled = true;
@@ -19,7 +17,6 @@ public class Button : Sprite
 		return button;
 	}
 
-	// The sound played when the mouse comes over the enabled button, and when it is clicked.
 	public string MouseEnterSound
 	{
 		get { return m_mouseEnterSound; }
@@ -32,7 +29,7 @@ public class Button : Sprite
 		set { m_mouseClickSound = value; }
 	}
 
-	// Whether the button clicks (not the behaviour's enabled: a disabled button still updates and shows its state).
+	// Not the behaviour's enabled: a disabled button still updates and shows its state.
 	public new bool enabled
 	{
 		get { return m_enabled; }
@@ -75,7 +72,6 @@ public class Button : Sprite
 		base.Click();
 	}
 
-	// Shows the frame of the present state when the texture has one for each.
 	public override void DoUpdate(float timeDelta)
 	{
 		base.DoUpdate(timeDelta);

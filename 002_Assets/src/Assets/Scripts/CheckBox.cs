@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-// A button that is ticked or not: a click toggles Value and calls onChange; setting Value from code does not call it.
-// Its texture shows the unticked box in its first frame and the ticked one in its second.
 public class CheckBox : Button
 {
 	public Action<CheckBox> onChange;
@@ -34,7 +32,6 @@ public class CheckBox : Button
 		}
 	}
 
-	// Shows the box's own two frames instead of the button's state frames.
 	public override void DoUpdate(float timeDelta)
 	{
 		ShowValue();

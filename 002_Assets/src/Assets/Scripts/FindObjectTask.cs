@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Find a hidden object: a click on it finds it.
 public class FindObjectTask : Task
 {
 	private GameElement m_reference;

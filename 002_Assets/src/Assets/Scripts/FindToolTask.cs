@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Pick up a tool: a click on the trigger finds it.
 public class FindToolTask : Task
 {
 	private string m_toolName;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Something that happened to a responder, passed to its handlers; a handler marks it processed.
 public class GameEvent
 {
 	private MouseResponder m_author;

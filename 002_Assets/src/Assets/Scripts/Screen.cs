@@ -1,18 +1,12 @@
 using System;
 using UnityEngine;
 
-// A screen of the game (not UnityEngine's): the root element of a loaded level, a menu, a dialog or a scene.
-// When it starts it pushes itself onto App.screenStack, in front of the screen below, and posts "ScreenStarted"
-// with itself as sender; the stack tells it when it becomes the top screen, stops being it, and is left.
 public class Screen : GameElement
 {
-	// How far in front of the screen's own elements its input blocker lies.
 	private const float INPUT_BLOCKER_Z = -999f;
 
-	// How far behind the screen's own elements the plane that keeps clicks from the screens below lies.
 	private const float COVER_Z = 1f;
 
-	// A transparent plane over the whole screen, hidden until shown: while shown, clicks stop at it.
 	[NonSerialized]
 	public ColorPlane m_inputBlocker;
 
@@ -21,13 +15,11 @@ public class Screen : GameElement
 	private AudioHost m_audioHost;
 	private bool m_registered;
 
-	// The stack the screen is on (null until it has started).
 	public ScreenStack screenStack
 	{
 		get { return m_screenStack; }
 	}
 
-	// The screen's own sounds; they belong to its object and go with it.
 	public AudioHost audioHost
 	{
 		get
@@ -80,9 +72,7 @@ public class Screen : GameElement
 		m_inputBlocker.Hide();
 	}
 
-	// A screen opened over another (a menu or a dialog) lies on a transparent plane over the whole view, just behind
-	// its own elements: the clicks that miss them stop there and never reach the screens below, as the full-screen
-	// fade behind each dialog in the game's scenes stops them.
+	// Transparent: stops the clicks that miss this screen's elements from reaching the screens below.
 	private void CreateCover()
 	{
 		ColorPlane cover = ColorPlane.Create("__cover", new Vector2(App.ScreenWidth, App.ScreenHeight));
@@ -91,17 +81,14 @@ public class Screen : GameElement
 		cover.opacity = 0f;
 	}
 
-	// The screen is now the top of the stack (pushed, or uncovered by a pop).
 	public virtual void OnBecameTop()
 	{
 	}
 
-	// Another screen was pushed over this one.
 	public virtual void OnResignTop()
 	{
 	}
 
-	// The screen is taken off the stack; it is destroyed right after.
 	public virtual void OnLeave()
 	{
 	}

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The screens shown one over another (App.screenStack): only the top one is live, the ones below it are frozen.
 public class ScreenStack
 {
-	// How far in front of the screen below a pushed screen sits (smaller z is closer to the viewer).
 	public const float SCREEN_DEPTH = 1000f;
 
 	private List<Screen> m_screens = new List<Screen>();

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The tips a thing shows on click, one after another, round again after the last.
 public class ShowTipInfo
 {
 	private string[] m_tips;

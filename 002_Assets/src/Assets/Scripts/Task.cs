@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// A step of a scene's quest. A task is complete once it has been done: a leaf task keeps that in the
-// profile's game state (under its tag), a task with subtasks is complete when all of them are.
-// Handlers added to onComplete after completion are called at once, so a scene that is built again
-// restores what its done tasks changed.
+// Handlers added to onComplete after completion are called at once, so a rebuilt scene restores what its done tasks changed.
 public class Task
 {
 	private string m_name;
@@ -77,7 +74,6 @@ public class Task
 		}
 	}
 
-	// Called by a leaf task when the player has done it.
 	protected void Complete()
 	{
 		if (complete)
@@ -108,7 +104,6 @@ public class Task
 		}
 	}
 
-	// A click on the trigger of a leaf task does it; while a tool is held the click only drops the tool.
 	protected void OnTriggerClick(MouseResponder responder)
 	{
 		if (complete || (InventoryPanel.instance != null && InventoryPanel.instance.DropActiveTool()))

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Click a thing: a click on the trigger does it.
 public class TriggerTask : Task
 {
 	private MouseResponder m_trigger;

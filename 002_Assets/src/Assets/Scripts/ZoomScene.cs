@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// A close-up opened over a scene (Scene.OpenZoom loads it as a screen); closing it returns to the scene below.
 public class ZoomScene : Scene
 {
 	public event Action<ZoomScene> onClose;

@@ -1,10 +1,7 @@
 using UnityEngine;
 
-// Put on an element that can be shown larger (a postcard over a close-up scene): its scale may go from
-// minZoomScale up to maxZoomScale, and ZoomToMinScale brings it back down.
 public class ZoomedScreen : MonoBehaviourEx
 {
-	// Scale units a second when zooming back.
 	private const float ZOOM_SPEED = 1f;
 
 	private float m_minZoomScale = 1f;
@@ -22,7 +19,6 @@ public class ZoomedScreen : MonoBehaviourEx
 		set { m_maxZoomScale = value; }
 	}
 
-	// Scales the element back to minZoomScale; returns the seconds that takes (0 when it is there already).
 	public float ZoomToMinScale()
 	{
 		float time = (transform.localScale.x - m_minZoomScale) / ZOOM_SPEED;

@@ -2,11 +2,8 @@ using UnityEngine;
 
 namespace MelsaZa
 {
-	// Helpers for the minigames' fields.
 	public static class MG_Tool_Functions
 	{
-		// Whether the point under the mouse (in view coordinates) hits the object's collider,
-		// casting from in front of the view into it as App's hit tests do.
 		public static bool MeshCast(GameObject go, Vector2 mousePos)
 		{
 			Collider collider = go.GetComponent<Collider>();

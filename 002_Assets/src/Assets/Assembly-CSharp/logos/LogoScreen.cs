@@ -1,16 +1,13 @@
 using UnityEngine;
 
-// A splash screen: shows its logo for m_duration seconds, or until clicked, then loads the next level.
 public class LogoScreen : Screen
 {
 	[SerializeField]
 	protected Sprite m_logo;
 
-	// Seconds a logo stays on the screen.
 	[SerializeField]
 	protected float m_duration = 3f;
 
-	// The level loaded when the logos are done.
 	[SerializeField]
 	protected string m_nextLevelID = "main_menu";
 
@@ -26,7 +23,6 @@ public class LogoScreen : Screen
 		InitTimer();
 	}
 
-	// Starts counting down the logo's time; Finish is called when it is up.
 	protected void InitTimer()
 	{
 		m_endTimer = AddTimer(m_duration, OnEndTimer);

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// An action that lasts a given time: Update is called with the progress from 0 to 1.
 	public abstract class ActionInterval : SingleAction
 	{
 		protected float m_duration;

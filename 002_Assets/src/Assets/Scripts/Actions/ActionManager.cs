@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Runs the actions of one GameObject, all at the same time, each frame that it is not frozen.
-	// It is a component of the GameObject the actions change: MonoBehaviourEx.actionManager gets it
-	// (adding it when the object has none yet), and MonoBehaviourEx.RunAction hands an action to it with AddAction.
 	public class ActionManager : MonoBehaviourEx
 	{
 		private List<SingleAction> m_actions = new List<SingleAction>();

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Moves the target in world space along a cubic Bezier curve from where it is to the end point.
 	public class BezierTo : ActionInterval
 	{
 		private Vector3 m_start;

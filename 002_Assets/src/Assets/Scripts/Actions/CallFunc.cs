@@ -1,6 +1,5 @@
 namespace Actions
 {
-	// Calls a function once, taking no time.
 	public class CallFunc : SingleAction
 	{
 		private System.Action m_function;

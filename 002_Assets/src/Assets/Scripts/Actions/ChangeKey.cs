@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A component that changes one value of its GameObject through a list of keys: after waiting `wait` seconds it goes
-// from each key to the next, spending `time` seconds on the whole list, as its ChangeType says.
-// A new changer of a kind replaces the one already running on the object, and a changer that has finished removes itself.
 public abstract class ChangeKey<T> : MonoBehaviourEx
 {
 	private List<T> m_keys = new List<T>();

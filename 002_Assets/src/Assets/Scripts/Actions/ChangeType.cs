@@ -1,4 +1,3 @@
-// How a change (a sprite animation, a ChangeKey) runs through its keys.
 public enum ChangeType
 {
 	None,             // it does not run

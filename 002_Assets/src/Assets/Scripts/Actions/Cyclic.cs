@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Runs an action over and over until it is removed.
 	public class Cyclic : ActionInterval
 	{
 		private ActionInterval m_action;

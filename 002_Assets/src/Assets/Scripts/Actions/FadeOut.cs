@@ -1,6 +1,5 @@
 namespace Actions
 {
-	// Fades the target's GameElement out to no opacity.
 	public class FadeOut : FadeTo
 	{
 		public static FadeOut Create(float duration)

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Changes the opacity of the target's GameElement to the given value.
 	public class FadeTo : ActionInterval
 	{
 		protected float m_toOpacity;

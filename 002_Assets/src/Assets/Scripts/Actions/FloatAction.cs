@@ -2,7 +2,6 @@ using System.Reflection;
 
 namespace Actions
 {
-	// Changes a float property, named by a string, of any object from one value to another.
 	public class FloatAction : ActionInterval
 	{
 		private object m_object;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Changes how brightly the target's shiny material glows ("_Illumination", 0 to 1) to the given value.
 	public class IlluminateTo : ActionInterval
 	{
 		private const string ILLUMINATION = "_Illumination";

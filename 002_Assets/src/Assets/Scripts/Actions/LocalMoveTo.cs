@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Moves the target to a position in its parent's space.
 	public class LocalMoveTo : ActionInterval
 	{
 		private Vector3 m_from;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Moves the target by an offset in world space, from where it is when the action starts.
 	public class MoveBy : ActionInterval
 	{
 		private Vector3 m_from;

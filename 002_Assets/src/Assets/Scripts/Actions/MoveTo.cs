@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Moves the target to a position in world space.
 	public class MoveTo : ActionInterval
 	{
 		private Vector3 m_from;

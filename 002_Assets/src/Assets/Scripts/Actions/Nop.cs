@@ -1,6 +1,5 @@
 namespace Actions
 {
-	// Does nothing for the given time: a pause inside a Sequence.
 	public class Nop : ActionInterval
 	{
 		public static Nop Create(float duration)

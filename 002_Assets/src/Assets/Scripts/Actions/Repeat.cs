@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Runs an action the given number of times, one run after another.
 	public class Repeat : ActionInterval
 	{
 		private SingleAction m_action;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Turns the target about z to the given angle in degrees, the shorter way round.
 	public class RotateTo : ActionInterval
 	{
 		private float m_toAngle;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Multiplies the target's local scale in x and y by a factor, from its scale when the action starts.
 	public class ScaleBy : ActionInterval
 	{
 		private float m_factor;
@@ -16,7 +15,6 @@ namespace Actions
 			return action;
 		}
 
-		// The action that undoes this one.
 		public ScaleBy Reverse()
 		{
 			return Create(m_duration, 1f / m_factor);

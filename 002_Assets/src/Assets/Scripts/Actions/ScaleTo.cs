@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Scales the target to the given local scale; a single number scales x and y and keeps z.
 	public class ScaleTo : ActionInterval
 	{
 		private Vector3 m_from;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Runs its actions one after another; the time left over when one ends goes to the next.
 	public class Sequence : ActionInterval
 	{
 		private SingleAction[] m_actions;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Actions
 {
-	// Changes the zoom of the target's PanZoomCameraController to the given value.
 	public class ZoomTo : ActionInterval
 	{
 		private float m_toZoom;

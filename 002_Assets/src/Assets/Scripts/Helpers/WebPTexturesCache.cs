@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The game's textures by resource path, each loaded once through Resources.
 public static class WebPTexturesCache
 {
 	private static Dictionary<string, Texture> s_textures = new Dictionary<string, Texture>();
 
-	// The texture at the path under Resources, or null if there is none.
 	public static Texture GetTextureEx(string resourcePath)
 	{
 		Texture texture;

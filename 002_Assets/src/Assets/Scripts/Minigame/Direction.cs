@@ -1,6 +1,5 @@
 namespace MelsaZa
 {
-	// A move on a minigame field.
 	public enum Direction
 	{
 		None,

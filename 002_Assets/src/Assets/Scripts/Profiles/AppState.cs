@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 
-// States of the application as a whole, not of a profile (the widescreen flag, cheat settings).
-// They are kept as `name=value` lines in app_state.ini in the save folder, beside the profiles (not an .xml file:
-// Profiles.Load takes every .xml file there for a profile), and written again whenever one changes.
+// An .ini, not .xml: Profiles.Load takes every .xml file in the save folder for a profile.
 public class AppState : State
 {
 	private const string FILE_NAME = "app_state.ini";

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-// The game's states by name (flags, counters, texts) of the current profile, saved with it.
-// A value comes back boxed as it was set. With no current profile nothing is kept:
-// Has is false, Get gives the default, and Set does nothing.
 public static class GameState
 {
 	public static bool Has(string name)
@@ -11,7 +8,6 @@ public static class GameState
 		return profile != null && profile.HasState(name);
 	}
 
-	// Sets a flag.
 	public static void Set(string name)
 	{
 		Set(name, true);
@@ -26,7 +22,6 @@ public static class GameState
 		}
 	}
 
-	// Sets a flag unless the state is there; true when it has just been set.
 	public static bool SetIfNot(string name)
 	{
 		return SetIfNot(name, true);
@@ -65,7 +60,6 @@ public static class GameState
 		}
 	}
 
-	// Forgets every state of the current profile (and, with them, its tools).
 	public static void Reset()
 	{
 		Profile profile = Profiles.current;

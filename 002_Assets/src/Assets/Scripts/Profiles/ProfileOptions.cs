@@ -1,4 +1,3 @@
-// The settings a profile keeps (Profile.options), saved with it as the attributes of <Options>.
 public class ProfileOptions
 {
 	public float soundVolume = 1f;
@@ -11,7 +10,6 @@ public class ProfileOptions
 	// -1 until the player chooses one in the mode select: 0 very casual (GameType.Easy), 1 casual, 2 hard.
 	public int gameType = -1;
 
-	// Seconds the hint and the skip button take to recharge.
 	public int hintTime = 30;
 	public int skipTime = 70;
 

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Looking up the objects below a component, and setting a transform's scale in the world.
 public static class ComponentExtensions
 {
-	// The components of type T on the objects below the component's object (not on that object itself);
-	// includeInactive also searches inactive objects.
 	public static List<T> GetObjects<T>(this Component component, bool includeInactive = false) where T : Component
 	{
 		List<T> result = new List<T>();
@@ -19,7 +16,6 @@ public static class ComponentExtensions
 		return result;
 	}
 
-	// The first of those on an object of the given name (any name if it is empty), or null.
 	public static T GetObject<T>(this Component component, string name, bool includeInactive) where T : Component
 	{
 		foreach (T found in GetObjects<T>(component, includeInactive))
@@ -32,7 +28,6 @@ public static class ComponentExtensions
 		return null;
 	}
 
-	// The object of the given name below the component's object, at any depth, or null.
 	public static GameObject GetChild(this Component component, string name, bool includeInactive = false)
 	{
 		foreach (Transform found in GetObjects<Transform>(component, includeInactive))
@@ -45,7 +40,6 @@ public static class ComponentExtensions
 		return null;
 	}
 
-	// Sets the local scale that gives the transform that scale in the world.
 	public static void SetGlobalScale(this Transform transform, Vector3 scale)
 	{
 		Transform parent = transform.parent;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Debug output of the game's own code, written to the engine's log.
 public static class DebugUtils
 {
 	public static void Log(object message)

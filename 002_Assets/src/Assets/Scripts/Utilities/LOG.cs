@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The application's log lines, written to the engine's log.
 public static class LOG
 {
 	public static void Log(string message)

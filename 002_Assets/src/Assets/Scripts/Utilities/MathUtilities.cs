@@ -1,9 +1,7 @@
-// Maths that the engine does not offer.
 public static class MathUtilities
 {
 	private static uint[] s_crcTable = MakeCrcTable();
 
-	// The CRC-32 (IEEE 802.3) of the first `length` bytes of data, going on from crc (0 to start).
 	public static uint Crc32(uint crc, byte[] data, int length)
 	{
 		crc = ~crc;

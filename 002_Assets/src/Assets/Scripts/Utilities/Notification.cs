@@ -1,4 +1,3 @@
-// What NotificationCenter hands to the observers of a name: who posted it.
 public class Notification
 {
 	private object m_sender;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-// Named notifications: observers add a handler for a name, and Post calls every handler of that name.
 public static class NotificationCenter
 {
 	private static Dictionary<string, List<Action<Notification>>> s_observers = new Dictionary<string, List<Action<Notification>>>();
@@ -17,7 +16,6 @@ public static class NotificationCenter
 		observers.Add(observer);
 	}
 
-	// Removes the handler (compared as delegates: the same method of the same object) from every name.
 	public static void RemoveObserver(Action<Notification> observer)
 	{
 		foreach (List<Action<Notification>> observers in s_observers.Values)

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A point or size in whole pixels (screen sizes, grid cells).
 public struct Point
 {
 	public int x;

@@ -3,9 +3,6 @@ using System.IO;
 using System.Xml;
 using UnityEngine;
 
-// A table of strings by key, read from text of `key=value` lines: app.ini, splash.ini, the localization tables.
-// Empty lines and lines that start with '#' or ';' are skipped; key and value are trimmed; "\n" in a value is a line break.
-// Keys keep the order of the text.
 public class StringTable
 {
 	private Dictionary<string, string> m_strings = new Dictionary<string, string>();
@@ -20,7 +17,6 @@ public class StringTable
 		Parse(asset.text);
 	}
 
-	// A table of localization.xml: the element's text holds the same lines.
 	public void Load(XmlNode node)
 	{
 		Parse(node.InnerText);
@@ -31,7 +27,6 @@ public class StringTable
 		return m_strings.ContainsKey(key);
 	}
 
-	// The string of the key; an empty string when the table has no such key.
 	public string GetString(string key)
 	{
 		string value;

@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-// Making TextMeshes, wrapping their text to a width, and fading them (the old way: a small fading component on the
-// text's object).
 public static class TextMeshExtensions
 {
-	// How long FadeInOldWay and FadeOutOldWay (with no time given) take, in seconds.
 	public const float FADE_TIME = 0.5f;
 
-	// Cuts a line of text into the pieces a line may break after; set by Localization for the current language.
 	public static Func<string, List<string>> LANG_PARSER = DoParseLatin;
 
-	// Words, each with the spaces that follow it.
 	public static List<string> DoParseLatin(string text)
 	{
 		List<string> pieces = new List<string>();
@@ -34,7 +29,6 @@ public static class TextMeshExtensions
 		return pieces;
 	}
 
-	// Single characters (a line of Chinese or Japanese may break anywhere), a space staying with the one before it.
 	public static List<string> DoParseAsian(string text)
 	{
 		List<string> pieces = new List<string>();
@@ -52,8 +46,6 @@ public static class TextMeshExtensions
 		return pieces;
 	}
 
-	// A TextMesh on a new object in the font of that name (gui/font/<name>) with its own material; when align is set
-	// its text is wrapped to alignWidth.
 	public static TextMesh CreateTextMesh(string text, string fontName, float characterSize, bool align, float alignWidth, string newLinePrefix)
 	{
 		GameObject obj = new GameObject("text");
@@ -78,13 +70,11 @@ public static class TextMeshExtensions
 		AlignWords(textMesh, width, string.Empty);
 	}
 
-	// Breaks the text into lines no wider than width (in the world); each line after a break starts with newLinePrefix.
 	public static void AlignWords(this TextMesh textMesh, float width, string newLinePrefix)
 	{
 		textMesh.text = Wrap(textMesh, textMesh.text, width, newLinePrefix);
 	}
 
-	// Wraps to width, then makes the characters smaller while the text is higher than height.
 	public static void AlignWords(this TextMesh textMesh, float width, float height)
 	{
 		string original = textMesh.text;
@@ -132,13 +122,11 @@ public static class TextMeshExtensions
 		return result.ToString();
 	}
 
-	// Fades the text from transparent to the given alpha.
 	public static void FadeInOldWay(this TextMesh textMesh, float to)
 	{
 		Fade.Begin(textMesh, 0f, to, FADE_TIME);
 	}
 
-	// Fades the text from its alpha to transparent over the given seconds.
 	public static void FadeOutOldWay(this TextMesh textMesh, float time = FADE_TIME)
 	{
 		Renderer textRenderer = textMesh.GetComponent<Renderer>();
@@ -146,7 +134,6 @@ public static class TextMeshExtensions
 		Fade.Begin(textMesh, from, 0f, time);
 	}
 
-	// Changes the alpha of a text's material over time, then removes itself.
 	public class Fade : MonoBehaviour
 	{
 		private Renderer m_renderer;

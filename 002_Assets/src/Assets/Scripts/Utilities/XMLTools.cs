@@ -1,6 +1,5 @@
 using System.Xml;
 
-// Attribute reads that fall back when the attribute is missing.
 public static class XMLTools
 {
 	public static int GetAttributeInt(XmlNode node, string attribute, int defaultValue)
@@ -13,7 +12,6 @@ public static class XMLTools
 		return defaultValue;
 	}
 
-	// The attribute's value; an empty string when it is missing.
 	public static string GetAttributeString(XmlNode node, string attribute)
 	{
 		XmlAttribute attr = node.Attributes[attribute];

@@ -1,17 +1,13 @@
 using UnityEngine;
 
-// Makes the sprite it is put on (Scene's attraction star) twinkle: it grows and fades in, shrinks and fades out,
-// then waits pause seconds, and again. The star only decorates: clicks pass through it to what it sits on.
 public class Sparkle : MonoBehaviourEx
 {
-	// Seconds one twinkle takes.
 	private const float TWINKLE_TIME = 1f;
 
 	private float m_pause = 2f;
 	private float m_time;
 	private Sprite m_sprite;
 
-	// Seconds between twinkles.
 	public float pause
 	{
 		get { return m_pause; }

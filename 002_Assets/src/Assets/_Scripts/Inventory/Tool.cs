@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A tool the player can find, carry in the inventory and use. The registered tool is the template;
-// each profile owns clones of it.
 public class Tool
 {
 	public const int STATE_ALIVE = 0;
@@ -39,7 +37,6 @@ public class Tool
 		set { m_localizedName = value; }
 	}
 
-	// How many pieces make the tool; a tool of more than one piece is usable once all are found.
 	public int pieces
 	{
 		get { return m_pieces; }
@@ -52,7 +49,6 @@ public class Tool
 		set { m_piecesFound = value; }
 	}
 
-	// The level opened when the tool is taken from the inventory, or null.
 	public string inventoryZoom
 	{
 		get { return m_inventoryZoom; }
@@ -65,7 +61,6 @@ public class Tool
 		set { m_state = value; }
 	}
 
-	// True while the tool's icon flies to or from its inventory slot.
 	public bool flying
 	{
 		get { return m_flying; }

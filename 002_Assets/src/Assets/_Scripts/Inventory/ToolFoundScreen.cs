@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-// Shows a tool just found in the middle of the view, then flies it to its inventory slot.
 public static class ToolFoundScreen
 {
 	private const float SHOW_TIME = 1.5f;

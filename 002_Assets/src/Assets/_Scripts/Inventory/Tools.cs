@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The tools of the game (registered at start) and the ones the current profile owns.
 public static class Tools
 {
 	private static Dictionary<string, Tool> s_registered = new Dictionary<string, Tool>();
@@ -16,8 +15,6 @@ public static class Tools
 		return s_registered;
 	}
 
-	// Gives the current profile the registered tool (again usable if it was used); null if there is
-	// no such tool or no profile.
 	public static Tool Add(string name)
 	{
 		Profile profile = Profiles.current;
@@ -40,7 +37,6 @@ public static class Tools
 		return tool;
 	}
 
-	// The tool the current profile owns, used or not; null if it owns none of that name.
 	public static Tool Get(string name)
 	{
 		Profile profile = Profiles.current;
@@ -51,14 +47,12 @@ public static class Tools
 		return profile.GetTool(name);
 	}
 
-	// Whether the current profile holds the tool, not used up.
 	public static bool Have(string name)
 	{
 		Tool tool = Get(name);
 		return tool != null && tool.state == Tool.STATE_ALIVE;
 	}
 
-	// The tools in the inventory, in the order they were got; a new list each call.
 	public static List<Tool> GetAllAlive()
 	{
 		List<Tool> result = new List<Tool>();

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The game's audio: one music track (or tracks picked at random from a list), one looping internoise,
-// sounds, and the volumes of each kind. Items come from an AudioHost made on first use; clips are
-// loaded through Resources (sounds and internoise under "sounds/", music by its name as given).
 public class AudioSystem
 {
 	private const float MUSIC_FADE_TIME = 1f;
@@ -15,7 +12,6 @@ public class AudioSystem
 	private static float s_internoiseVolume = 1f;
 	private static float s_voiceVolume = 1f;
 
-	// The list the current music picks its next track from when a track ends; null plays one track in a loop.
 	public static List<string> m_musicRandomList;
 
 	private GameObject m_root;
@@ -117,7 +113,6 @@ public class AudioSystem
 		AudioListener.volume = 1f;
 	}
 
-	// Drops the items that are not playing.
 	public static void UnloadUnusedData()
 	{
 		Instance.m_audioHost.Clear();

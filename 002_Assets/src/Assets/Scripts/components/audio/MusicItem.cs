@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// An audio item made from a clip already loaded, for music.
 public class MusicItem : AudioItem
 {
 	public static new MusicItem Create(AudioClip clip, GameObject parent, System.Func<float> volumeGetter)

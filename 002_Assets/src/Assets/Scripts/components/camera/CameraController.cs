@@ -1,10 +1,7 @@
 using UnityEngine;
 
-// Put on a scene's own camera (Scene.m_camera, which renders the scene into a texture): moves the camera over the
-// scene and keeps its view inside m_bounds. While locked (an animation moves it), MoveTo and MoveBy do nothing.
 public class CameraController : MonoBehaviourEx
 {
-	// The part of the scene the camera may show, in the camera parent's units.
 	[SerializeField]
 	protected Rect m_bounds;
 
@@ -40,14 +37,11 @@ public class CameraController : MonoBehaviourEx
 		MoveTo(new Vector2(p.x + offset.x, p.y + offset.y));
 	}
 
-	// Puts the camera back inside the bounds (after its view changed size).
 	public void CorrectPos()
 	{
 		transform.localPosition = CorrectDestination(transform.localPosition);
 	}
 
-	// The position nearest to the destination at which the whole view lies inside the bounds; along a side where
-	// the view is larger than the bounds, the view is centred on them.
 	public Vector3 CorrectDestination(Vector3 destination)
 	{
 		Camera cam = viewCamera;
@@ -67,7 +61,6 @@ public class CameraController : MonoBehaviourEx
 		return Mathf.Clamp(value, min, max);
 	}
 
-	// The point of the scene under a mouse position of the view (the view's units, UI.viewSize).
 	public Vector2 RecastMousePos(Vector2 mousePos)
 	{
 		Vector3 viewport = new Vector3(mousePos.x / UI.viewSize.x, mousePos.y / UI.viewSize.y, 0f);

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A CameraController that also zooms: zoom 1 is the view the camera starts with, a larger zoom shows less of the
-// scene, larger; it stays between minZoom and maxZoom.
 public class PanZoomCameraController : CameraController
 {
 	[SerializeField]
@@ -24,7 +22,6 @@ public class PanZoomCameraController : CameraController
 		get { return m_maxZoom; }
 	}
 
-	// Where the camera was when the controller started.
 	public Vector2 startPos
 	{
 		get
@@ -53,7 +50,6 @@ public class PanZoomCameraController : CameraController
 		KeepStart();
 	}
 
-	// Notes the camera's place and view size before they first change.
 	private void KeepStart()
 	{
 		if (m_started)
@@ -65,7 +61,6 @@ public class PanZoomCameraController : CameraController
 		m_startSize = viewCamera.orthographicSize;
 	}
 
-	// The part of the move from one position to another that keeps the view inside the bounds.
 	public Vector3 CorrectOffset(Vector3 from, Vector3 to)
 	{
 		return CorrectDestination(to) - from;

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Key-framed movement of its GameObject (the game's own Animator, not UnityEngine's): a position trace (x, y), a
-// scale trace (x, y) and a rotation trace (degrees about z), each a list of (time, value) keys played from Play on,
-// with straight lines between keys. A trace's keys are taken relative to its first key and applied to where the
-// object stood when Play was called, so the same keys shake an object wherever it is. With a life time, the
-// object's GameElement is shown only between its start and its end.
 public class Animator : MonoBehaviourEx
 {
 	public enum Trace
@@ -44,13 +39,11 @@ public class Animator : MonoBehaviourEx
 		keys.Insert(index, key);
 	}
 
-	// A rotation key, in degrees.
 	public void SetKey(Trace trace, float time, float value)
 	{
 		SetKey(trace, time, new Vector2(value, value));
 	}
 
-	// Makes room for that many keys in the trace.
 	public void Reserve(Trace trace, int count)
 	{
 		List<Key> keys = m_traces[(int)trace];
@@ -60,7 +53,6 @@ public class Animator : MonoBehaviourEx
 		}
 	}
 
-	// The object is shown from start to end seconds after Play.
 	public void SetLifeTime(float start, float end)
 	{
 		m_lifeStart = start;
@@ -85,7 +77,6 @@ public class Animator : MonoBehaviourEx
 		m_playing = false;
 	}
 
-	// The time of the last key or of the end of the life time, whichever is later.
 	private float duration
 	{
 		get

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A frame-animated sprite of a CompositionSequence, with an Animator that moves it and shows it for its life time.
-// Its texture is a sheet of frames of the element's size, read left to right from the top row.
 public class CompositionElement : Sprite
 {
 	public static CompositionElement Create(string texturePath)
@@ -12,7 +10,6 @@ public class CompositionElement : Sprite
 		return element;
 	}
 
-	// Lays the frames out in cells of the element's size before laying out the quad.
 	public override void Resize()
 	{
 		Texture tex = texture;

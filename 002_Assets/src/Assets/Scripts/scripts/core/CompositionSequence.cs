@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// A timed composition of elements (CompositionElements and their Animators below it): Play starts them all, and
-// after duration seconds the sequence finishes (onFinish is called) or, if cyclic, starts again.
 public class CompositionSequence : GameElement
 {
 	public Action<CompositionSequence> onFinish;
@@ -33,7 +31,6 @@ public class CompositionSequence : GameElement
 		set { m_cyclic = value; }
 	}
 
-	// When set, the sequence does not move on by itself with the frames.
 	public bool manualUpdate
 	{
 		get { return m_manualUpdate; }
@@ -55,7 +52,6 @@ public class CompositionSequence : GameElement
 		}
 	}
 
-	// Plays after the given seconds.
 	public void PlayAt(float delay)
 	{
 		m_playing = false;
@@ -72,7 +68,6 @@ public class CompositionSequence : GameElement
 		}
 	}
 
-	// Puts each element named by a key under the element named by its value.
 	public void ResolveParentInfo(Dictionary<string, string> info)
 	{
 		foreach (KeyValuePair<string, string> pair in info)

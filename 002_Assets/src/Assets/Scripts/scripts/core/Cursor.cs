@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 
-// A mouse cursor of the game (not UnityEngine's): an animated sprite that App moves with the mouse, one for each
-// Type (App.PrepareCursors). When the system cursor is in use, the small still sprite systemCursor, placed below
-// this one, is shown instead of the animation.
 public class Cursor : Sprite
 {
 	public enum Type
@@ -32,14 +29,12 @@ public class Cursor : Sprite
 	private Sprite m_systemCursor;
 	private bool m_useSystemCursor;
 
-	// The operating system's cursor loaded for this type (a cursor handle), IntPtr.Zero if there is none.
 	public IntPtr systemRepresentation
 	{
 		get { return m_systemRepresentation; }
 		set { m_systemRepresentation = value; }
 	}
 
-	// The sprite shown in place of the animation while the system cursor is in use.
 	public Sprite systemCursor
 	{
 		get { return m_systemCursor; }
@@ -59,8 +54,7 @@ public class Cursor : Sprite
 		}
 	}
 
-	// Showing and hiding the cursor concerns its own picture only: systemCursor, placed below it, is shown
-	// exactly while the system cursor is in use, whether the animated picture is shown or not.
+	// Its own picture only: systemCursor, below it, shows while the system cursor is in use.
 	public override bool visible
 	{
 		get { return m_shown; }
@@ -81,7 +75,6 @@ public class Cursor : Sprite
 		return false;
 	}
 
-	// Makes the quad the size of one frame of the sheet (colsCount x rowsCount frames).
 	public void FitToFrame()
 	{
 		Texture tex = texture;

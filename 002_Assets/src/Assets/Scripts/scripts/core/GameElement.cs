@@ -1,18 +1,12 @@
 using System;
 using UnityEngine;
 
-// An element of a screen, placed in the 1920x1080 view (world units are pixels, a smaller z is nearer the viewer).
-// It has a size and a hot spot (the point of it, from its lower left corner, that sits at its position), and an
-// opacity and a visibility that the elements below it inherit; it fades in and out through its actions.
 public class GameElement : MouseResponder
 {
-	// How long FadeIn, FadeOut and FadeOutAndHide take, in seconds.
 	public const float FADE_TIME = 0.5f;
 
-	// Called with the element when its visibility changes.
 	public Action<GameElement> onToggleVisible;
 
-	// The element this one belongs to, when it is not simply the nearest element above it in the hierarchy.
 	protected System.WeakReference m_parent;
 
 	private float m_width;
@@ -22,7 +16,7 @@ public class GameElement : MouseResponder
 	private bool m_ignoreParentOpacity;
 	private bool m_visible = true;
 
-	// The engine calls the most-derived Awake and Start by name; an element needs neither, they are here to be extended.
+	// Empty, to be extended: the engine calls only the most-derived Awake and Start.
 	public virtual void Awake()
 	{
 	}
@@ -64,14 +58,12 @@ public class GameElement : MouseResponder
 		}
 	}
 
-	// The position in the parent, z kept.
 	public Vector2 pos
 	{
 		get { return transform.localPosition; }
 		set { transform.localPosition = new Vector3(value.x, value.y, transform.localPosition.z); }
 	}
 
-	// The position in the world (the view), z kept.
 	public Vector2 globalPos
 	{
 		get { return transform.position; }
@@ -119,7 +111,6 @@ public class GameElement : MouseResponder
 		hotSpot = new Vector2(m_width / 2f, m_height / 2f);
 	}
 
-	// Sets the size and hot spot without rebuilding anything (for elements that build once they know all three).
 	protected void SetGeometry(float width, float height, Vector2 hotSpot)
 	{
 		m_width = width;
@@ -127,12 +118,10 @@ public class GameElement : MouseResponder
 		m_hotSpot = hotSpot;
 	}
 
-	// Called when the size or the hot spot changed; an element that draws itself redraws here.
 	protected virtual void OnGeometryChanged()
 	{
 	}
 
-	// The element above this one: the one it was given, else the nearest GameElement among its parents.
 	public GameElement parentElement
 	{
 		get
@@ -155,7 +144,6 @@ public class GameElement : MouseResponder
 		transform.parent = parent.transform;
 	}
 
-	// Moves the element to a position in its parent, at once or over the given seconds.
 	public void MoveTo(Vector2 position, float time)
 	{
 		Vector3 target = new Vector3(position.x, position.y, transform.localPosition.z);
@@ -168,9 +156,6 @@ public class GameElement : MouseResponder
 		RunAction(Actions.LocalMoveTo.Create(time, target));
 	}
 
-	// ---- opacity ----
-
-	// The element's own opacity, 0..1; what it shows is that times its parent element's, unless it ignores the parent's.
 	public float opacity
 	{
 		get { return m_opacity; }
@@ -200,7 +185,6 @@ public class GameElement : MouseResponder
 		}
 	}
 
-	// Applies the opacity to this element's renderer and to the elements below it.
 	protected void UpdateOpacity()
 	{
 		ApplyOpacity(worldOpacity);
@@ -222,9 +206,6 @@ public class GameElement : MouseResponder
 		}
 	}
 
-	// ---- visibility ----
-
-	// Whether the element is shown: a hidden element hides the elements and renderers below it, and the mouse passes through it.
 	public virtual bool visible
 	{
 		get { return m_visible; }
@@ -298,9 +279,6 @@ public class GameElement : MouseResponder
 		visible = false;
 	}
 
-	// ---- fades ----
-
-	// From transparent to the given opacity.
 	public virtual void FadeIn(float to = 1f)
 	{
 		actionManager.RemoveAllActionByType<Actions.FadeTo>();
@@ -308,7 +286,6 @@ public class GameElement : MouseResponder
 		RunAction(Actions.FadeTo.Create(FADE_TIME, to));
 	}
 
-	// From the present opacity to transparent; the element stays shown.
 	public virtual void FadeOut()
 	{
 		actionManager.RemoveAllActionByType<Actions.FadeTo>();
@@ -327,9 +304,6 @@ public class GameElement : MouseResponder
 		RunAction(Actions.Sequence.Create(Actions.FadeTo.Create(FADE_TIME, 0f), Actions.CallFunc.Create(Hide)));
 	}
 
-	// ---- copies ----
-
-	// A new element beside this one with its place, size, opacity and visibility.
 	public virtual GameElement CloneElement()
 	{
 		GameElement element = NewCopy<GameElement>();
@@ -339,7 +313,6 @@ public class GameElement : MouseResponder
 		return element;
 	}
 
-	// A new object beside this one, in its place and layer, holding a new T.
 	protected T NewCopy<T>() where T : GameElement
 	{
 		GameObject copy = new GameObject(name + "(clone)");
@@ -351,7 +324,6 @@ public class GameElement : MouseResponder
 		return copy.AddComponent<T>();
 	}
 
-	// The nearest elements below a transform (the ones whose parent element it is).
 	protected static System.Collections.Generic.List<GameElement> ChildElements(Transform parent)
 	{
 		System.Collections.Generic.List<GameElement> result = new System.Collections.Generic.List<GameElement>();

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A picture shown while a level or screen loads, taken away when the next screen starts.
 public static class LoadingAnimation
 {
 	private const float Z = -5000f;
@@ -9,8 +8,6 @@ public static class LoadingAnimation
 	private static Sprite s_animation;
 	private static bool s_observing;
 
-	// Where the next screen's loading picture shows (a zoom shows it at its portal); a level's shows
-	// in the middle of the view.
 	public static Vector2 animationPos
 	{
 		set { s_animationPos = value; }

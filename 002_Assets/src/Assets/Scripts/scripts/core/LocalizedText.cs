@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// A text element: the TextMesh on its GameObject shows the string of its key in its localization table, wrapped to
-// alignWidth (when set) once built. Text reads and writes the shown string directly.
 [RequireComponent(typeof(TextMesh))]
 public class LocalizedText : GameElement
 {
@@ -37,7 +35,6 @@ public class LocalizedText : GameElement
 		set { textMesh.text = value; }
 	}
 
-	// A text placed in a scene shows its key's string unless it was built already.
 	public override void Start()
 	{
 		base.Start();
@@ -48,7 +45,6 @@ public class LocalizedText : GameElement
 		}
 	}
 
-	// Shows the key's string (nothing changes without a key).
 	public void Build()
 	{
 		m_built = true;
@@ -58,7 +54,6 @@ public class LocalizedText : GameElement
 		}
 	}
 
-	// Wraps the text to alignWidth, when it has one.
 	public void Autoalign()
 	{
 		if (m_alignWidth > 0f)

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Something the mouse can point at. App raycasts the colliders under the mouse, skips the responders that ignore
-// the mouse or fail HitTest, and sends the nearest one these messages; the public delegate fields let other
-// objects react to them (they are plain fields: callers assign, clear and call them).
 public class MouseResponder : MonoBehaviourEx
 {
 	public Action<MouseResponder> onMouseClick;
@@ -33,14 +30,12 @@ public class MouseResponder : MonoBehaviourEx
 		get { return m_mouseOver; }
 	}
 
-	// The cursor shown while the mouse is over this responder.
 	public Cursor.Type cursor
 	{
 		get { return m_cursor; }
 		set { m_cursor = value; }
 	}
 
-	// Values other objects keep with this responder (its sparkle, the level a portal leads to, its tips ...).
 	public Dictionary<string, object> userInfo
 	{
 		get
@@ -53,7 +48,6 @@ public class MouseResponder : MonoBehaviourEx
 		}
 	}
 
-	// Whether the ray that reached this responder's collider really hits it.
 	public virtual bool HitTest(RaycastHit hit)
 	{
 		return true;
@@ -93,7 +87,6 @@ public class MouseResponder : MonoBehaviourEx
 		}
 	}
 
-	// A click is the left button going down and up on the same responder.
 	public virtual void LeftMouseUp(Vector2 mousePos)
 	{
 		bool clicked = m_mouseDown;
@@ -128,7 +121,6 @@ public class MouseResponder : MonoBehaviourEx
 	{
 	}
 
-	// The start of a two-finger pinch over this responder; Zoom follows with the pinch's factor.
 	public virtual void BegamZoom()
 	{
 	}

@@ -1,12 +1,8 @@
 using System;
 using UnityEngine;
 
-// A textured quad (the game's own Sprite, not UnityEngine's). Its texture may be a sheet of frames in rowsCount rows
-// and colsCount columns (read left to right from the top row); the quad shows one frame, and plays them at FPS frames
-// a second when autoPlayType or PlayAnimation says so.
 public class Sprite : SpriteBase
 {
-	// One play of a sprite's frames; onFinish is called when a play from start to end reaches the last frame.
 	public class Playback
 	{
 		public Action onFinish;
@@ -14,11 +10,9 @@ public class Sprite : SpriteBase
 
 	public const string DEFAULT_SHADER = "vexillum/Sprites/Normal";
 
-	// The texture a sprite placed in a scene starts with.
 	[SerializeField]
 	private Texture m_texture;
 
-	// A texture path for WebPTexturesCache, loaded by loadWebPTexture.
 	public string webpTexturePath = string.Empty;
 
 	private int m_rowsCount = 1;
@@ -38,7 +32,6 @@ public class Sprite : SpriteBase
 		return Create<Sprite>(name, shader, tex);
 	}
 
-	// size: the size of the quad (one frame of a sheet).
 	public static Sprite Create(string name, Shader shader, Texture tex, Vector2 size)
 	{
 		Sprite sprite = Create<Sprite>(name, shader, tex);
@@ -62,7 +55,6 @@ public class Sprite : SpriteBase
 		return sprite;
 	}
 
-	// A sprite placed in a scene builds its quad from the texture it was given.
 	public override void Awake()
 	{
 		base.Awake();
@@ -72,7 +64,6 @@ public class Sprite : SpriteBase
 		}
 	}
 
-	// Makes the sprite show the texture with the shader (the default sprite shader if null), at the texture's size.
 	public void Init(Shader shader, Texture tex)
 	{
 		if (shader == null)
@@ -117,13 +108,11 @@ public class Sprite : SpriteBase
 		texture = WebPTexturesCache.GetTextureEx(webpTexturePath);
 	}
 
-	// Lets go of the texture loaded by loadWebPTexture.
 	public void resetTexture()
 	{
 		texture = null;
 	}
 
-	// The render queue the sprite's material keeps whatever else changes it.
 	public int FixedRenderQueue
 	{
 		get { return m_fixedRenderQueue; }
@@ -150,10 +139,6 @@ public class Sprite : SpriteBase
 		}
 	}
 
-	// ---- hit test ----
-
-	// Which texels of the texture can be clicked: one bit a texel, rows from the bottom, 8 texels a byte (lowest bit
-	// first), a set bit for a solid texel. Without it the whole quad can be clicked.
 	public TextAsset hitTestMap
 	{
 		get { return m_hitTestMap; }
@@ -186,8 +171,6 @@ public class Sprite : SpriteBase
 		return (bits[index / 8] & (1 << (index % 8))) != 0;
 	}
 
-	// ---- frames ----
-
 	public int rowsCount
 	{
 		get { return m_rowsCount; }
@@ -208,7 +191,6 @@ public class Sprite : SpriteBase
 		}
 	}
 
-	// The number of frames in the sheet; all its cells unless set.
 	public int framesCount
 	{
 		get { return m_framesCount > 0 ? m_framesCount : m_rowsCount * m_colsCount; }
@@ -231,8 +213,6 @@ public class Sprite : SpriteBase
 		set { m_fps = value; }
 	}
 
-	// How the sprite plays its frames by itself: not, once, or over and over; setting it starts from the first frame
-	// (None stops at the present frame).
 	public ChangeType autoPlayType
 	{
 		get { return m_autoPlayType; }
@@ -243,7 +223,6 @@ public class Sprite : SpriteBase
 		}
 	}
 
-	// Plays the frames from the first one; each play gets its own handle.
 	public Playback PlayAnimation(ChangeType type)
 	{
 		StartPlaying(type);
@@ -308,9 +287,6 @@ public class Sprite : SpriteBase
 		}
 	}
 
-	// ---- copies ----
-
-	// A new sprite beside this one showing the same texture, frames and place.
 	public Sprite Clone()
 	{
 		Sprite sprite = NewCopy<Sprite>();

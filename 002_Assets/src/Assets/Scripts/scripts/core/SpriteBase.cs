@@ -1,13 +1,10 @@
 using UnityEngine;
 
-// A GameElement drawn as a flat quad: a MeshFilter and a MeshRenderer whose mesh is width x height pixels around
-// the hot spot, and a MeshCollider over the same quad so that App's raycast (along +z) finds it.
 public class SpriteBase : GameElement
 {
 	private Mesh m_mesh;
 	private bool m_omitColliderAutoCreation;
 
-	// Set before the quad is built to get no MeshCollider.
 	public bool omitColliderAutoCreation
 	{
 		get { return m_omitColliderAutoCreation; }
@@ -23,7 +20,6 @@ public class SpriteBase : GameElement
 		}
 	}
 
-	// The colour of the quad; its alpha is the element's opacity.
 	public Color color
 	{
 		get
@@ -48,7 +44,6 @@ public class SpriteBase : GameElement
 		get { return m_mesh != null; }
 	}
 
-	// Makes (or refreshes) the renderer with the given material, the quad and, unless omitted, its collider.
 	protected void Build(Material mat)
 	{
 		MeshFilter filter = GetComponent<MeshFilter>();
@@ -79,7 +74,6 @@ public class SpriteBase : GameElement
 		UpdateVisibility();
 	}
 
-	// Lays the quad out again for the present size and hot spot.
 	public virtual void Resize()
 	{
 		if (m_mesh == null)
@@ -108,7 +102,6 @@ public class SpriteBase : GameElement
 		}
 	}
 
-	// Sets the texture coordinates of the quad again (after the part of the texture it shows changed).
 	protected void RefreshUV()
 	{
 		if (m_mesh != null && m_mesh.vertexCount == 4)
@@ -117,7 +110,6 @@ public class SpriteBase : GameElement
 		}
 	}
 
-	// The part of the texture the quad shows, in texture coordinates.
 	protected virtual Rect TextureRect()
 	{
 		return new Rect(0f, 0f, 1f, 1f);

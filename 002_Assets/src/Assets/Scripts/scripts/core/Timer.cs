@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 
-// A countdown on a GameObject (MonoBehaviourEx.AddTimer adds one). When its time is up it calls back and then
-// destroys itself, unless it repeats or the callback set a new timeToFire. It is a component of its own, so it
-// counts whether or not the behaviour beside it calls base.DoUpdate; it stands still while that behaviour is
-// frozen (a screen under a dialog, the pause screen or the in-game menu).
+// Destroys itself once fired, unless it repeats or the callback set a new timeToFire.
 public class Timer : MonoBehaviour
 {
 	private float m_timeToFire;
@@ -20,7 +17,6 @@ public class Timer : MonoBehaviour
 		m_onFire = onFire;
 	}
 
-	// The seconds left before it fires; setting it starts the countdown again from that value.
 	public float timeToFire
 	{
 		get { return m_timeToFire; }

@@ -1,21 +1,17 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// On touch screens a first tap on a way out shows an animated hand over it (the navigation cursor),
-// and a second tap takes the way.
 public static class TouchScreenHint
 {
 	private static float s_minLowBound;
 	private static List<Sprite> s_cursors = new List<Sprite>();
 
-	// The lowest y a hint is shown at, above the panels at the bottom of the view.
 	public static float minLowBound
 	{
 		get { return s_minLowBound; }
 		set { s_minLowBound = value; }
 	}
 
-	// Shows the navigation cursor over the target; with a time, for that long only.
 	public static void ShowNavigationCursor(MouseResponder target, float time = 0f)
 	{
 		Texture texture = WebPTexturesCache.GetTextureEx("gui/cursor/hand_anim");
@@ -45,7 +41,6 @@ public static class TouchScreenHint
 		}
 	}
 
-	// Removes the navigation cursors shown on the screen.
 	public static void DestroyAllNavigationCursor(Screen screen)
 	{
 		foreach (Sprite cursor in s_cursors.ToArray())

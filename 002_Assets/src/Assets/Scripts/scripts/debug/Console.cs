@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The cheat console. BackQuote opens and closes it; a typed line is split on spaces, the first word
-// names the command, its handler gets all the words, and its answer is logged.
 public static class Console
 {
 	private const int MAX_LINES = 30;
@@ -76,7 +74,6 @@ public static class Console
 		}
 	}
 
-	// Reads the keys for the console each frame and draws it while it is open.
 	private class ConsoleInput : MonoBehaviour
 	{
 		void OnGUI()

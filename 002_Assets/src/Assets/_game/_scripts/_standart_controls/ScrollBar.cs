@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-// A knob (slider) dragged along a bar of the given range, centred on this object: Value runs from 0 at the left
-// end to 1 at the right end. Subclasses place the knob their own way in UpdateKnobPosition.
 public class ScrollBar : MonoBehaviourEx
 {
 	public Sprite slider;

@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-// A movie played over the game, with optional subtitles that follow it while it plays.
 public abstract class Movie : MonoBehaviourEx
 {
-	// The Resources folder of movies built into the game.
 	protected static string moviePath = "movie";
 
 	protected bool m_isPlaying;
@@ -16,7 +14,6 @@ public abstract class Movie : MonoBehaviourEx
 
 	public abstract void Stop();
 
-	// The player skipped the movie.
 	public void Skipped()
 	{
 		m_isPlaying = false;
@@ -26,7 +23,6 @@ public abstract class Movie : MonoBehaviourEx
 
 	public abstract void ClearSubtitles();
 
-	// Loads the subtitles; they show through SetSubtitles and ClearSubtitles.
 	public abstract bool LoadSubtitles(string fileName);
 
 	public override void DoUpdate(float timeDelta)

@@ -5,8 +5,6 @@ using System.Text;
 using System.Xml;
 using UnityEngine;
 
-// A movie's subtitles in SubRip (.srt) form: numbered blocks of "start --> end" times and text lines.
-// Update follows the movie's time and tells when each subtitle shows and hides.
 public class MovieSubtitles
 {
 	public class Sub
@@ -34,7 +32,6 @@ public class MovieSubtitles
 		return node != null && Parse(node.InnerText);
 	}
 
-	// Orders the subtitles and goes back to the movie's start.
 	public void Prepare()
 	{
 		m_subs.Sort((a, b) => a.start.CompareTo(b.start));
