@@ -44,7 +44,6 @@ namespace UnityEngine
 	{
 	}
 
-	// A running coroutine.
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 3: music through the game's own code.
-public class ScreensAudioConsoleTests : EngineTest
+public class AudioTests : EngineTest
 {
 	// A second of silence: 8 kHz, mono, 16 bits.
 	private static byte[] Wav()
