@@ -227,23 +227,12 @@ namespace UnityEngine
 				head[4 + i] = (byte)type[i];
 			s.Write(head, 0, 8);
 			s.Write(data, 0, data.Length);
-			uint crc = 0xFFFFFFFFu;
-			crc = Crc(crc, head, 4, 4);
-			crc = Crc(crc, data, 0, data.Length);
+			System.IO.Hashing.Crc32 crc = new System.IO.Hashing.Crc32();
+			crc.Append(new ReadOnlySpan<byte>(head, 4, 4));
+			crc.Append(data);
 			byte[] tail = new byte[4];
-			PutBigEndian(tail, 0, (int)(crc ^ 0xFFFFFFFFu));
+			PutBigEndian(tail, 0, (int)crc.GetCurrentHashAsUInt32());
 			s.Write(tail, 0, 4);
-		}
-
-		static uint Crc(uint crc, byte[] data, int offset, int count)
-		{
-			for (int i = offset; i < offset + count; i++)
-			{
-				crc ^= data[i];
-				for (int k = 0; k < 8; k++)
-					crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
-			}
-			return crc;
 		}
 
 		internal int BytesPerPixel()
