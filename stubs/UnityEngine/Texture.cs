@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.IO.Hashing;
 
 namespace UnityEngine
 {
@@ -227,7 +228,7 @@ namespace UnityEngine
 				head[4 + i] = (byte)type[i];
 			s.Write(head, 0, 8);
 			s.Write(data, 0, data.Length);
-			System.IO.Hashing.Crc32 crc = new System.IO.Hashing.Crc32();
+			Crc32 crc = new Crc32();
 			crc.Append(new ReadOnlySpan<byte>(head, 4, 4));
 			crc.Append(data);
 			byte[] tail = new byte[4];
