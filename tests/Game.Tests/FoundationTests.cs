@@ -32,6 +32,21 @@ public class FoundationTests : EngineTest
 	}
 
 	[Fact]
+	public void RemovingAProfileKeepsTheCurrentOneOrTakesTheLastLeft()
+	{
+		UseTempSaveFolder();
+		Profiles.AddProfile("Alice", true);
+		Profiles.AddProfile("Bob", false);
+		Profiles.AddProfile("Carol", false);
+		Profiles.SetCurrent("Carol");
+
+		Profiles.Remove("Alice");
+		Assert.Equal("Carol", Profiles.current.name);
+		Profiles.Remove("Carol");
+		Assert.Equal("Bob", Profiles.current.name);
+	}
+
+	[Fact]
 	public void ProfileWithWrongChecksumIsReportedCorrupt()
 	{
 		UseTempSaveFolder();

@@ -34,6 +34,24 @@ public class StartTests : EngineTest
 	}
 
 	[Fact]
+	public void SplashLogoIsShownFromAFileThatCanOnlyBeRead()
+	{
+		UseTempSaveFolder();
+		Application.dataPath = Path.Combine(TempDir, "Assets");
+		File.WriteAllText(Path.Combine(TempDir, "splash.ini"), "logo1=logo.png\n");
+		string logo = Path.Combine(TempDir, "logo.png");
+		File.WriteAllBytes(logo, new Texture2D(320, 200).EncodeToPNG());
+		// Held open by another reader: the file may be read, not written.
+		using (new FileStream(logo, FileMode.Open, FileAccess.Read, FileShare.Read))
+		{
+			Player.Start();
+			Player.Execute("wait 0.1");
+		}
+		Assert.Equal("publisher_logo", TopScreen());
+		Assert.Equal(320, GameObject.Find("m_logo").GetComponent<Sprite>().texture.width);
+	}
+
+	[Fact]
 	public void EmptyNameCreatesNoProfile()
 	{
 		UseTempSaveFolder();

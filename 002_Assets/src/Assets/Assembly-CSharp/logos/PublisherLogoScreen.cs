@@ -61,7 +61,7 @@ public class PublisherLogoScreen : LogoScreen
 					if (File.Exists(logoFilepath))
 					{
 						Texture2D logoTexture = new Texture2D(App.ScreenWidth, App.ScreenHeight);
-						FileStream logoFile = File.Open(logoFilepath, FileMode.Open);
+						FileStream logoFile = File.OpenRead(logoFilepath);
 						BinaryReader binaryReader = new BinaryReader(logoFile);
 						logoTexture.LoadImage(binaryReader.ReadBytes((int)logoFile.Length));
 						m_logoTextures.Enqueue(logoTexture);

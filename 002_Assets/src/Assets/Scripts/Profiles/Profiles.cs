@@ -89,6 +89,8 @@ public static class Profiles
             {
                 Profile p = m_Profiles[i];
                 m_Profiles.Remove(p);
+                if (i < m_CurrentIndex || m_CurrentIndex == m_Profiles.Count && m_CurrentIndex > 0)
+                    m_CurrentIndex--;
 
                 try
                 {

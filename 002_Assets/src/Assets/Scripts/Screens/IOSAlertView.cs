@@ -44,7 +44,9 @@ public class IOSAlertView : MobileAlertView
     
     public override void DismissWithClickedButtonIndex(int buttonIndex)
     {
-		_dismissWithClickedButtonIndex(buttonIndex);
+		if(!Application.isEditor) {
+			_dismissWithClickedButtonIndex(buttonIndex);
+		}
         base.DismissWithClickedButtonIndex(buttonIndex);
     }
 }

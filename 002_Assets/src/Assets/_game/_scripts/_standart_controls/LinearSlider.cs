@@ -51,11 +51,17 @@ public class LinearSlider : MonoBehaviourEx
 		{
 			leftButton.onMouseClick += delegate
 			{
-				Value -= 0.1f;
+				if (m_isEnabled)
+				{
+					Value -= 0.1f;
+				}
 			};
 			rightButton.onMouseClick += delegate
 			{
-				Value += 0.1f;
+				if (m_isEnabled)
+				{
+					Value += 0.1f;
+				}
 			};
 		}
 		slider.onMouseDown += delegate

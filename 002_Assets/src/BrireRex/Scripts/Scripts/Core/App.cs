@@ -121,6 +121,7 @@ public class App : MonoBehaviourEx
                 }
                 catch
                 {
+                    Localization.Init("text/en");
                     return Localization.Language.EN;
                 }
             }
@@ -1123,7 +1124,7 @@ public class App : MonoBehaviourEx
     {
         List<string> toolsList = new List<string>();
       
-        Scene topScene = screenStack.Top().GetComponent<Scene>();
+        Scene topScene = screenStack.Top() != null ? screenStack.Top().GetComponent<Scene>() : null;
 
         if(topScene != null)
         {
@@ -1291,7 +1292,10 @@ public class App : MonoBehaviourEx
         }
 
         HOGenerator.hintsCount += count;
-        IngamePanel.instance.textHintsCount = HOGenerator.hintsCount;
+        if (IngamePanel.instance != null)
+        {
+            IngamePanel.instance.textHintsCount = HOGenerator.hintsCount;
+        }
         return string.Empty;
     }
 

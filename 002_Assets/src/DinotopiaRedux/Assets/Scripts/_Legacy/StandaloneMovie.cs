@@ -208,7 +208,7 @@ public class StandaloneMovie : Movie
             SetSubtitles(sub.text);
         };
         
-        return true;
+        return xloaded;
     }
 
     public override void Destroy()
@@ -223,13 +223,13 @@ public class StandaloneMovie : Movie
 
         if (m_subtitleTextObject != null)
         {
-            GameObject.Destroy(m_subtitleTextObject);
+            GameObject.Destroy(m_subtitleTextObject.gameObject);
             m_subtitleTextObject = null;
         }
 
         if(m_subtitleTextShadow != null)
         {
-            GameObject.Destroy(m_subtitleTextShadow);
+            GameObject.Destroy(m_subtitleTextShadow.gameObject);
             m_subtitleTextShadow = null;
         }
     }

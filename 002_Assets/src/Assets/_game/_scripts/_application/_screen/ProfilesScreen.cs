@@ -85,6 +85,10 @@ public class ProfilesScreen : Screen
 		};
 		m_btnOk.onMouseClick += delegate
 		{
+			if (_selectedIndex == -1)
+			{
+				return;
+			}
 			Profile current = Profiles.current;
 			Profiles.SetCurrent(_lables[_selectedIndex].text);
 			Profiles.ApplyCurrent();
@@ -200,7 +204,7 @@ public class ProfilesScreen : Screen
 				break;
 			}
 			_lables[i].transform.parent = _textZones[i].transform;
-			_lables[i].transform.localPosition = new Vector3(0f, 0f, -1f);
+			_lables[i].transform.localPosition = new Vector3(0f, -6f, -1f);
 		}
 	}
 
