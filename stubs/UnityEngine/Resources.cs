@@ -49,6 +49,12 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The engine's own assets: here only its Arial font, the one a TextMesh starts with.
+		public static Object GetBuiltinResource(Type type, string path)
+		{
+			return type == typeof(Font) && path == "Arial.ttf" ? Font.defaultFont : null;
+		}
+
 		// Every asset of the type in the folder at the path and its subfolders (or the asset at the path), by file name.
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{

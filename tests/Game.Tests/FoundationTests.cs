@@ -101,6 +101,17 @@ public class FoundationTests : EngineTest
 	}
 
 	[Fact]
+	public void MoveToWithNoTimeStopsTheMoveUnderWay()
+	{
+		GameElement element = new GameObject("element").AddComponent<GameElement>();
+		element.MoveTo(new Vector2(100f, 0f), 1f);
+		Engine.Run(0.25f);
+		element.MoveTo(new Vector2(-50f, 20f), 0f);
+		Engine.Run(1f);
+		Assert.True(element.transform.localPosition == new Vector3(-50f, 20f, 0f));
+	}
+
+	[Fact]
 	public void TimerFiresOnceAfterItsTime()
 	{
 		GameElement element = new GameObject("element").AddComponent<GameElement>();

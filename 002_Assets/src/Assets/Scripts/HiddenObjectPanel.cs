@@ -7,11 +7,13 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
 {
 	private int 		m_collumns = 2;
 	private int 		m_rows = 2; 
+	[SerializeField]
 	private Font		m_font;
 	
 	private Color 		m_ho_az_item_color = Color.black;
 	private Color 		m_item_color = Color.black;
 	
+	[SerializeField]
 	private Rect		m_bounds;
 	
 	private Dictionary<string, TextMesh> 	m_taskDescriptions = new Dictionary<string, TextMesh>();
@@ -57,6 +59,7 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
 			m_taskDescriptions.Add(task.reference.name, obj);
 		} catch (System.ArgumentException) {
 			DebugUtils.Log("element \"" + task.reference.name + "\" already exist.");	
+			Destroy(obj.gameObject);
 		} catch (System.Exception err) {
 			DebugUtils.Log(err.ToString());
 		}

@@ -194,7 +194,7 @@ public class ScrolledView : MonoBehaviourEx
                 }
                 break;
             }
-            else if (mr.ignoreMouse)
+            else if (mr == null || mr.ignoreMouse)
                 continue;
             else break;
         }
@@ -207,9 +207,9 @@ public class ScrolledView : MonoBehaviourEx
     {
         if (!m_alreadyScrolled) return;
 
+        m_lastScrollDelta *= SCROLL_INERTIA_FRICTION;
         for (int i = 0; i < m_objectsForScroll.Count; i++)
         {
-            m_lastScrollDelta *= SCROLL_INERTIA_FRICTION;
             ScrollAdditionalObject(m_objectsForScroll[i], m_lastScrollDelta * (dt * 10f), i == 0);
         }
     }

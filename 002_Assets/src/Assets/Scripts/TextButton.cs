@@ -40,8 +40,8 @@ public class TextButton : Button
 			Quaternion oldRot = m_text.transform.rotation;
 			m_text.transform.rotation = Quaternion.identity;
 			
-			float factorHeight = oldScale.y;
-			float factorWidth = oldScale.x;
+			float factorHeight = 1f;
+			float factorWidth = 1f;
 			bool needChangeScale = false;
 			
 			if(m_alignHeight > 0) {			

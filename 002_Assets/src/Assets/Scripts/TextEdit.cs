@@ -52,7 +52,7 @@ public class TextEdit : MonoBehaviourEx
 			}
 		}
 		
-		textMesh.GetComponent<Renderer>().sharedMaterial.color = m_textColor;
+		textMesh.GetComponent<Renderer>().material.color = m_textColor;
 		
 		editField.onMouseClick += 
 			delegate(MouseResponder responder) {
@@ -95,12 +95,12 @@ public class TextEdit : MonoBehaviourEx
 	void OnGUI()
 	{
 		Event evt = Event.current;
-		if (evt.type == EventType.KeyDown) {
+		if (m_isFocused && evt.type == EventType.KeyDown) {
 			// Process the input here.
 			if (evt.character == '\b') // backspace
 			{
 				InputKey(KeyCode.Backspace);
-			} else if (Char.IsLetterOrDigit(evt.character) || Char.IsSymbol(evt.character) || Char.IsWhiteSpace(evt.character)) {
+			} else if (Char.IsLetterOrDigit(evt.character) || Char.IsSymbol(evt.character) || Char.IsSeparator(evt.character)) {
 				InputChar(evt.character);
 			} else {
 				InputKey(evt.keyCode);

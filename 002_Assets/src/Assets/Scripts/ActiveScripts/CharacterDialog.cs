@@ -96,6 +96,7 @@ public class CharacterDialog : MonoBehaviourEx
 #endif
 		if (m_currentMusicName != String.Empty)
 			AudioSystem.PlayMusic(m_currentMusicName, AudioSystem.m_musicRandomList);
+		m_currentMusicName = String.Empty;
 		if (m_playTempInternoise)
 		{
 			m_playTempInternoise = false;

@@ -8,7 +8,7 @@ using UnityEngine;
 public static class DrawingUtilities
 {
     // A common temporary color material used throughout, can be changed to use a shared coloring material
-    private static Material s_colorMaterial = null;
+    private static Material s_colorMaterial = new Material(Shader.Find("Hidden/Internal-Colored"));
 
     /// <summary>
     /// Static color material to assist in drawing

@@ -130,7 +130,7 @@ public static class MathHelper
         else {
             angle = PiOver2;
             returnPoint.x = to.x;
-            returnPoint.y = to.x + distance;
+            returnPoint.y = from.y + (to.y < from.y ? -distance : distance);
         }
 
         return returnPoint;

@@ -15,11 +15,14 @@ public class Cubic
         d = cd;
         
         mLength = 0f;
-        for(int i = 1;i<=granularity;i++)
+        mNormLenth = 0f;
+        for(int i = 0;i<granularity;i++)
         {
             float t = i/granularity;
-            mLength += Vector3.Magnitude(Eval(t + 1f/granularity) - Eval(t));
-            mNormLenth += 1f / Vector3.Magnitude(Eval(t + 1f/granularity) - Eval(t));
+            float step = Vector3.Magnitude(Eval(t + 1f/granularity) - Eval(t));
+            mLength += step;
+            if(step > 0f)
+                mNormLenth += 1f / step;
         }
     }
     
@@ -239,8 +242,8 @@ public static class NaturalCubicSpline
     
     public static Vector3 Tangent(float time)
     {
-        int cubic = (int)((mCubics.Count-1) * time);
-        return(mCubics[cubic].Tangent(time - (1f/mCubics.Count)));
+        int cubic = Mathf.Min((int)(mCubics.Count * time), mCubics.Count - 1);
+        return(mCubics[cubic].Tangent(mCubics.Count * time - cubic));
     }
     
     public 

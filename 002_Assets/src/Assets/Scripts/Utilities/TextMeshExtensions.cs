@@ -55,6 +55,10 @@ public static class TextMeshExtensions
 		{
 			textMesh.font = font;
 		}
+		else
+		{
+			textMesh.font = Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font;
+		}
 		textMesh.GetComponent<Renderer>().sharedMaterial = new Material(textMesh.font.material);
 		textMesh.characterSize = characterSize;
 		textMesh.text = text;

@@ -105,6 +105,10 @@ public class AudioItem : MonoBehaviourEx
 	public void PlayAt(float time)
 	{
 		m_playDelay = time;
+		if (time <= 0f)
+		{
+			Play();
+		}
 	}
 
 	public void PlayMultiShot() // it means that multiple instances of this sound item can be played simultaneously!

@@ -147,12 +147,12 @@ public class GameElement : MouseResponder
 	public void MoveTo(Vector2 position, float time)
 	{
 		Vector3 target = new Vector3(position.x, position.y, transform.localPosition.z);
+		actionManager.RemoveAllActionByType<Actions.LocalMoveTo>();
 		if (time <= 0f)
 		{
 			transform.localPosition = target;
 			return;
 		}
-		actionManager.RemoveAllActionByType<Actions.LocalMoveTo>();
 		RunAction(Actions.LocalMoveTo.Create(time, target));
 	}
 
