@@ -750,11 +750,13 @@ public class IngamePanel : MouseResponder
 	static void BacklightObjectUntilClick(MouseResponder m)
 	{
 		bool cycle = true;
-		m.onMouseClick += a => { cycle = false; };
+		Action<MouseResponder> stop = a => { cycle = false; };
+		m.onMouseClick += stop;
 		ScaleTo s1 = ScaleTo.Create(0.3f, 1.2f);
 		ScaleTo s2 = ScaleTo.Create(0.3f, 1.0f);
 		var sequence = Sequence.Create(s1, s2, CallFunc.Create(() =>
 		{
+			m.onMouseClick -= stop;
 			if (cycle && !m.ignoreMouse)
 				BacklightObjectUntilClick(m);
 		}));

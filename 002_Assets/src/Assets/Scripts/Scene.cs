@@ -1941,7 +1941,7 @@ public class Scene : Screen
 		}
 		set
 		{
-			m_complete = true;
+			m_complete = value;
 		}
 	}
 

@@ -83,7 +83,7 @@ namespace MelsaZa
 
         public int RevertCoordY(int val)
         {
-            return Mathf.Abs(val - (HEIGHT - 1));
+            return (HEIGHT - 1) - val;
         }
 
         public Vector3 GetNearestPos(Point coord)
@@ -139,7 +139,7 @@ namespace MelsaZa
         {
             if (dir == Direction.Left)
             {
-                return new Point((int)((PositionOnField(tCurrentCoord).x - (cellWidth / 2 + 5)) / cellWidth), RevertCoordY((int)(PositionOnField(tCurrentCoord).y / cellHeight)));
+                return new Point(Mathf.FloorToInt((PositionOnField(tCurrentCoord).x - (cellWidth / 2 + 5)) / cellWidth), RevertCoordY((int)(PositionOnField(tCurrentCoord).y / cellHeight)));
             }
             if (dir == Direction.Right)
             {
@@ -151,7 +151,7 @@ namespace MelsaZa
             }
             if (dir == Direction.Down)
             {
-                return new Point((int)(PositionOnField(tCurrentCoord).x / cellWidth), RevertCoordY((int)((PositionOnField(tCurrentCoord).y - (cellHeight / 2 + 5)) / cellHeight)));
+                return new Point((int)(PositionOnField(tCurrentCoord).x / cellWidth), RevertCoordY(Mathf.FloorToInt((PositionOnField(tCurrentCoord).y - (cellHeight / 2 + 5)) / cellHeight)));
             }
             return new Point(0, 0);
         }
@@ -274,7 +274,7 @@ namespace MelsaZa
             {
                 for (int x = 0; x < w; x++)
                 {
-                    m_map[y, x] = m_cells[y, x].type;
+                    m_map[y, x] = m_cells[y, x] != null ? m_cells[y, x].type : -1;
                 }
             }
         }
@@ -370,7 +370,8 @@ namespace MelsaZa
                 {
                     for (int j = height - 1; j >= 0; j--)
                     {
-                        DestroyImmediate(m_cells[j, i].gameObject);
+                        if (m_cells[j, i] != null)
+                            DestroyImmediate(m_cells[j, i].gameObject);
                     }
                 }
             }

@@ -55,7 +55,10 @@ public class MinigamePanel : GenericPanel<MinigamePanel>
     {
         base.ShowThis();
         m_skipButton.enabled = true;
-        m_skipButton.Show();
+        if (Profiles.current.options.showSkip)
+        {
+            m_skipButton.Show();
+        }
         m_helpButton.Enable();
         if (m_ramka != null)
         {

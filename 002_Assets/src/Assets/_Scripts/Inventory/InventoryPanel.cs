@@ -80,7 +80,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 	{
 		s_instance = this;
 
-		m_slots = new List<InventorySlot>();
+		m_slots = GetObjects<InventorySlot>(false);
 		foreach (InventorySlot slot in m_slots)
 		{
 			slot.onMouseClick += OnSlotClick;
@@ -383,6 +383,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 				//for toll with pieces count not change tool
 				if (m_activeTool.pieces <= 1 || m_activeTool.piecesFound >= m_activeTool.pieces)
 				{
+					m_activeTool = null;
 					Reload();
 				}
 			}
@@ -391,6 +392,11 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 			{
 				DestroyObject(m_activeToolIconContainer);
 				m_activeToolIconContainer = null;
+			}
+
+			if (m_title != null)
+			{
+				Destroy(m_title.gameObject);
 			}
 
 			m_activeTool = null;

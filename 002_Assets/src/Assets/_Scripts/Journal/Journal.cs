@@ -71,7 +71,14 @@ public class Journal
 	{
 		if (!m_pages.Contains(pageName))
 			return;
+		int index = m_pages.IndexOf(pageName);
 		m_pages.Remove(pageName);
+		if (m_currentPage > index || m_currentPage == m_pages.Count && m_currentPage > 0)
+			m_currentPage--;
+		if (m_lastAddedPageIdx > index)
+			m_lastAddedPageIdx--;
+		else if (m_lastAddedPageIdx == index)
+			m_lastAddedPageIdx = -1;
 	}
 
 	public void GoalsAdd(string textId)
@@ -137,7 +144,7 @@ public class Journal
 
 	public void Save(XmlWriter writer)
 	{
-		if (m_pages.Count < 1)
+		if (m_pages.Count < 1 && m_goals.Count < 1 && m_completeGoals.Count < 1)
 			return;
 		
 		writer.WriteStartElement("Journal");

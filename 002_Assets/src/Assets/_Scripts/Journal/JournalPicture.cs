@@ -28,9 +28,9 @@ public class JournalPicture : Sprite
         }
         set
         {
-			Init(null, m_Texture);
-			
 			m_Texture = value;
+			
+			Init(null, m_Texture);
         }
     }
 

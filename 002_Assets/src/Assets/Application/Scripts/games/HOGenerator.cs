@@ -91,7 +91,7 @@ public class HOGenerator  {
 
 		//найти пары
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -99,7 +99,7 @@ public class HOGenerator  {
 
         //найти фейки
         for (int i = 0; i < fakeCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             fakeFiles.Add(currentFile);
@@ -166,7 +166,6 @@ public class HOGenerator  {
 				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
                 //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
                 imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
-				tempList.Add(new Vector3(imageX, imageY, pairZDifference));
                 if(j != 0) {
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
@@ -176,6 +175,7 @@ public class HOGenerator  {
 					}
 				}
 
+				tempList.Add(new Vector3(imageX, imageY, pairZDifference));
 				imageBG.transform.localPosition = new Vector3(imageX, imageY, pairZDifference);
 	            
 				float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -311,7 +311,7 @@ public class HOGenerator  {
 
 		//найти пары
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -319,7 +319,7 @@ public class HOGenerator  {
 
         //найти фейки
         for (int i = 0; i < fakeCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             fakeFiles.Add(currentFile);
@@ -388,7 +388,6 @@ public class HOGenerator  {
 				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
                 //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
                 imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
-				tempList.Add(new Vector3(imageX, imageY, pairZDifference));
                 if(j != 0) {
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
@@ -398,6 +397,7 @@ public class HOGenerator  {
 					}
 				}
 
+				tempList.Add(new Vector3(imageX, imageY, pairZDifference));
 				imageBG.transform.localPosition = new Vector3(imageX, imageY, pairZDifference);
 	            
 				float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -533,7 +533,7 @@ public class HOGenerator  {
 
 		//найти пары
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -541,7 +541,7 @@ public class HOGenerator  {
 
         //найти фейки
         for (int i = 0; i < fakeCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             fakeFiles.Add(currentFile);
@@ -612,7 +612,6 @@ public class HOGenerator  {
 				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
                 //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
                 imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
-				tempList.Add(new Vector3(imageX, imageY, pairZDifference));
                 if(j != 0) {
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
@@ -622,6 +621,7 @@ public class HOGenerator  {
 					}
 				}
 
+				tempList.Add(new Vector3(imageX, imageY, pairZDifference));
 				imageBG.transform.localPosition = new Vector3(imageX, imageY, pairZDifference);
 	            
 				float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -764,7 +764,7 @@ public class HOGenerator  {
 
         //find pairs
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -772,7 +772,7 @@ public class HOGenerator  {
 
         //find fakes
         for (int i = 0; i < fakeCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             fakeFiles.Add(currentFile);
@@ -848,7 +848,6 @@ public class HOGenerator  {
                     imageX = UnityEngine.Random.Range(380, App.ScreenWidth - 300 - HALFS_ADDITIONAL_OFFSET);
                     //Координаты по оси Y могут меняться в пределах: 0 + 330 п отступ снизу и сверху ||  1080 - 200 - 80 п
                     imageY = UnityEngine.Random.Range(330, App.ScreenHeight - 200 - HALFS_ADDITIONAL_OFFSET);
-					tempList.Add(new Vector3(imageX, imageY, pairZDifference));
                     if(j != 0) {
 	                    if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 							while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
@@ -858,6 +857,7 @@ public class HOGenerator  {
 	                    }
 					}
 
+					tempList.Add(new Vector3(imageX, imageY, pairZDifference));
 					imageBG.transform.localPosition = new Vector3(imageX, imageY, pairZDifference);
                     
 					float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -983,7 +983,7 @@ public class HOGenerator  {
 
 		//find pairs
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -991,7 +991,7 @@ public class HOGenerator  {
 
         //find fakes
         for (int i = 0; i < fakeCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             fakeFiles.Add(currentFile);
@@ -1109,7 +1109,7 @@ public class HOGenerator  {
 
 		//find pairs
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -1117,7 +1117,7 @@ public class HOGenerator  {
 
         //find fakes
         for (int i = 0; i < fakeCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             fakeFiles.Add(currentFile);
@@ -1178,13 +1178,13 @@ public class HOGenerator  {
 
 					imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
 					imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
-					tempList.Add(new Vector3(imageX, imageY, pairZDifference));
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 							imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
 							imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
 						}
 					}
+					tempList.Add(new Vector3(imageX, imageY, pairZDifference));
 					imageBG.transform.localPosition = new Vector3(imageX, imageY, pairZDifference);
 
 					float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -1317,7 +1317,7 @@ public class HOGenerator  {
 
 		//find pairs
         for (int i = 0; i < pairsCount; i++) {
-            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count - 1);
+            int randomPosition = UnityEngine.Random.Range(0, allFiles.Count);
             Texture2D currentFile = allFiles[randomPosition];
             allFiles.Remove(currentFile);
             pairsFiles.Add(currentFile);
@@ -1333,7 +1333,7 @@ public class HOGenerator  {
 		foreach(Texture2D bg in pairsFiles) {
 			generateCrystal = !generateCrystal;
 			for (int i = 0; i < 2; i++) {
-				int randomIndex = UnityEngine.Random.Range(0, usedNumbers.Count - 1);
+				int randomIndex = UnityEngine.Random.Range(0, usedNumbers.Count);
                 int currentIndex = usedNumbers[randomIndex];
                 usedNumbers.Remove(currentIndex);
 				float pairZDifference = (-PAIRS_INTERVAL*currentIndex + PAIRS_Z_OFFSET);
@@ -1441,7 +1441,7 @@ public class HOGenerator  {
 
 	static void GenerateCrystal (List<Texture2D> crystals, float imageX, float imageY, float pairZDifference) {
         stats.crystalsTotal++;
-    	int rnd = UnityEngine.Random.Range(0, crystals.Count - 1);
+    	int rnd = UnityEngine.Random.Range(0, crystals.Count);
 		Texture2D bg = crystals[rnd];
 		Sprite imageBG = Sprite.Create("crystal_" + bg.name, Shader.Find("evnodor/Sprites/Normal"), bg);
 		imageBG.transform.parent = Scene.CurrentScene.transform;
@@ -1457,6 +1457,7 @@ public class HOGenerator  {
 	}
 
 	static void CrystalClick(MouseResponder mr) {
+		mr.onMouseClick = null;
 		AudioSystem.PlaySound("ho/crystal_find_1", false);
 		crystalsCount++;
         stats.crystalsFound++;
@@ -1498,7 +1499,7 @@ public class HOGenerator  {
 
 	static IEnumerator MoveRandomPiece(List<Sprite> pieceList) {
 		while(true) {
-			int randomKey = UnityEngine.Random.Range(0, pieceList.Count-1);
+			int randomKey = UnityEngine.Random.Range(0, pieceList.Count);
 			Sprite sp = null;
 			if(pieceList.Count > 0 && randomKey < pieceList.Count) {
 				sp = pieceList[randomKey];

@@ -48,7 +48,14 @@ public class Map
         if (!m_pages.Contains(pageName))
             return;
 
+        int index = m_pages.IndexOf(pageName);
         m_pages.Remove(pageName);
+        if (m_currentPage > index || m_currentPage == m_pages.Count && m_currentPage > 0)
+            m_currentPage--;
+        if (m_lastAddedPageIdx > index)
+            m_lastAddedPageIdx--;
+        else if (m_lastAddedPageIdx == index)
+            m_lastAddedPageIdx = -1;
     }
 
 	public bool Next()

@@ -14,7 +14,7 @@ public class Script_scene_pairs : QuestScene
 	{
 		base.Start();
 		CreateBackground();
-		AudioSystem.PlayMusic(randomMusic[Random.Range(0, randomMusic.Count - 1)], randomMusic);
+		AudioSystem.PlayMusic(randomMusic[Random.Range(0, randomMusic.Count)], randomMusic);
 		IngamePanel.instance.textLevelNumber = Profiles.current.lastLevel;
 		switch (LevelController.levelMode)
 		{

@@ -63,7 +63,7 @@ public class SlidersGame
 		texture = Resources.Load("story_pics\\" + group + "\\" + chapter + "\\" + (1)) as Texture2D;
 		
 		slidersCount = pieces;
-		sliderWidth = (float)(texture.width / pieces);
+		sliderWidth = (float)texture.width / pieces;
 				
 		List<int> shuffleList = new List<int> ();
 		for (int shuffleIndex = 0; shuffleIndex < pieces; shuffleIndex++)
