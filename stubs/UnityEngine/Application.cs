@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static LogCallback s_logCallback;
 		internal static bool s_quitting;
 
-		// <checkout>/002_Assets/src/Assets, the checkout being the folder above the current directory (or this assembly)
+		// <checkout>/src/Assets, the checkout being the folder above the current directory (or this assembly)
 		// that holds Program.sln; the player and the tests may set it.
 		public static string dataPath
 		{
@@ -35,7 +35,7 @@ namespace UnityEngine
 				if (s_dataPath == null)
 				{
 					string root = FindCheckout(Directory.GetCurrentDirectory()) ?? FindCheckout(AppContext.BaseDirectory);
-					s_dataPath = Path.Combine(root ?? Directory.GetCurrentDirectory(), "002_Assets", "src", "Assets").Replace('\\', '/');
+					s_dataPath = Path.Combine(root ?? Directory.GetCurrentDirectory(), "src", "Assets").Replace('\\', '/');
 				}
 				return s_dataPath;
 			}
