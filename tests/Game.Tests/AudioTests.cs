@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: music through the game's own code.
+// Music through the game's own code.
 public class AudioTests : EngineTest
 {
 	// A second of silence: 8 kHz, mono, 16 bits.

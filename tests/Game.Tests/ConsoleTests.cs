@@ -4,7 +4,7 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the cheat console's commands as the player types them, and what cheats (app.ini) turn on.
+// The cheat console's commands as the player types them, and what cheats (app.ini) turn on.
 public class ConsoleTests : EngineTest
 {
 	private string m_oldCurrentDir;

@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Issue 2: profiles, localization, actions and timers through the game's own code.
+// Profiles, localization, actions and timers through the game's own code.
 public class FoundationTests : EngineTest
 {
 	[Fact]

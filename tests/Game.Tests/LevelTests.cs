@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the hidden-object levels of scenario.xml played through the player: the pair modes, the in-game panel's
+// The hidden-object levels of scenario.xml played through the player: the pair modes, the in-game panel's
 // hint, the end of a level and the time running out.
 public class LevelTests : EngineTest
 {

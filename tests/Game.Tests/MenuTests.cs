@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the screens the main menu opens, each used through the player as a player uses it.
+// The screens the main menu opens, each used through the player as a player uses it.
 public class MenuTests : EngineTest
 {
 	private static void Run(params string[] lines)
