@@ -52,21 +52,21 @@ public class HiddenObjectPanel : GenericPanel<HiddenObjectPanel>
 		float x = (columIndex + 0.5f) * m_bounds.width / m_collumns;
 		float y = (rowIndex + 0.5f) * m_bounds.height / m_rows;
 		
-		TextMesh obj = CreateTaskDescription(Localization.GetString(task.reference.name, localizerName));
-		obj.transform.localPosition = new Vector3(m_bounds.xMin + x, m_bounds.yMax - y, -200);
+		TextMesh description = CreateTaskDescription(Localization.GetString(task.reference.name, localizerName));
+		description.transform.localPosition = new Vector3(m_bounds.xMin + x, m_bounds.yMax - y, -200);
 		
 		try {
-			m_taskDescriptions.Add(task.reference.name, obj);
+			m_taskDescriptions.Add(task.reference.name, description);
 		} catch (System.ArgumentException) {
 			DebugUtils.Log("element \"" + task.reference.name + "\" already exist.");	
-			Destroy(obj.gameObject);
+			Destroy(description.gameObject);
 		} catch (System.Exception err) {
 			DebugUtils.Log(err.ToString());
 		}
 		
 		if (task.complete)
 		{
-			obj.GetComponent<Renderer>().material.color = Color.gray;
+			description.GetComponent<Renderer>().material.color = Color.gray;
 		}
 	}
 	

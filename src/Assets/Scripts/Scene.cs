@@ -142,15 +142,15 @@ public class Scene : Screen
 			IngamePanel.instance.HideHintIfNeeded();
 			m_hintPos = IngamePanel.instance.hintCircle.globalPos;
 			IngamePanel.instance.showHint += HintScrollSeek;
-			GameObject gameObject = new GameObject("__movie_fade");
-			m_movieFade = gameObject.AddComponent<ColorPlane>();
+			GameObject movieFadeObject = new GameObject("__movie_fade");
+			m_movieFade = movieFadeObject.AddComponent<ColorPlane>();
 			m_movieFade.Init(new Vector2(App.ScreenWidth, App.ScreenHeight));
 			m_movieFade.hotSpot = new Vector2(App.ScreenWidth / 2, App.ScreenHeight / 2);
-			gameObject.transform.parent = base.transform;
+			movieFadeObject.transform.parent = base.transform;
 			m_movieFade.Resize();
 			float num = -700f;
-			gameObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, num - base.transform.localPosition.z);
-			gameObject.GetComponent<Renderer>().material.color = Color.black;
+			movieFadeObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, num - base.transform.localPosition.z);
+			movieFadeObject.GetComponent<Renderer>().material.color = Color.black;
 			m_movieFade.opacity = 0.5f;
 			m_movieFade.Hide();
 		}
@@ -221,22 +221,22 @@ public class Scene : Screen
 		if (m_scrollDirection != 0)
 		{
 			m_inertiaScrollDistance -= m_inertiaScrollDistance * 0.1f;
-			float num = m_inertiaScrollDistance * dt;
+			float step = m_inertiaScrollDistance * dt;
 			if (m_scrollDirection > 0)
 			{
-				num = 0f - num;
-				if (x + num < 0f - m_scrollRightDistance)
+				step = 0f - step;
+				if (x + step < 0f - m_scrollRightDistance)
 				{
 					ScrollRightEndAction();
-					num = 0f;
+					step = 0f;
 				}
 			}
-			else if (m_scrollDirection < 0 && x + num > m_scrollLeftDistance)
+			else if (m_scrollDirection < 0 && x + step > m_scrollLeftDistance)
 			{
 				ScrollLeftEndAction();
-				num = 0f;
+				step = 0f;
 			}
-			x += num;
+			x += step;
 		}
 	}
 
@@ -277,17 +277,17 @@ public class Scene : Screen
 		m_scrollDirection = -1;
 		m_inertiaSetuped = false;
 		m_scrolledLeftEnd = false;
-		float num = x / m_scrollLeftDistance;
-		num = ((!(num > 0.3f)) ? 0.3f : num);
-		m_scrollRate = num;
-		float num2 = x + dt * 120f * (1f / num);
-		if (num2 > m_scrollLeftDistance)
+		float rate = x / m_scrollLeftDistance;
+		rate = ((!(rate > 0.3f)) ? 0.3f : rate);
+		m_scrollRate = rate;
+		float newX = x + dt * 120f * (1f / rate);
+		if (newX > m_scrollLeftDistance)
 		{
 			ScrollLeftEndAction();
 		}
 		else
 		{
-			x = num2;
+			x = newX;
 		}
 		if (m_scrolledRightEnd)
 		{
@@ -301,17 +301,17 @@ public class Scene : Screen
 		m_scrollDirection = 1;
 		m_inertiaSetuped = false;
 		m_scrolledRightEnd = false;
-		float num = x / (0f - m_scrollRightDistance);
-		num = ((!(num > 0.3f)) ? 0.3f : num);
-		m_scrollRate = num;
-		float num2 = x - dt * 120f * (1f / num);
-		if (num2 < 0f - m_scrollRightDistance)
+		float rate = x / (0f - m_scrollRightDistance);
+		rate = ((!(rate > 0.3f)) ? 0.3f : rate);
+		m_scrollRate = rate;
+		float newX = x - dt * 120f * (1f / rate);
+		if (newX < 0f - m_scrollRightDistance)
 		{
 			ScrollRightEndAction();
 		}
 		else
 		{
-			x = num2;
+			x = newX;
 		}
 		if (m_scrolledLeftEnd)
 		{
@@ -342,19 +342,19 @@ public class Scene : Screen
 		{
 			return;
 		}
-		PanZoomCameraController component = camera.GetComponent<PanZoomCameraController>();
-		Vector3 zero = Vector3.zero;
-		Vector2 vector = App.mousePosition;
-		zero.y = timeDelta * 120f * (vector.y - m_zoneScrolledTop.GetComponent<Collider>().bounds.min.y);
-		zero = component.CorrectOffset(component.transform.localPosition, component.transform.localPosition + zero);
-		if (zero.y == 0f)
+		PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
+		Vector3 offset = Vector3.zero;
+		Vector2 mousePos = App.mousePosition;
+		offset.y = timeDelta * 120f * (mousePos.y - m_zoneScrolledTop.GetComponent<Collider>().bounds.min.y);
+		offset = cameraController.CorrectOffset(cameraController.transform.localPosition, cameraController.transform.localPosition + offset);
+		if (offset.y == 0f)
 		{
 			m_zoneScrolledTop.Hide();
 			ValidateScrollArrowVisible(m_arrowScrollTop);
 		}
 		else
 		{
-			component.MoveBy(zero);
+			cameraController.MoveBy(offset);
 		}
 		m_zoneScrolledBottom.Show();
 		ValidateScrollArrowVisible(m_arrowScrollBottom);
@@ -366,19 +366,19 @@ public class Scene : Screen
 		{
 			return;
 		}
-		PanZoomCameraController component = camera.GetComponent<PanZoomCameraController>();
-		Vector3 zero = Vector3.zero;
-		Vector2 vector = App.mousePosition;
-		zero.y = (0f - timeDelta) * 120f * (m_zoneScrolledBottom.GetComponent<Collider>().bounds.max.y - vector.y);
-		zero = component.CorrectOffset(component.transform.localPosition, component.transform.localPosition + zero);
-		if (zero.y == 0f)
+		PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
+		Vector3 offset = Vector3.zero;
+		Vector2 mousePos = App.mousePosition;
+		offset.y = (0f - timeDelta) * 120f * (m_zoneScrolledBottom.GetComponent<Collider>().bounds.max.y - mousePos.y);
+		offset = cameraController.CorrectOffset(cameraController.transform.localPosition, cameraController.transform.localPosition + offset);
+		if (offset.y == 0f)
 		{
 			m_zoneScrolledBottom.Hide();
 			ValidateScrollArrowVisible(m_arrowScrollBottom);
 		}
 		else
 		{
-			component.MoveBy(zero);
+			cameraController.MoveBy(offset);
 		}
 		m_zoneScrolledTop.Show();
 		ValidateScrollArrowVisible(m_arrowScrollTop);
@@ -412,11 +412,11 @@ public class Scene : Screen
 	{
 		if (scrollZone != null && scrollArrow == null)
 		{
-			BoxCollider component = scrollZone.gameObject.GetComponent<BoxCollider>();
-			if (component != null)
+			BoxCollider boxCollider = scrollZone.gameObject.GetComponent<BoxCollider>();
+			if (boxCollider != null)
 			{
-				component.size = ((!(angle % 180f == 0f)) ? new Vector2(ARROW_SIZE.y, ARROW_SIZE.x) : ARROW_SIZE);
-				component.size += new Vector3(0f, 200f, 0f);
+				boxCollider.size = ((!(angle % 180f == 0f)) ? new Vector2(ARROW_SIZE.y, ARROW_SIZE.x) : ARROW_SIZE);
+				boxCollider.size += new Vector3(0f, 200f, 0f);
 			}
 			scrollArrow = Sprite.Create("arrow_scroll_left", Shader.Find("evnodor/Sprites/Normal"), WebPTexturesCache.GetTextureEx("gui/common/arrow_scroll"), ARROW_SIZE);
 			scrollArrow.gameObject.layer = LayerMask.NameToLayer("GUI");
@@ -521,25 +521,25 @@ public class Scene : Screen
 		{
 			return;
 		}
-		GameObject gameObject = new GameObject("sparcle_" + obj.name);
-		Sprite sprite = gameObject.AddComponent<Sprite>();
+		GameObject sparkleObject = new GameObject("sparcle_" + obj.name);
+		Sprite sprite = sparkleObject.AddComponent<Sprite>();
 		sprite.Init(Shader.Find("evnodor/Sprites/Normal"), (Texture)Resources.Load("particles/textures/particles4"));
-		Vector2 vector = new Vector2(sprite.width / 2f, sprite.height / 2f);
-		Vector2 hotSpot = sprite.hotSpot;
-		sprite.hotSpot = vector;
-		sprite.transform.position += sprite.transform.TransformPoint(sprite.hotSpot) - sprite.transform.TransformPoint(hotSpot);
+		Vector2 center = new Vector2(sprite.width / 2f, sprite.height / 2f);
+		Vector2 oldHotSpot = sprite.hotSpot;
+		sprite.hotSpot = center;
+		sprite.transform.position += sprite.transform.TransformPoint(sprite.hotSpot) - sprite.transform.TransformPoint(oldHotSpot);
 		sprite.Resize();
 		sprite.gameObject.layer = LayerMask.NameToLayer("PERSPECTIVE");
-		Sparkle component = gameObject.AddComponent<Sparkle>();
-		gameObject.transform.parent = obj.transform;
-		gameObject.transform.position = obj.transform.position;
-		obj.userInfo.Add("sparkle", gameObject);
+		Sparkle sparkle = sparkleObject.AddComponent<Sparkle>();
+		sparkleObject.transform.parent = obj.transform;
+		sparkleObject.transform.position = obj.transform.position;
+		obj.userInfo.Add("sparkle", sparkleObject);
 		obj.onToggleVisible += ToggleSparkleVisible;
 		if (!obj.visible)
 		{
-			gameObject.SetActive(false);
+			sparkleObject.SetActive(false);
 		}
-		CorrectSparkle(component);
+		CorrectSparkle(sparkle);
 	}
 
 	public virtual void CorrectSparkle(Sparkle sp)
@@ -553,8 +553,8 @@ public class Scene : Screen
 	{
 		if (!(element == null) && element.userInfo.ContainsKey("sparkle"))
 		{
-			GameObject gameObject = element.userInfo["sparkle"] as GameObject;
-			gameObject.SetActive(element.visible);
+			GameObject sparkleObject = element.userInfo["sparkle"] as GameObject;
+			sparkleObject.SetActive(element.visible);
 		}
 	}
 
@@ -562,8 +562,8 @@ public class Scene : Screen
 	{
 		if (!(element == null) && element.userInfo.ContainsKey("sparkle"))
 		{
-			GameObject gameObject = element.userInfo["sparkle"] as GameObject;
-			gameObject.SetActive(false);
+			GameObject sparkleObject = element.userInfo["sparkle"] as GameObject;
+			sparkleObject.SetActive(false);
 		}
 	}
 
@@ -571,8 +571,8 @@ public class Scene : Screen
 	{
 		if (!(element == null) && element.userInfo.ContainsKey("sparkle"))
 		{
-			GameObject gameObject = element.userInfo["sparkle"] as GameObject;
-			gameObject.SetActive(true);
+			GameObject sparkleObject = element.userInfo["sparkle"] as GameObject;
+			sparkleObject.SetActive(true);
 		}
 	}
 
@@ -580,9 +580,9 @@ public class Scene : Screen
 	{
 		if (!(element == null) && element.userInfo.ContainsKey("sparkle"))
 		{
-			GameObject gameObject = element.userInfo["sparkle"] as GameObject;
-			Sparkle component = gameObject.GetComponent<Sparkle>();
-			component.pause = delay;
+			GameObject sparkleObject = element.userInfo["sparkle"] as GameObject;
+			Sparkle sparkle = sparkleObject.GetComponent<Sparkle>();
+			sparkle.pause = delay;
 		}
 	}
 
@@ -622,12 +622,12 @@ public class Scene : Screen
 		HideSparkle(item);
 		App.DragItem(item, delegate(Vector2 mp)
 		{
-			bool flag = onDragFinish(mp);
-			if (!flag)
+			bool dropped = onDragFinish(mp);
+			if (!dropped)
 			{
 				ShowSparkle(item);
 			}
-			return flag;
+			return dropped;
 		}, onDragAbort, false);
 	}
 
@@ -773,10 +773,10 @@ public class Scene : Screen
 	{
 		if (!GameState.Has("postcard_" + chapter + "_shown"))
 		{
-			int result = 0;
-			int.TryParse(GameState.Get("postcards_shown_count", 0).ToString(), out result);
-			result++;
-			GameState.Set("postcards_shown_count", (float)result);
+			int shownCount = 0;
+			int.TryParse(GameState.Get("postcards_shown_count", 0).ToString(), out shownCount);
+			shownCount++;
+			GameState.Set("postcards_shown_count", (float)shownCount);
 			GameState.Set("postcard_" + chapter + "_shown");
 		}
 		Sprite sprite = Sprite.Create("postcard", Shader.Find("evnodor/Sprites/Normal"), (Texture)SubstituteHDTextures.ResourcesLoad("postcards/textures/" + chapter));
@@ -786,29 +786,29 @@ public class Scene : Screen
 		UnityEngine.Object original = Resources.Load("postcards/" + chapter);
 		if (original != null)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-			TextMesh[] componentsInChildren = gameObject.GetComponentsInChildren<TextMesh>();
+			GameObject content = (GameObject)UnityEngine.Object.Instantiate(original);
+			TextMesh[] componentsInChildren = content.GetComponentsInChildren<TextMesh>();
 			foreach (TextMesh textMesh in componentsInChildren)
 			{
 				textMesh.GetComponent<Renderer>().sharedMaterial = textMesh.font.material;
 				textMesh.GetComponent<Renderer>().material.color = new Color32(0, 0, 0, byte.MaxValue);
 			}
-			LocalizedText[] componentsInChildren2 = gameObject.GetComponentsInChildren<LocalizedText>();
+			LocalizedText[] componentsInChildren2 = content.GetComponentsInChildren<LocalizedText>();
 			foreach (LocalizedText localizedText in componentsInChildren2)
 			{
 				localizedText.Build();
 				localizedText.Autoalign();
 			}
-			GameElement[] componentsInChildren3 = gameObject.GetComponentsInChildren<GameElement>();
+			GameElement[] componentsInChildren3 = content.GetComponentsInChildren<GameElement>();
 			GameElement[] array = componentsInChildren3;
 			foreach (GameElement gameElement in array)
 			{
 				gameElement.ignoreMouse = true;
 			}
-			gameObject.transform.parent = sprite.transform;
-			gameObject.transform.localPosition = new Vector3(0f, 0f, 0f);
-			gameObject.transform.localEulerAngles = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
+			content.transform.parent = sprite.transform;
+			content.transform.localPosition = new Vector3(0f, 0f, 0f);
+			content.transform.localEulerAngles = Vector3.zero;
+			content.transform.localScale = Vector3.one;
 		}
 		ShowPostCard(sprite, onFinish);
 	}
@@ -841,17 +841,17 @@ public class Scene : Screen
 	{
 		item.actionManager.RemoveAllActions();
 		item.opacity = 1f;
-		Timer component = item.gameObject.GetComponent<Timer>();
-		if (component != null)
+		Timer timer = item.gameObject.GetComponent<Timer>();
+		if (timer != null)
 		{
-			component.enabled = false;
+			timer.enabled = false;
 		}
 		AudioSystem.PlaySound("common/paper_fly");
 		item.z = -999f;
 		item.Detach();
-		float num = 1f;
-		item.RunAction(BezierTo.Create(num, new Vector3(35f + App.ScreenOffset.x, 930f - App.ScreenOffset.y, item.transform.position.z), new Vector3(1920f, 0f, item.transform.position.z), new Vector3(0f, 0f, item.transform.position.z)));
-		item.RunAction(ScaleTo.Create(num, new Vector3(0.2f, 0.2f, 1f)));
+		float flyTime = 1f;
+		item.RunAction(BezierTo.Create(flyTime, new Vector3(35f + App.ScreenOffset.x, 930f - App.ScreenOffset.y, item.transform.position.z), new Vector3(1920f, 0f, item.transform.position.z), new Vector3(0f, 0f, item.transform.position.z)));
+		item.RunAction(ScaleTo.Create(flyTime, new Vector3(0.2f, 0.2f, 1f)));
 		item.gameObject.layer = 0;
 		Sprite[] componentsInChildren = item.gameObject.GetComponentsInChildren<Sprite>();
 		Sprite[] array = componentsInChildren;
@@ -859,7 +859,7 @@ public class Scene : Screen
 		{
 			sprite.gameObject.layer = 0;
 		}
-		item.AddTimer(num, delegate(Timer t)
+		item.AddTimer(flyTime, delegate(Timer t)
 		{
 			UnityEngine.Object.Destroy(t.gameObject);
 			if (storyPage.Length > 0)
@@ -1085,13 +1085,13 @@ public class Scene : Screen
 		compositionSequence.cyclic = true;
 		CompositionElement compositionElement = null;
 		Animator animator = null;
-		float num2 = -1f;
+		float elementZ = -1f;
 		Dictionary<string, string> info = new Dictionary<string, string>();
 		compositionElement = CompositionElement.Create("texture/common/derbis_anim");
 		compositionElement.name = "derbis1_00_59_3";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= compositionElement.GetObjects<CompositionElement>().Count + 1;
+		compositionElement.z = elementZ;
+		elementZ -= compositionElement.GetObjects<CompositionElement>().Count + 1;
 		compositionElement.framesCount = 60;
 		compositionElement.autoPlayType = ChangeType.StartToEnd;
 		compositionElement.FPS = 30f;
@@ -1108,8 +1108,8 @@ public class Scene : Screen
 		compositionElement = CompositionElement.Create("texture/common/derbis_anim");
 		compositionElement.name = "derbis1_00_59_2";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= compositionElement.GetObjects<CompositionElement>().Count + 1;
+		compositionElement.z = elementZ;
+		elementZ -= compositionElement.GetObjects<CompositionElement>().Count + 1;
 		compositionElement.framesCount = 60;
 		compositionElement.autoPlayType = ChangeType.StartToEnd;
 		compositionElement.FPS = 30f;
@@ -1126,8 +1126,8 @@ public class Scene : Screen
 		compositionElement = CompositionElement.Create("texture/common/derbis_anim");
 		compositionElement.name = "derbis1_00_59_1";
 		compositionElement.transform.parent = compositionSequence.transform;
-		compositionElement.z = num2;
-		num2 -= compositionElement.GetObjects<CompositionElement>().Count + 1;
+		compositionElement.z = elementZ;
+		elementZ -= compositionElement.GetObjects<CompositionElement>().Count + 1;
 		compositionElement.framesCount = 60;
 		compositionElement.autoPlayType = ChangeType.StartToEnd;
 		compositionElement.FPS = 30f;
@@ -1188,50 +1188,50 @@ public class Scene : Screen
 	{
 	}
 
-	private void HighlightZones(bool flag)
+	private void HighlightZones(bool highlight)
 	{
 		if (!App.CHEATS_ENABLED)
 		{
 			return;
 		}
-		HighlightSizes(flag);
+		HighlightSizes(highlight);
 		ActiveZone[] componentsInChildren = GetComponentsInChildren<ActiveZone>();
 		foreach (ActiveZone activeZone in componentsInChildren)
 		{
-			if (flag)
+			if (highlight)
 			{
 				BoxCollider boxCollider = activeZone.GetComponent<Collider>() as BoxCollider;
 				if (boxCollider == null)
 				{
 					continue;
 				}
-				GameObject gameObject = new GameObject("zone_info");
-				gameObject.transform.parent = activeZone.transform;
-				GameObject gameObject2 = new GameObject();
-				gameObject2.transform.parent = gameObject.transform;
-				ColorPlane colorPlane = gameObject2.AddComponent<ColorPlane>();
+				GameObject zoneInfo = new GameObject("zone_info");
+				zoneInfo.transform.parent = activeZone.transform;
+				GameObject planeObject = new GameObject();
+				planeObject.transform.parent = zoneInfo.transform;
+				ColorPlane colorPlane = planeObject.AddComponent<ColorPlane>();
 				colorPlane.hotSpot = new Vector2(0f, boxCollider.size.y);
 				colorPlane.Init(boxCollider.size);
 				colorPlane.opacity = 0.2f;
 				colorPlane.transform.position = Vector3.zero;
 				colorPlane.GetComponent<Renderer>().material.color = GetZoneColor(activeZone);
 				colorPlane.ignoreMouse = true;
-				TextMesh textMesh = gameObject.AddComponent<TextMesh>();
+				TextMesh textMesh = zoneInfo.AddComponent<TextMesh>();
 				textMesh.text = activeZone.name;
 				textMesh.anchor = TextAnchor.UpperLeft;
 				textMesh.alignment = TextAlignment.Left;
 				textMesh.characterSize = 15f;
-				MeshRenderer component = gameObject.GetComponent<MeshRenderer>();
-				component.castShadows = true;
-				component.receiveShadows = true;
-				component.material = textMesh.font.material;
-				component.material.color = new Color32(241, byte.MaxValue, 0, byte.MaxValue);
+				MeshRenderer textRenderer = zoneInfo.GetComponent<MeshRenderer>();
+				textRenderer.castShadows = true;
+				textRenderer.receiveShadows = true;
+				textRenderer.material = textMesh.font.material;
+				textRenderer.material.color = new Color32(241, byte.MaxValue, 0, byte.MaxValue);
 				textMesh.AlignWords(600f, 50f);
 				textMesh.transform.position = new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.max.y, -5000f);
-				AddLine(new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.max.y, -5000f), new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.min.y, -5000f), GetZoneColor(activeZone)).transform.parent = gameObject.transform;
-				AddLine(new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.max.y, -5000f), new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.max.y, -5000f), GetZoneColor(activeZone)).transform.parent = gameObject.transform;
-				AddLine(new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.max.y, -5000f), new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.min.y, -5000f), GetZoneColor(activeZone)).transform.parent = gameObject.transform;
-				AddLine(new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.min.y, -5000f), new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.min.y, -5000f), GetZoneColor(activeZone)).transform.parent = gameObject.transform;
+				AddLine(new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.max.y, -5000f), new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.min.y, -5000f), GetZoneColor(activeZone)).transform.parent = zoneInfo.transform;
+				AddLine(new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.max.y, -5000f), new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.max.y, -5000f), GetZoneColor(activeZone)).transform.parent = zoneInfo.transform;
+				AddLine(new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.max.y, -5000f), new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.min.y, -5000f), GetZoneColor(activeZone)).transform.parent = zoneInfo.transform;
+				AddLine(new Vector3(boxCollider.bounds.max.x, boxCollider.bounds.min.y, -5000f), new Vector3(boxCollider.bounds.min.x, boxCollider.bounds.min.y, -5000f), GetZoneColor(activeZone)).transform.parent = zoneInfo.transform;
 				continue;
 			}
 			GameObject child = activeZone.GetChild("zone_info", false);
@@ -1242,50 +1242,50 @@ public class Scene : Screen
 		}
 	}
 
-	private void HighlightSizes(bool flag)
+	private void HighlightSizes(bool highlight)
 	{
-		if (flag)
+		if (highlight)
 		{
 			float width = App.ScreenWidth - 480;
 			float height = App.ScreenHeight;
-			GameObject gameObject = new GameObject("main_size_object");
-			gameObject.transform.parent = base.transform;
-			GameObject gameObject2 = new GameObject("left_panel");
-			gameObject2.transform.parent = gameObject.transform;
-			ColorPlane colorPlane = gameObject2.AddComponent<ColorPlane>();
-			colorPlane.hotSpot = Vector2.zero;
-			colorPlane.transform.position = new Vector3(240f, 0f, -6000f);
-			colorPlane.Init(new Vector2(328f, 180f));
-			colorPlane.opacity = 0.3f;
-			colorPlane.GetComponent<Renderer>().material.color = Color.red;
-			colorPlane.ignoreMouse = true;
-			GameObject gameObject3 = new GameObject("right_panel");
-			gameObject3.transform.parent = gameObject.transform;
-			ColorPlane colorPlane2 = gameObject3.AddComponent<ColorPlane>();
-			colorPlane2.hotSpot = new Vector2(220f, 0f);
-			colorPlane2.transform.position = new Vector3(1680f, 0f, -6000f);
-			colorPlane2.Init(new Vector2(220f, 300f));
-			colorPlane2.opacity = 0.3f;
-			colorPlane2.GetComponent<Renderer>().material.color = Color.red;
-			colorPlane2.ignoreMouse = true;
-			GameObject gameObject4 = new GameObject("right_up_panel");
-			gameObject4.transform.parent = gameObject.transform;
-			ColorPlane colorPlane3 = gameObject4.AddComponent<ColorPlane>();
-			colorPlane3.hotSpot = new Vector2(250f, 320f);
-			colorPlane3.transform.position = new Vector3(1680f, 1080f, -6000f);
-			colorPlane3.Init(new Vector2(250f, 320f));
-			colorPlane3.opacity = 0.3f;
-			colorPlane3.GetComponent<Renderer>().material.color = Color.red;
-			colorPlane3.ignoreMouse = true;
-			GameObject gameObject5 = new GameObject("size_plane");
-			gameObject5.transform.parent = gameObject.transform;
-			ColorPlane colorPlane4 = gameObject5.AddComponent<ColorPlane>();
-			colorPlane4.hotSpot = new Vector2(width / 2f, height / 2f);
-			colorPlane4.transform.position = new Vector3((float)App.ScreenWidth / 2f + x, (float)App.ScreenHeight / 2f, -2000f);
-			colorPlane4.Init(new Vector2(width, height));
-			colorPlane4.opacity = 0.3f;
-			colorPlane4.GetComponent<Renderer>().material.color = Color.blue;
-			colorPlane4.ignoreMouse = true;
+			GameObject mainSizeObject = new GameObject("main_size_object");
+			mainSizeObject.transform.parent = base.transform;
+			GameObject leftPanelObject = new GameObject("left_panel");
+			leftPanelObject.transform.parent = mainSizeObject.transform;
+			ColorPlane leftPanel = leftPanelObject.AddComponent<ColorPlane>();
+			leftPanel.hotSpot = Vector2.zero;
+			leftPanel.transform.position = new Vector3(240f, 0f, -6000f);
+			leftPanel.Init(new Vector2(328f, 180f));
+			leftPanel.opacity = 0.3f;
+			leftPanel.GetComponent<Renderer>().material.color = Color.red;
+			leftPanel.ignoreMouse = true;
+			GameObject rightPanelObject = new GameObject("right_panel");
+			rightPanelObject.transform.parent = mainSizeObject.transform;
+			ColorPlane rightPanel = rightPanelObject.AddComponent<ColorPlane>();
+			rightPanel.hotSpot = new Vector2(220f, 0f);
+			rightPanel.transform.position = new Vector3(1680f, 0f, -6000f);
+			rightPanel.Init(new Vector2(220f, 300f));
+			rightPanel.opacity = 0.3f;
+			rightPanel.GetComponent<Renderer>().material.color = Color.red;
+			rightPanel.ignoreMouse = true;
+			GameObject rightUpPanelObject = new GameObject("right_up_panel");
+			rightUpPanelObject.transform.parent = mainSizeObject.transform;
+			ColorPlane rightUpPanel = rightUpPanelObject.AddComponent<ColorPlane>();
+			rightUpPanel.hotSpot = new Vector2(250f, 320f);
+			rightUpPanel.transform.position = new Vector3(1680f, 1080f, -6000f);
+			rightUpPanel.Init(new Vector2(250f, 320f));
+			rightUpPanel.opacity = 0.3f;
+			rightUpPanel.GetComponent<Renderer>().material.color = Color.red;
+			rightUpPanel.ignoreMouse = true;
+			GameObject sizePlaneObject = new GameObject("size_plane");
+			sizePlaneObject.transform.parent = mainSizeObject.transform;
+			ColorPlane sizePlane = sizePlaneObject.AddComponent<ColorPlane>();
+			sizePlane.hotSpot = new Vector2(width / 2f, height / 2f);
+			sizePlane.transform.position = new Vector3((float)App.ScreenWidth / 2f + x, (float)App.ScreenHeight / 2f, -2000f);
+			sizePlane.Init(new Vector2(width, height));
+			sizePlane.opacity = 0.3f;
+			sizePlane.GetComponent<Renderer>().material.color = Color.blue;
+			sizePlane.ignoreMouse = true;
 		}
 		else
 		{
@@ -1312,15 +1312,15 @@ public class Scene : Screen
 
 	private GameObject AddLine(Vector3 start, Vector3 end, Color color)
 	{
-		GameObject gameObject = new GameObject("line");
-		LineRenderer lineRenderer = gameObject.AddComponent<LineRenderer>();
+		GameObject line = new GameObject("line");
+		LineRenderer lineRenderer = line.AddComponent<LineRenderer>();
 		lineRenderer.material = new Material(Shader.Find("evnodor/Sprites/Normal"));
 		lineRenderer.material.color = color;
 		lineRenderer.SetWidth(3f, 3f);
 		lineRenderer.SetVertexCount(2);
 		lineRenderer.SetPosition(0, start);
 		lineRenderer.SetPosition(1, end);
-		return gameObject;
+		return line;
 	}
 
 	protected void PlayRandomAnimation(CompositionSequence animRandom)
@@ -1341,18 +1341,18 @@ public class Scene : Screen
 	{
 		animRandom.onFinish += delegate(CompositionSequence seq)
 		{
-			float num2 = Randomizer.Float(interval.x, interval.y);
-			seq.PlayAt(num2);
+			float delay = Randomizer.Float(interval.x, interval.y);
+			seq.PlayAt(delay);
 			if (soundResourceName != null)
 			{
-				PlaySoundAt(soundResourceName, num2);
+				PlaySoundAt(soundResourceName, delay);
 			}
 		};
-		float num = Randomizer.Float(interval.x, interval.y);
-		animRandom.PlayAt(num);
+		float delay = Randomizer.Float(interval.x, interval.y);
+		animRandom.PlayAt(delay);
 		if (soundResourceName != null)
 		{
-			PlaySoundAt(soundResourceName, num);
+			PlaySoundAt(soundResourceName, delay);
 		}
 	}
 
@@ -1396,8 +1396,8 @@ public class Scene : Screen
 
 	protected void PlayRandomAnimationWithSound(Sprite animRandom, Vector2 interval, string soundResourceName)
 	{
-		float num = Randomizer.Float(interval.x, interval.y);
-		animRandom.AddTimer(num, delegate
+		float delay = Randomizer.Float(interval.x, interval.y);
+		animRandom.AddTimer(delay, delegate
 		{
 			if (!animRandom.visible)
 			{
@@ -1435,21 +1435,21 @@ public class Scene : Screen
 		}
 		Transform[] componentsInChildren = GetComponentsInChildren<Transform>();
 		Transform[] array = componentsInChildren;
-		foreach (Transform transform in array)
+		foreach (Transform child in array)
 		{
-			if (transform.name != "_camera")
+			if (child.name != "_camera")
 			{
-				transform.gameObject.layer = 15;
+				child.gameObject.layer = 15;
 			}
 		}
 		if (m_recalculateRenderQueue)
 		{
 			Transform[] componentsInChildren2 = GetComponentsInChildren<Transform>();
-			foreach (Transform transform2 in componentsInChildren2)
+			foreach (Transform child in componentsInChildren2)
 			{
-				if (transform2.GetComponent<Renderer>() != null && transform2.GetComponent<Renderer>().sharedMaterial != null)
+				if (child.GetComponent<Renderer>() != null && child.GetComponent<Renderer>().sharedMaterial != null)
 				{
-					transform2.GetComponent<Renderer>().sharedMaterial.renderQueue = (int)(0f - transform2.transform.position.z * 10f);
+					child.GetComponent<Renderer>().sharedMaterial.renderQueue = (int)(0f - child.transform.position.z * 10f);
 				}
 			}
 		}
@@ -1458,10 +1458,10 @@ public class Scene : Screen
 		{
 			m_camera.gameObject.AddComponent<AlphaFill>();
 		}
-		GameObject gameObject = new GameObject("__root_sprite");
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = new Vector3(UI.middle.x, UI.middle.y, -900f);
-		m_rootSprite = gameObject.AddComponent<Sprite>();
+		GameObject rootSpriteObject = new GameObject("__root_sprite");
+		rootSpriteObject.transform.parent = base.transform;
+		rootSpriteObject.transform.localPosition = new Vector3(UI.middle.x, UI.middle.y, -900f);
+		m_rootSprite = rootSpriteObject.AddComponent<Sprite>();
 		m_rootSprite.hotSpot = new Vector2(UI.viewSize.x / 2f, UI.viewSize.y / 2f);
 		RayCaster rayCaster = m_rootSprite.gameObject.AddComponent<RayCaster>();
 		rayCaster.camera = m_camera;
@@ -1566,12 +1566,12 @@ public class Scene : Screen
 
 	private ActiveZone CreateScrolledZone(string name, Vector2 zonePosition, Vector2 size)
 	{
-		GameObject gameObject = new GameObject(name);
-		ActiveZone result = gameObject.AddComponent<ActiveZone>();
-		BoxCollider boxCollider = gameObject.AddComponent<BoxCollider>();
+		GameObject zoneObject = new GameObject(name);
+		ActiveZone zone = zoneObject.AddComponent<ActiveZone>();
+		BoxCollider boxCollider = zoneObject.AddComponent<BoxCollider>();
 		boxCollider.size = size;
-		gameObject.transform.localPosition = new Vector3(zonePosition.x, zonePosition.y, -910f);
-		return result;
+		zoneObject.transform.localPosition = new Vector3(zonePosition.x, zonePosition.y, -910f);
+		return zone;
 	}
 
 	public void SimpleScrollTo(Vector2 newPos, float animationTime = -1f)
@@ -1580,21 +1580,21 @@ public class Scene : Screen
 		{
 			return;
 		}
-		CameraController component = camera.GetComponent<CameraController>();
+		CameraController cameraController = camera.GetComponent<CameraController>();
 		if (animationTime < 0f)
 		{
-			component.MoveTo(newPos);
+			cameraController.MoveTo(newPos);
 			return;
 		}
-		Vector3 vector = new Vector3(newPos.x, newPos.y, component.transform.localPosition.z);
-		vector = component.CorrectDestination(vector);
-		LocalMoveTo action = LocalMoveTo.Create(animationTime, vector);
-		component.Lock();
-		Sequence action2 = Sequence.Create(action, CallFunc.Create(delegate
+		Vector3 destination = new Vector3(newPos.x, newPos.y, cameraController.transform.localPosition.z);
+		destination = cameraController.CorrectDestination(destination);
+		LocalMoveTo move = LocalMoveTo.Create(animationTime, destination);
+		cameraController.Lock();
+		Sequence moveAndUnlock = Sequence.Create(move, CallFunc.Create(delegate
 		{
-			component.Unlock();
+			cameraController.Unlock();
 		}));
-		RunAction(action2, component.gameObject);
+		RunAction(moveAndUnlock, cameraController.gameObject);
 	}
 
 	public void ScrollToCenter(Action onFinish)
@@ -1611,30 +1611,30 @@ public class Scene : Screen
 	{
 		if (camera != null)
 		{
-			PanZoomCameraController component = camera.GetComponent<PanZoomCameraController>();
-			if (component != null)
+			PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
+			if (cameraController != null)
 			{
-				float num = component.zoom - component.minZoom;
-				if (dynamically && num > 0f)
+				float zoomTime = cameraController.zoom - cameraController.minZoom;
+				if (dynamically && zoomTime > 0f)
 				{
-					component.Lock();
-					Sequence action = Sequence.Create(ZoomTo.Create(num, component.minZoom), CallFunc.Create(delegate
+					cameraController.Lock();
+					Sequence action = Sequence.Create(ZoomTo.Create(zoomTime, cameraController.minZoom), CallFunc.Create(delegate
 					{
-						component.Unlock();
+						cameraController.Unlock();
 					}));
-					component.RunAction(action);
-					return num;
+					cameraController.RunAction(action);
+					return zoomTime;
 				}
-				component.zoom = component.minZoom;
-				component.CorrectPos();
+				cameraController.zoom = cameraController.minZoom;
+				cameraController.CorrectPos();
 			}
 		}
 		else
 		{
-			ZoomedScreen component2 = gameObject.GetComponent<ZoomedScreen>();
-			if (component2 != null)
+			ZoomedScreen zoomedScreen = gameObject.GetComponent<ZoomedScreen>();
+			if (zoomedScreen != null)
 			{
-				return component2.ZoomToMinScale();
+				return zoomedScreen.ZoomToMinScale();
 			}
 		}
 		return 0f;
@@ -1642,10 +1642,10 @@ public class Scene : Screen
 
 	public void ZoomOut(Action onFinish)
 	{
-		float num = ZoomOut();
-		if (num > 0f)
+		float zoomTime = ZoomOut();
+		if (zoomTime > 0f)
 		{
-			AddTimer(num, delegate
+			AddTimer(zoomTime, delegate
 			{
 				onFinish();
 			});
@@ -1660,22 +1660,22 @@ public class Scene : Screen
 	{
 		if (camera != null)
 		{
-			PanZoomCameraController component = camera.GetComponent<PanZoomCameraController>();
-			if (component != null)
+			PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
+			if (cameraController != null)
 			{
-				float num = component.maxZoom - component.zoom;
-				if (dynamically && num > 0f)
+				float zoomTime = cameraController.maxZoom - cameraController.zoom;
+				if (dynamically && zoomTime > 0f)
 				{
-					component.Lock();
-					Sequence action = Sequence.Create(ZoomTo.Create(num, component.maxZoom), CallFunc.Create(delegate
+					cameraController.Lock();
+					Sequence action = Sequence.Create(ZoomTo.Create(zoomTime, cameraController.maxZoom), CallFunc.Create(delegate
 					{
-						component.Unlock();
+						cameraController.Unlock();
 					}));
-					component.RunAction(action);
-					return num;
+					cameraController.RunAction(action);
+					return zoomTime;
 				}
-				component.zoom = component.maxZoom;
-				component.CorrectPos();
+				cameraController.zoom = cameraController.maxZoom;
+				cameraController.CorrectPos();
 			}
 		}
 		return 0f;
@@ -1683,10 +1683,10 @@ public class Scene : Screen
 
 	public void ZoomIn(Action onFinish)
 	{
-		float num = ZoomIn();
-		if (num > 0f)
+		float zoomTime = ZoomIn();
+		if (zoomTime > 0f)
 		{
-			AddTimer(num, delegate
+			AddTimer(zoomTime, delegate
 			{
 				onFinish();
 			});
@@ -1744,10 +1744,10 @@ public class Scene : Screen
 	{
 		if (m_layerIndicatorLeft == null)
 		{
-			Texture textureEx = WebPTexturesCache.GetTextureEx("gui/common/arrow_scroll");
-			if (textureEx != null)
+			Texture arrowTexture = WebPTexturesCache.GetTextureEx("gui/common/arrow_scroll");
+			if (arrowTexture != null)
 			{
-				m_layerIndicatorLeft = Sprite.Create("indicator_left", Shader.Find("evnodor/Sprites/NormalShiny"), textureEx, new Vector2(170f, 86f));
+				m_layerIndicatorLeft = Sprite.Create("indicator_left", Shader.Find("evnodor/Sprites/NormalShiny"), arrowTexture, new Vector2(170f, 86f));
 				m_layerIndicatorLeft.HotSpotToCenter();
 				m_layerIndicatorLeft.transform.parent = base.transform;
 				m_layerIndicatorLeft.transform.localPosition = new Vector3(55f, -120f, 0f) + new Vector3(UI.leftSide + 50, UI.middle.y, -920f);
@@ -1757,10 +1757,10 @@ public class Scene : Screen
 		}
 		if (m_layerIndicatorRight == null)
 		{
-			Texture textureEx2 = WebPTexturesCache.GetTextureEx("gui/common/arrow_scroll");
-			if (textureEx2 != null)
+			Texture arrowTexture = WebPTexturesCache.GetTextureEx("gui/common/arrow_scroll");
+			if (arrowTexture != null)
 			{
-				m_layerIndicatorRight = Sprite.Create("indicator_right", Shader.Find("evnodor/Sprites/NormalShiny"), textureEx2, new Vector2(170f, 86f));
+				m_layerIndicatorRight = Sprite.Create("indicator_right", Shader.Find("evnodor/Sprites/NormalShiny"), arrowTexture, new Vector2(170f, 86f));
 				m_layerIndicatorRight.HotSpotToCenter();
 				m_layerIndicatorRight.transform.parent = base.transform;
 				m_layerIndicatorRight.transform.localPosition = new Vector3(-55f, -120f, 0f) + new Vector3(UI.rightSide - 50, UI.middle.y, -920f);
@@ -1788,12 +1788,12 @@ public class Scene : Screen
 	{
 		if (!(m_layerIndicatorLeft == null) && !(m_layerIndicatorRight == null))
 		{
-			IlluminateTo action = IlluminateTo.Create(0.2f, 1f);
-			IlluminateTo action2 = IlluminateTo.Create(0.2f, 0f);
-			Sequence action3 = Sequence.Create(action, action2);
-			SingleAction action4 = Repeat.Create(action3, 3);
-			m_layerIndicatorLeft.RunAction(action4);
-			m_layerIndicatorRight.RunAction(action4.Clone());
+			IlluminateTo brighten = IlluminateTo.Create(0.2f, 1f);
+			IlluminateTo dim = IlluminateTo.Create(0.2f, 0f);
+			Sequence blink = Sequence.Create(brighten, dim);
+			SingleAction blinkThrice = Repeat.Create(blink, 3);
+			m_layerIndicatorLeft.RunAction(blinkThrice);
+			m_layerIndicatorRight.RunAction(blinkThrice.Clone());
 		}
 	}
 
@@ -1860,10 +1860,10 @@ public class Scene : Screen
 			m_camera.GetComponent<CameraController>().CorrectPos();
 			return;
 		}
-		ScrolledView component = GetComponent<ScrolledView>();
-		if (component != null)
+		ScrolledView scrolledView = GetComponent<ScrolledView>();
+		if (scrolledView != null)
 		{
-			component.CorrectPos();
+			scrolledView.CorrectPos();
 		}
 	}
 
@@ -1957,13 +1957,13 @@ public class Scene : Screen
 	{
 		m_globalTask = new Task(name + "_global");
 		base.Awake();
-		GameObject gameObject = new GameObject("__fade");
-		m_fade = gameObject.AddComponent<ColorPlane>();
+		GameObject fadeObject = new GameObject("__fade");
+		m_fade = fadeObject.AddComponent<ColorPlane>();
 		m_fade.hotSpot = new Vector2(UI.viewSize.x / 2, UI.viewSize.y / 2);
 		m_fade.Init(new Vector2(UI.viewSize.x, UI.viewSize.y));
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -700f) - base.transform.localPosition;
-		gameObject.GetComponent<Renderer>().material.color = Color.black;
+		fadeObject.transform.parent = base.transform;
+		fadeObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -700f) - base.transform.localPosition;
+		fadeObject.GetComponent<Renderer>().material.color = Color.black;
 		m_fade.opacity = 0.5f;
 		m_fade.Hide();
 		OnAwake();
@@ -2071,12 +2071,12 @@ public class Scene : Screen
 
 	private void SetupLoadingAnimationPos(MouseResponder portal)
 	{
-		Vector2 vector = portal.transform.position;
-		if (vector.y < TouchScreenHint.minLowBound)
+		Vector2 position = portal.transform.position;
+		if (position.y < TouchScreenHint.minLowBound)
 		{
-			vector.y = TouchScreenHint.minLowBound;
+			position.y = TouchScreenHint.minLowBound;
 		}
-		LoadingAnimation.animationPos = vector;
+		LoadingAnimation.animationPos = position;
 	}
 
 	protected void GoToLevel(MouseResponder portal)
@@ -2203,11 +2203,11 @@ public class Scene : Screen
 	private void OpenZoom(GameEvent gameEvent)
 	{
 		gameEvent.processed = true;
-		string text = gameEvent.author.userInfo["levelID"] as string;
-		App.LoadScreen(text);
-		m_requestedZooms.Add(text);
+		string zoomLevelID = gameEvent.author.userInfo["levelID"] as string;
+		App.LoadScreen(zoomLevelID);
+		m_requestedZooms.Add(zoomLevelID);
 		m_dontDropTool = true;
-		OnZoomOpenEx(text);
+		OnZoomOpenEx(zoomLevelID);
 	}
 
 	public virtual void OnZoomClose(ZoomScene zoom)
@@ -2343,17 +2343,17 @@ public class Scene : Screen
 		AddAttractionStar(trigger);
 		if (!findToolTask.complete)
 		{
-			List<Task> value = null;
+			List<Task> triggerTasks = null;
 			if (m_activeTasks.ContainsKey(trigger.name))
 			{
-				value = m_activeTasks[trigger.name];
+				triggerTasks = m_activeTasks[trigger.name];
 			}
 			else
 			{
-				value = new List<Task>();
-				m_activeTasks.Add(trigger.name, value);
+				triggerTasks = new List<Task>();
+				m_activeTasks.Add(trigger.name, triggerTasks);
 			}
-			value.Add(findToolTask);
+			triggerTasks.Add(findToolTask);
 		}
 		return findToolTask;
 	}
@@ -2422,17 +2422,17 @@ public class Scene : Screen
 			m_globalTask.AddSubtask(applyToolTask);
 			if (!applyToolTask.complete)
 			{
-				List<Task> value = null;
+				List<Task> triggerTasks = null;
 				if (m_activeTasks.ContainsKey(trigger.name))
 				{
-					value = m_activeTasks[trigger.name];
+					triggerTasks = m_activeTasks[trigger.name];
 				}
 				else
 				{
-					value = new List<Task>();
-					m_activeTasks.Add(trigger.name, value);
+					triggerTasks = new List<Task>();
+					m_activeTasks.Add(trigger.name, triggerTasks);
 				}
-				value.Add(applyToolTask);
+				triggerTasks.Add(applyToolTask);
 				AddAttractionStar(trigger);
 			}
 			return applyToolTask;
@@ -2496,17 +2496,17 @@ public class Scene : Screen
 			if (!triggerTask.complete)
 			{
 				AddAttractionStar(trigger as GameElement);
-				List<Task> value = null;
+				List<Task> triggerTasks = null;
 				if (m_activeTasks.ContainsKey(trigger.name))
 				{
-					value = m_activeTasks[trigger.name];
+					triggerTasks = m_activeTasks[trigger.name];
 				}
 				else
 				{
-					value = new List<Task>();
-					m_activeTasks.Add(trigger.name, value);
+					triggerTasks = new List<Task>();
+					m_activeTasks.Add(trigger.name, triggerTasks);
 				}
-				value.Add(triggerTask);
+				triggerTasks.Add(triggerTask);
 			}
 			if (cursor.HasValue)
 			{
@@ -2523,14 +2523,14 @@ public class Scene : Screen
 		{
 			return null;
 		}
-		Task task = new Task(task_name);
-		foreach (Task task2 in tasks)
+		Task compositeTask = new Task(task_name);
+		foreach (Task subtask in tasks)
 		{
-			m_globalTask.RemoveSubtask(task2);
-			task.AddSubtask(task2);
+			m_globalTask.RemoveSubtask(subtask);
+			compositeTask.AddSubtask(subtask);
 		}
-		m_globalTask.AddSubtask(task);
-		return task;
+		m_globalTask.AddSubtask(compositeTask);
+		return compositeTask;
 	}
 
 	protected void RegisterClosesApplyTool(string toolName, MouseResponder zone)
@@ -2542,10 +2542,10 @@ public class Scene : Screen
 				m_closesApplyTools.Add(zone, new List<string> { toolName });
 				return;
 			}
-			List<string> list = m_closesApplyTools[zone];
-			if (!list.Contains(toolName))
+			List<string> toolNames = m_closesApplyTools[zone];
+			if (!toolNames.Contains(toolName))
 			{
-				list.Add(toolName);
+				toolNames.Add(toolName);
 			}
 		}
 	}
@@ -2557,10 +2557,10 @@ public class Scene : Screen
 
 	protected void RemoveClosesApplyTool(string toolName, MouseResponder zone)
 	{
-		List<string> value;
-		if (!(zone == null) && m_closesApplyTools.TryGetValue(zone, out value))
+		List<string> toolNames;
+		if (!(zone == null) && m_closesApplyTools.TryGetValue(zone, out toolNames))
 		{
-			value.Remove(toolName);
+			toolNames.Remove(toolName);
 		}
 	}
 
@@ -2668,27 +2668,27 @@ public class Scene : Screen
 			Debug.Log("111 cursor: " + activeTaskZones[0].cursor);
 			return activeTaskZones[0].transform.position;
 		}
-		bool flag = true;
+		bool allSameName = true;
 		for (int i = 1; i < activeTaskZones.Count; i++)
 		{
 			if (activeTaskZones[i].name != activeTaskZones[0].name)
 			{
-				flag = false;
+				allSameName = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allSameName)
 		{
 			lastHintedName = activeTaskZones[0].name;
 			isHintOnRobot = activeTaskZones[0].cursor == Cursor.Type.PunishIn;
 			Debug.Log("222 cursor: " + activeTaskZones[0].cursor);
 			return activeTaskZones[0].transform.position;
 		}
-		MouseResponder mouseResponder = Randomizer.Select(activeTaskZones, (MouseResponder zone) => zone.name != lastHintedName);
-		lastHintedName = mouseResponder.name;
-		isHintOnRobot = mouseResponder.cursor == Cursor.Type.PunishIn;
-		Debug.Log("333 cursor: " + mouseResponder.cursor);
-		return mouseResponder.transform.position;
+		MouseResponder hintZone = Randomizer.Select(activeTaskZones, (MouseResponder zone) => zone.name != lastHintedName);
+		lastHintedName = hintZone.name;
+		isHintOnRobot = hintZone.cursor == Cursor.Type.PunishIn;
+		Debug.Log("333 cursor: " + hintZone.cursor);
+		return hintZone.transform.position;
 	}
 
 	private Vector2 GetRandomPosition(List<ActiveZone> activeTaskZones)
@@ -2701,16 +2701,16 @@ public class Scene : Screen
 			Debug.Log("111 cursor: " + activeTaskZones[0].cursor);
 			return activeTaskZones[0].transform.position;
 		}
-		bool flag = true;
+		bool allSameName = true;
 		for (int i = 1; i < activeTaskZones.Count; i++)
 		{
 			if (activeTaskZones[i].name != activeTaskZones[0].name)
 			{
-				flag = false;
+				allSameName = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allSameName)
 		{
 			lastHintedName = activeTaskZones[0].name;
 			isHintOnRobot = activeTaskZones[0].cursor == Cursor.Type.PunishIn;
@@ -2852,14 +2852,14 @@ public class Scene : Screen
 
 	protected void TrackMouse(Action<Vector2> onTrackUpdate, Action<Vector2> onTrackFinish = null)
 	{
-		App.TrackMouse(delegate(Vector2 v1)
+		App.TrackMouse(delegate(Vector2 mousePos)
 		{
-			onTrackUpdate(Retrace(v1));
-		}, delegate(Vector2 v2)
+			onTrackUpdate(Retrace(mousePos));
+		}, delegate(Vector2 mousePos)
 		{
 			if (onTrackFinish != null)
 			{
-				onTrackFinish(Retrace(v2));
+				onTrackFinish(Retrace(mousePos));
 			}
 		});
 	}
@@ -2868,10 +2868,10 @@ public class Scene : Screen
 	{
 		if (m_camera != null)
 		{
-			CameraController component = m_camera.GetComponent<CameraController>();
-			if (component != null)
+			CameraController cameraController = m_camera.GetComponent<CameraController>();
+			if (cameraController != null)
 			{
-				v = component.RecastMousePos(v);
+				v = cameraController.RecastMousePos(v);
 			}
 		}
 		return v;

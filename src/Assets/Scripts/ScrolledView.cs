@@ -370,31 +370,31 @@ public class ScrolledView : MonoBehaviourEx
 
             m_lastMousePos = mousePosition;
 
-            Vector2 norm = Vector2.zero;
+            Vector2 offset = Vector2.zero;
 
             if (mousePosition.x < 150)
             {
-                norm.x = -dt * 10f * (150 - mousePosition.x);
+                offset.x = -dt * 10f * (150 - mousePosition.x);
             }
             else
             if (mousePosition.x > App.ScreenWidth - 150)
             {
-                norm.x = dt * 10f * (150 - (App.ScreenWidth - mousePosition.x));
+                offset.x = dt * 10f * (150 - (App.ScreenWidth - mousePosition.x));
             }
 
             if (mousePosition.y < 109.994995f && m_doScrollByTool)
             {
-                norm.y = -dt * 10f * (150 - mousePosition.y);
+                offset.y = -dt * 10f * (150 - mousePosition.y);
             }
             else
             if (mousePosition.y > App.ScreenHeight - 150)
             {
-                norm.y = dt * 10f * (150 - (App.ScreenHeight - mousePosition.y));
+                offset.y = dt * 10f * (150 - (App.ScreenHeight - mousePosition.y));
             }
 
             for (int i = 0; i < m_objectsForScroll.Count; i++)
             {
-                ScrollAdditionalObject(m_objectsForScroll[i], norm, true);
+                ScrollAdditionalObject(m_objectsForScroll[i], offset, true);
             }
         }
         else

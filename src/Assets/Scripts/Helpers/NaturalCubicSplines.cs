@@ -101,11 +101,11 @@ public static class NaturalCubicSpline
             else
             {
                 // all valid here
-                Vector3 c = theInput[i];
+                Vector3 a = theInput[i];
                 Vector3 b = theSecondDerivatives[i];
-                Vector3 d = new Vector3(3f * (theInput[i+1].x - theInput[i].x) - 2f * theSecondDerivatives[i].x - theSecondDerivatives[i + 1].x,3f * (theInput[i+1].y - theInput[i].y) - 2f * theSecondDerivatives[i].y - theSecondDerivatives[i + 1].y,3f * (theInput[i+1].z - theInput[i].z) - 2f * theSecondDerivatives[i].z - theSecondDerivatives[i + 1].z);
-                Vector3 a = new Vector3(2f * (theInput[i].x - theInput[i+1].x)+theSecondDerivatives[i].x + theSecondDerivatives[i + 1].x ,2f * (theInput[i].y - theInput[i+1].y)+theSecondDerivatives[i].y + theSecondDerivatives[i + 1].y,2f * (theInput[i].z - theInput[i+1].z)+theSecondDerivatives[i].z + theSecondDerivatives[i + 1].z);
-                mCubics.Add(new Cubic(c,b,d,a,granularity));
+                Vector3 c = new Vector3(3f * (theInput[i+1].x - theInput[i].x) - 2f * theSecondDerivatives[i].x - theSecondDerivatives[i + 1].x,3f * (theInput[i+1].y - theInput[i].y) - 2f * theSecondDerivatives[i].y - theSecondDerivatives[i + 1].y,3f * (theInput[i+1].z - theInput[i].z) - 2f * theSecondDerivatives[i].z - theSecondDerivatives[i + 1].z);
+                Vector3 d = new Vector3(2f * (theInput[i].x - theInput[i+1].x)+theSecondDerivatives[i].x + theSecondDerivatives[i + 1].x ,2f * (theInput[i].y - theInput[i+1].y)+theSecondDerivatives[i].y + theSecondDerivatives[i + 1].y,2f * (theInput[i].z - theInput[i+1].z)+theSecondDerivatives[i].z + theSecondDerivatives[i + 1].z);
+                mCubics.Add(new Cubic(a,b,c,d,granularity));
             }
         }
     }
@@ -174,11 +174,11 @@ public static class NaturalCubicSpline
             else
             {
                 // all valid here
-                Vector3 c = theInput[i];
+                Vector3 a = theInput[i];
                 Vector3 b = theSecondDerivatives[i];
-                Vector3 d = new Vector3(3f * (theInput[i+1].x - theInput[i].x) - 2f * theSecondDerivatives[i].x - theSecondDerivatives[i + 1].x,3f * (theInput[i+1].y - theInput[i].y) - 2f * theSecondDerivatives[i].y - theSecondDerivatives[i + 1].y,3f * (theInput[i+1].z - theInput[i].z) - 2f * theSecondDerivatives[i].z - theSecondDerivatives[i + 1].z);
-                Vector3 a = new Vector3(2f * (theInput[i].x - theInput[i+1].x)+theSecondDerivatives[i].x + theSecondDerivatives[i + 1].x ,2f * (theInput[i].y - theInput[i+1].y)+theSecondDerivatives[i].y + theSecondDerivatives[i + 1].y,2f * (theInput[i].z - theInput[i+1].z)+theSecondDerivatives[i].z + theSecondDerivatives[i + 1].z);
-                mCubics.Add(new Cubic(c,b,d,a,granularity));
+                Vector3 c = new Vector3(3f * (theInput[i+1].x - theInput[i].x) - 2f * theSecondDerivatives[i].x - theSecondDerivatives[i + 1].x,3f * (theInput[i+1].y - theInput[i].y) - 2f * theSecondDerivatives[i].y - theSecondDerivatives[i + 1].y,3f * (theInput[i+1].z - theInput[i].z) - 2f * theSecondDerivatives[i].z - theSecondDerivatives[i + 1].z);
+                Vector3 d = new Vector3(2f * (theInput[i].x - theInput[i+1].x)+theSecondDerivatives[i].x + theSecondDerivatives[i + 1].x ,2f * (theInput[i].y - theInput[i+1].y)+theSecondDerivatives[i].y + theSecondDerivatives[i + 1].y,2f * (theInput[i].z - theInput[i+1].z)+theSecondDerivatives[i].z + theSecondDerivatives[i + 1].z);
+                mCubics.Add(new Cubic(a,b,c,d,granularity));
             }
         }
         

@@ -227,28 +227,28 @@ namespace MelsaZa
 
         public void ReInit()
         {
-            List<Cells_mg> c = new List<Cells_mg>();
+            List<Cells_mg> cells = new List<Cells_mg>();
 
             Init(GetComponent<BoxCollider>());
 
             foreach (Cells_mg cell in this.GetObjects<Cells_mg>(false))
             {
-                c.Add(cell);
+                cells.Add(cell);
             }
 
             int maxX = 0;
             int maxY = 0;
 
-            for (int i = 0; i < c.Count; i++)
+            for (int i = 0; i < cells.Count; i++)
             {
-                if (c[i].cellPos.x > maxX)
+                if (cells[i].cellPos.x > maxX)
                 {
-                    maxX = c[i].cellPos.x;
+                    maxX = cells[i].cellPos.x;
                 }
 
-                if (c[i].cellPos.y > maxY)
+                if (cells[i].cellPos.y > maxY)
                 {
-                    maxY = c[i].cellPos.y;
+                    maxY = cells[i].cellPos.y;
                 }
             }
 
@@ -265,7 +265,7 @@ namespace MelsaZa
             {
                 for (int xx = 0; xx < w; xx++)
                 {
-                    m_cells[yy, xx] = c.Find((cell) => { return cell.cellPos == new Point(xx, yy); });
+                    m_cells[yy, xx] = cells.Find((cell) => { return cell.cellPos == new Point(xx, yy); });
                 }
             }
 

@@ -211,14 +211,14 @@ public class Profile : State
 			string filePath = Path.Combine(Profiles.GetSavePath(), fileName);
 			doc.Load(filePath);
 		
-			XmlNode mapDocNode = doc.SelectSingleNode ("Profile");
-			if (mapDocNode == null)
+			XmlNode profileNode = doc.SelectSingleNode ("Profile");
+			if (profileNode == null)
 			{
 				Debug.Log ("file reading error");
 				return false;
 			}
 
-			XmlNode checksumNode = mapDocNode.SelectSingleNode ("checksum");
+			XmlNode checksumNode = profileNode.SelectSingleNode ("checksum");
 			if (checksumNode == null)
 			{
 				Debug.Log ("no checksum node");
@@ -226,7 +226,7 @@ public class Profile : State
 			}
 
 			uint checksum = uint.Parse (checksumNode.InnerText);
-			mapDocNode.RemoveChild (checksumNode);
+			profileNode.RemoveChild (checksumNode);
 			
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
@@ -249,24 +249,24 @@ public class Profile : State
 				return false;
 			}
 						
-			mapDocNode = doc.SelectSingleNode("Profile");
-			if (mapDocNode == null)
+			profileNode = doc.SelectSingleNode("Profile");
+			if (profileNode == null)
 			{
 				Debug.Log ("file reading error");
 				return false;
 			}
 			
-			if (GetSafeNodeAttribute(mapDocNode, "Version") != Profiles.Version.ToString ())
+			if (GetSafeNodeAttribute(profileNode, "Version") != Profiles.Version.ToString ())
 			{
 				doc = null;
 				return false;
 			}
 
-			m_name = GetSafeNodeAttribute(mapDocNode, "Name");
-			m_lastLevel = GetSafeNodeAttribute(mapDocNode, "LastLevel");
-			m_IsCurrent = bool.Parse(GetSafeNodeAttribute(mapDocNode, "Current"));
+			m_name = GetSafeNodeAttribute(profileNode, "Name");
+			m_lastLevel = GetSafeNodeAttribute(profileNode, "LastLevel");
+			m_IsCurrent = bool.Parse(GetSafeNodeAttribute(profileNode, "Current"));
 
-			XmlNode optionsNode = mapDocNode.SelectSingleNode("Options");
+			XmlNode optionsNode = profileNode.SelectSingleNode("Options");
 			options.soundVolume = float.Parse(GetSafeNodeAttribute(optionsNode, "SoundVolume"));
 			options.musicVolume = float.Parse(GetSafeNodeAttribute(optionsNode, "MusicVolume"));
 			options.voiceVolume = float.Parse(GetSafeNodeAttribute(optionsNode, "VoiceVolume"));
@@ -285,7 +285,7 @@ public class Profile : State
 			options.showCursors = bool.Parse(GetSafeNodeAttribute(optionsNode, "ShowCursors"));
 			options.showTutorial = bool.Parse(GetSafeNodeAttribute(optionsNode, "ShowTutorial"));
 
-			XmlNodeList toolNodes = mapDocNode.SelectNodes ("ToolMap/Tool");
+			XmlNodeList toolNodes = profileNode.SelectNodes ("ToolMap/Tool");
 			
 			for(int i = 0; i < toolNodes.Count; i++)
 			{
@@ -319,7 +319,7 @@ public class Profile : State
 				}
 			}
 			
-			XmlNodeList stateNodes = mapDocNode.SelectNodes ("States/State");
+			XmlNodeList stateNodes = profileNode.SelectNodes ("States/State");
 			
 			for(int i = 0; i < stateNodes.Count; i++)
 			{
@@ -339,7 +339,7 @@ public class Profile : State
 				}
 			}
 			
-			map.Load (mapDocNode);
+			map.Load (profileNode);
 		}
 		catch (Exception ex)
 		{

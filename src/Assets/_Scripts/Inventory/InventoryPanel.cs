@@ -126,12 +126,12 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 		m_title.characterSize = originTitle.characterSize;
 		m_title.transform.localScale = originTitle.transform.localScale;
 
-		var material = m_title.gameObject.GetComponent<MeshRenderer>();
-		material.castShadows = false;
-		material.receiveShadows = false;
-		material.material = m_title.font.material;
-		material.material.mainTexture = originTitle.GetComponent<Renderer>().material.mainTexture;
-		material.material.shader = originTitle.GetComponent<Renderer>().material.shader;
+		var titleRenderer = m_title.gameObject.GetComponent<MeshRenderer>();
+		titleRenderer.castShadows = false;
+		titleRenderer.receiveShadows = false;
+		titleRenderer.material = m_title.font.material;
+		titleRenderer.material.mainTexture = originTitle.GetComponent<Renderer>().material.mainTexture;
+		titleRenderer.material.shader = originTitle.GetComponent<Renderer>().material.shader;
 	}
 
 	private void CreateToolTitle(InventorySlot slot, Transform parent)

@@ -77,10 +77,10 @@ public class credits : Screen
 		
 		m_MaxPositionY -= 25;
 		
-		Dictionary<string, string>.KeyCollection fuck = Localization.TableKeys("credits");
-		foreach(string v in fuck)
+		Dictionary<string, string>.KeyCollection keys = Localization.TableKeys("credits");
+		foreach(string key in keys)
 		{
-			LocalizedText text = LocalizedText.Create(v, "credits");
+			LocalizedText text = LocalizedText.Create(key, "credits");
 			text.AttachTo(m_ScrolledObject);
 			text.transform.localScale = new Vector3(15,15,1);
 
@@ -94,7 +94,7 @@ public class credits : Screen
 
 			textmesh.alignment = TextAlignment.Center;
 			textmesh.anchor = TextAnchor.UpperCenter;
-			if (v.Contains("title"))
+			if (key.Contains("title"))
 			{
 				textmesh.GetComponent<Renderer>().material.color = Color.yellow;
 				m_MaxPositionY -= 20;

@@ -1382,11 +1382,11 @@ public class HOGenerator  {
 
 	static void HeapDown(MouseResponder mr) {
 		float trackStart = levelTimer.timeToFire;
-		float deltaTime = 0;
+		float heldTime = 0;
 		AudioSystem.PlaySound("ho/heap_pick", false);
 		App.TrackMouse(delegate(Vector2 p1) {
-			deltaTime = trackStart - levelTimer.timeToFire;
-			if(deltaTime > 0.1f) {
+			heldTime = trackStart - levelTimer.timeToFire;
+			if(heldTime > 0.1f) {
 				if(shakeCoroutineList.Count > 0) {
 	                foreach(IEnumerator ic in shakeCoroutineList) {
 	                    Scene.CurrentScene.StopCoroutine(ic);
@@ -1411,11 +1411,11 @@ public class HOGenerator  {
 			}				
 		}, delegate(Vector2 p2) {
 			AudioSystem.PlaySound("ho/heap_put", false);
-			deltaTime = trackStart - levelTimer.timeToFire;
-			if(deltaTime < 0.2f) {
+			heldTime = trackStart - levelTimer.timeToFire;
+			if(heldTime < 0.2f) {
 				PairsClick(mr);
 			}
-			Debug.Log("time " +deltaTime);
+			Debug.Log("time " +heldTime);
 			
 		});
 	}
@@ -1505,9 +1505,9 @@ public class HOGenerator  {
 				sp = pieceList[randomKey];
 			}
 			if(sp != null) {
-				int rndWidth = UnityEngine.Random.Range(300, App.ScreenWidth - 300);
-				int rndHeight = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - 200);
-				sp.RunAction(Actions.MoveTo.Create(0.5f, new Vector3(rndWidth, rndHeight, sp.z)));
+				int rndX = UnityEngine.Random.Range(300, App.ScreenWidth - 300);
+				int rndY = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - 200);
+				sp.RunAction(Actions.MoveTo.Create(0.5f, new Vector3(rndX, rndY, sp.z)));
 			}
 			yield return new WaitForSeconds(1f);
 		}		

@@ -77,9 +77,9 @@ public class Script_scene_endlevel : QuestScene
 		AudioSystem.PlaySound("common/level_finish_1");
 		CreateBackground();
 		m_storyText.text = Localization.GetString("level_" + Profiles.current.lastLevel, "stories_short");
-		int result = 0;
-		int.TryParse(GameState.Get("stats_leveltime", "0").ToString(), out result);
-		m_levelTime.text = $"{result / 60}:{result % 60:00}";
+		int levelSeconds = 0;
+		int.TryParse(GameState.Get("stats_leveltime", "0").ToString(), out levelSeconds);
+		m_levelTime.text = $"{levelSeconds / 60}:{levelSeconds % 60:00}";
 		if (Profiles.current.options.gameType == GameType.Easy)
 		{
 			Object.Destroy(m_levelTime);
@@ -96,22 +96,22 @@ public class Script_scene_endlevel : QuestScene
 		{
 			LevelController.LoadNextLevel();
 		};
-		Texture2D texture2D = Resources.Load("story_pics_small/" + Profiles.current.lastLevel) as Texture2D;
-		Vector3 vector = new Vector3(0f, 0f, 0f);
-		if (texture2D.width > texture2D.height)
+		Texture2D illustration = Resources.Load("story_pics_small/" + Profiles.current.lastLevel) as Texture2D;
+		Vector3 borderPos = new Vector3(0f, 0f, 0f);
+		if (illustration.width > illustration.height)
 		{
 			m_layerBorderVert.Hide();
-			vector = m_layerBorderHor.transform.position;
+			borderPos = m_layerBorderHor.transform.position;
 		}
 		else
 		{
 			m_layerBorderHor.Hide();
-			vector = m_layerBorderVert.transform.position;
+			borderPos = m_layerBorderVert.transform.position;
 		}
-		Sprite sprite = Sprite.Create("illustration", Shader.Find("evnodor/Sprites/Normal"), texture2D);
+		Sprite sprite = Sprite.Create("illustration", Shader.Find("evnodor/Sprites/Normal"), illustration);
 		sprite.transform.parent = Scene.CurrentScene.transform;
 		sprite.HotSpotToCenter();
-		sprite.transform.position = vector + new Vector3(0f, 0f, 1f);
+		sprite.transform.position = borderPos + new Vector3(0f, 0f, 1f);
 		sprite.visible = true;
 		sprite.ignoreMouse = true;
 		sprite.opacity = 1f;

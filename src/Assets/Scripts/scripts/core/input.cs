@@ -47,13 +47,13 @@ public static class Input
 	{
 		get
 		{
-			Vector2 otm = new Vector2((float)App.ScreenWidth / (float)UnityEngine.Screen.width, (float)App.ScreenHeight / (float)UnityEngine.Screen.height);
+			Vector2 appScale = new Vector2((float)App.ScreenWidth / (float)UnityEngine.Screen.width, (float)App.ScreenHeight / (float)UnityEngine.Screen.height);
 			Vector2[] pos = new Vector2[UnityEngine.Input.touches.Length];
 
 			for (int i = 0; i < UnityEngine.Input.touches.Length; i ++)
 			{
 				pos[i] = UnityEngine.Input.touches[i].position;
-				pos[i].Scale(otm);
+				pos[i].Scale(appScale);
 			}
 			return  pos;
 		}
@@ -64,13 +64,13 @@ public static class Input
 	{
 		get
 		{
-			Vector2 otm = new Vector2((float)App.ScreenWidth / (float)UnityEngine.Screen.width, (float)App.ScreenHeight / (float)UnityEngine.Screen.height); 
+			Vector2 appScale = new Vector2((float)App.ScreenWidth / (float)UnityEngine.Screen.width, (float)App.ScreenHeight / (float)UnityEngine.Screen.height); 
 			Vector2[] pos = new Vector2[UnityEngine.Input.touches.Length];
 				
 			for (int i = 0; i < UnityEngine.Input.touches.Length; i ++)
 			{   
 				pos[i] = UnityEngine.Input.touches[i].deltaPosition;
-				pos[i].Scale(otm);
+				pos[i].Scale(appScale);
 			}
 			return  pos;
 		}
@@ -264,14 +264,14 @@ public static class Input
 				 	if (Mathf.Abs(delta - s_startDelta) > 10) 
 					{  
 						const int FALL_OFF = 10;
-						float iZeroPoint = s_startDelta;
+						float zeroPoint = s_startDelta;
 						if (delta - s_startDelta < 0)
 						{
-							iZeroPoint -= FALL_OFF;
+							zeroPoint -= FALL_OFF;
 						}else{
-							iZeroPoint += FALL_OFF;
+							zeroPoint += FALL_OFF;
 						}
-						factor = 1.0f + (delta - iZeroPoint) * PINCH_SPEED;
+						factor = 1.0f + (delta - zeroPoint) * PINCH_SPEED;
 						return true; 
 					}
 				}

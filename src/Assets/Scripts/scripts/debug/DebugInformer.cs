@@ -45,12 +45,12 @@ public class DebugInformer : MonoBehaviourEx
 		s_mouseCoordsOutput.transform.localPosition = new Vector3(0, 0, 1);
 		s_mouseCoordsOutput.anchor = TextAnchor.LowerLeft;
 		s_mouseCoordsOutput.characterSize = 12;
-		MeshRenderer renderer1 = mouseCoordsOutputGo.GetComponent<MeshRenderer>();
-		renderer1.castShadows = false;
-		renderer1.receiveShadows = false;
-		renderer1.material = new Material(s_mouseCoordsOutput.font.material);
-		renderer1.material.color = Color.green;
-		renderer1.enabled = false;
+		MeshRenderer mouseCoordsRenderer = mouseCoordsOutputGo.GetComponent<MeshRenderer>();
+		mouseCoordsRenderer.castShadows = false;
+		mouseCoordsRenderer.receiveShadows = false;
+		mouseCoordsRenderer.material = new Material(s_mouseCoordsOutput.font.material);
+		mouseCoordsRenderer.material.color = Color.green;
+		mouseCoordsRenderer.enabled = false;
 
 		GameObject hitTestListGo = new GameObject("dbg_hit_test_list");
 		s_hitTestList = hitTestListGo.AddComponent<TextMesh>();
@@ -60,12 +60,12 @@ public class DebugInformer : MonoBehaviourEx
 		s_hitTestList.anchor = TextAnchor.UpperLeft;
 		s_hitTestList.fontStyle = FontStyle.Normal;
 		s_hitTestList.characterSize = 12;
-		MeshRenderer renderer2 = hitTestListGo.GetComponent<MeshRenderer>();
-		renderer2.castShadows = false;
-		renderer2.receiveShadows = false;
-		renderer2.material = new Material(s_hitTestList.font.material);
-		renderer2.material.color = Color.white;
-		renderer2.enabled = false;
+		MeshRenderer hitTestListRenderer = hitTestListGo.GetComponent<MeshRenderer>();
+		hitTestListRenderer.castShadows = false;
+		hitTestListRenderer.receiveShadows = false;
+		hitTestListRenderer.material = new Material(s_hitTestList.font.material);
+		hitTestListRenderer.material.color = Color.white;
+		hitTestListRenderer.enabled = false;
 
 		GameObject playingTimeOutputGo = new GameObject("dbg_playing_time");
 		s_PlayingTime = playingTimeOutputGo.AddComponent<TextMesh>();
@@ -75,12 +75,12 @@ public class DebugInformer : MonoBehaviourEx
 		s_PlayingTime.anchor = TextAnchor.UpperRight;
 		s_PlayingTime.fontStyle = FontStyle.Normal;
 		s_PlayingTime.characterSize = 12;
-		MeshRenderer renderer3 = playingTimeOutputGo.GetComponent<MeshRenderer>();
-		renderer3.castShadows = false;
-		renderer3.receiveShadows = false;
-		renderer3.material = new Material(s_PlayingTime.font.material);
-		renderer3.material.color = Color.green;
-		renderer3.enabled = false;
+		MeshRenderer playingTimeRenderer = playingTimeOutputGo.GetComponent<MeshRenderer>();
+		playingTimeRenderer.castShadows = false;
+		playingTimeRenderer.receiveShadows = false;
+		playingTimeRenderer.material = new Material(s_PlayingTime.font.material);
+		playingTimeRenderer.material.color = Color.green;
+		playingTimeRenderer.enabled = false;
 
 		s_planeTimerBg = ColorPlane.Create("timer_bg", new Vector2(70, 20));
         s_planeTimerBg.transform.parent = s_PlayingTime.transform;

@@ -8,10 +8,10 @@ public class ArcSlider : ScrollBar
 
 	protected override void UpdateKnobPosition()
 	{
-		float num = Value - 0.5f;
-		float f = num * (float)Math.PI;
-		slider.x = num * range;
-		slider.y = 15f * Mathf.Cos(f);
+		float offset = Value - 0.5f;
+		float angle = offset * (float)Math.PI;
+		slider.x = offset * range;
+		slider.y = 15f * Mathf.Cos(angle);
 		if (m_spriteNumbers != null)
 		{
 			m_spriteNumbers.frame = (int)(Value * 10f);

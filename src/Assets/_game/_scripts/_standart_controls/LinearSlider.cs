@@ -31,10 +31,10 @@ public class LinearSlider : MonoBehaviourEx
 		}
 		set
 		{
-			float num = Mathf.Clamp01(value);
-			if (m_value != num)
+			float clamped = Mathf.Clamp01(value);
+			if (m_value != clamped)
 			{
-				m_value = num;
+				m_value = clamped;
 				UpdateKnobPosition();
 				RecalcProgressScale();
 				if (onChange != null)
@@ -93,8 +93,8 @@ public class LinearSlider : MonoBehaviourEx
 	{
 		if (!(progressScale == null))
 		{
-			float num = range / progressScale.width * Value;
-			progressScale.transform.localScale = new Vector3(num, 1f, 1f);
+			float scaleX = range / progressScale.width * Value;
+			progressScale.transform.localScale = new Vector3(scaleX, 1f, 1f);
 			Vector3 localPosition = progressScale.transform.localPosition;
 			progressScale.transform.localPosition = new Vector3(0f - progressScale.width - 20f, localPosition.y, localPosition.z);
 		}

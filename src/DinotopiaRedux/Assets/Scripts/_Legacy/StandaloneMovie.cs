@@ -24,46 +24,46 @@ public class StandaloneMovie : Movie
 
     void AddSkipButton()
     {
-        TextButton btnok = TextButton.Create("button_skip", Shader.Find("vexillum/Sprites/Normal"),
+        TextButton skipButton = TextButton.Create("button_skip", Shader.Find("vexillum/Sprites/Normal"),
                            WebPTexturesCache.GetTextureEx("gui/common/button_skip"), new Vector2(270, 75));
-        btnok.transform.parent = m_videoMovie.transform;
-        btnok.transform.localPosition = new Vector3(UI.rightSide - 145, UI.viewSize.y-50, -5100);
-        btnok.MouseEnterSound         = "common/button_enter";
-        btnok.MouseClickSound         = "common/button_click";
+        skipButton.transform.parent = m_videoMovie.transform;
+        skipButton.transform.localPosition = new Vector3(UI.rightSide - 145, UI.viewSize.y-50, -5100);
+        skipButton.MouseEnterSound         = "common/button_enter";
+        skipButton.MouseClickSound         = "common/button_click";
         
-        btnok.m_text.transform.localPosition = new Vector3(0, 2, 1);
-        btnok.m_text.characterSize            = 12;
-        btnok.m_text.font                    = Resources.Load("gui/font/nrkis") as Font;
+        skipButton.m_text.transform.localPosition = new Vector3(0, 2, 1);
+        skipButton.m_text.characterSize            = 12;
+        skipButton.m_text.font                    = Resources.Load("gui/font/nrkis") as Font;
         Color tempColor = Color.white;
-        if(btnok.m_text.GetComponent<Renderer>().sharedMaterial != null) 
-            tempColor = btnok.m_text.GetComponent<Renderer>().sharedMaterial.color;
-        btnok.m_text.GetComponent<Renderer>().sharedMaterial = btnok.m_text.font.material;
-        btnok.m_text.GetComponent<Renderer>().sharedMaterial.color = tempColor;
-        btnok.m_text.text                    = Localization.GetString("skip_button");
+        if(skipButton.m_text.GetComponent<Renderer>().sharedMaterial != null) 
+            tempColor = skipButton.m_text.GetComponent<Renderer>().sharedMaterial.color;
+        skipButton.m_text.GetComponent<Renderer>().sharedMaterial = skipButton.m_text.font.material;
+        skipButton.m_text.GetComponent<Renderer>().sharedMaterial.color = tempColor;
+        skipButton.m_text.text                    = Localization.GetString("skip_button");
 
-        btnok.m_defaultColor                    = new Color(192/255f, 195/255f, 157/255f, 1);
+        skipButton.m_defaultColor                    = new Color(192/255f, 195/255f, 157/255f, 1);
         
-        btnok.m_overColor                        = new Color(227/255f, 229/255f, 202/255f, 1);
+        skipButton.m_overColor                        = new Color(227/255f, 229/255f, 202/255f, 1);
         
-        btnok.m_pressedColor                    = new Color(115/255f, 117/255f, 95/255f, 1);
+        skipButton.m_pressedColor                    = new Color(115/255f, 117/255f, 95/255f, 1);
         
-        btnok.m_disableColor                    = new Color(115/255f, 117/255f, 95/255f, 1);
+        skipButton.m_disableColor                    = new Color(115/255f, 117/255f, 95/255f, 1);
                 
-        btnok.m_text.GetComponent<Renderer>().sharedMaterial.color    = btnok.m_defaultColor;
+        skipButton.m_text.GetComponent<Renderer>().sharedMaterial.color    = skipButton.m_defaultColor;
 
-        btnok.alignHeight = btnok.height;
-        btnok.alignWidth = btnok.width-10;
-        btnok.Autoalign();
+        skipButton.alignHeight = skipButton.height;
+        skipButton.alignWidth = skipButton.width-10;
+        skipButton.Autoalign();
         
         m_subtitleTextPos = new Vector3(UI.middle.x, 45, -5100);
         m_subtitleFont = Resources.Load("gui/font/nrkis") as Font;
         m_subtitleFontSize = UI.wide ? 11 : 9;
-        m_buttonSkip = btnok;
+        m_buttonSkip = skipButton;
     }
 
-    private static void LoadVideoExternal(ref bool flag)
+    private static void LoadVideoExternal(ref bool loadExternal)
     {
-        flag = true;
+        loadExternal = true;
     }
 
 	void HideGUI()
@@ -267,11 +267,11 @@ public class StandaloneMovie : Movie
     public static StandaloneMovie Create(string movieName, float duration)
     {
         Texture texture = null;
-        var flag = true;
+        var loadExternal = true;
         
-        LoadVideoExternal(ref flag);
+        LoadVideoExternal(ref loadExternal);
         
-        if (flag)
+        if (loadExternal)
         {
             string path = string.Empty;
 

@@ -308,12 +308,12 @@ public class MainMenuScreen : Screen
 
 	private bool SolvelixMoreGamesVisible()
 	{
-		string str = ((!Application.isEditor) ? (Application.dataPath + "/../") : System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "build" + (App.COLLECTORS_EDITION ? "_CE" : string.Empty)));
-		str = System.IO.Path.Combine(str, SOLVELIX_INI_FILE_NAME);
-		if (System.IO.File.Exists(str))
+		string iniPath = ((!Application.isEditor) ? (Application.dataPath + "/../") : System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "build" + (App.COLLECTORS_EDITION ? "_CE" : string.Empty)));
+		iniPath = System.IO.Path.Combine(iniPath, SOLVELIX_INI_FILE_NAME);
+		if (System.IO.File.Exists(iniPath))
 		{
 			StringTable stringTable = new StringTable();
-			stringTable.Load(str);
+			stringTable.Load(iniPath);
 			try
 			{
 				return bool.Parse(stringTable.GetString("MoreSolvelixGamesButton"));

@@ -73,15 +73,15 @@ public class SlidersGame
 		{
 			Rect rect = new Rect(sliderWidth * i, 0, sliderWidth, texture.height);
 			
-			int temp = Random.Range(0, shuffleList.Count);
+			int randomIndex = Random.Range(0, shuffleList.Count);
 			
 			Slider tempSlider = new Slider();
 			tempSlider.texture = HOGenerator.CropTexture (texture, rect);
 			tempSlider.position = i;
-			tempSlider.index = shuffleList[temp];
+			tempSlider.index = shuffleList[randomIndex];
 			slidersList.Add(tempSlider);
 			
-			shuffleList.RemoveAt(temp);
+			shuffleList.RemoveAt(randomIndex);
 		}
 		
 		foreach (Slider slider in slidersList)
