@@ -57,7 +57,7 @@ public class IngamePanel : MouseResponder
 	private float m_hintCooldown = 0;
 	private Vector2 m_hintTarget = Vector2.zero;
 
-	private float s_HintCooldownTime = Profiles.current == null ? 0 : Profiles.current.options.hintTime;
+	private float m_hintCooldownTime = Profiles.current == null ? 0 : Profiles.current.options.hintTime;
 	private const float s_hintVisibilityTime = 2.2f;
 	private const float c_tipShownTime = 12f;
 
@@ -490,8 +490,8 @@ public class IngamePanel : MouseResponder
 
 	public float hintCooldownTime
 	{
-		get { return s_HintCooldownTime; }
-		set { s_HintCooldownTime = value;  }
+		get { return m_hintCooldownTime; }
+		set { m_hintCooldownTime = value;  }
 	}
 
 	public void HideHint()

@@ -907,13 +907,13 @@ public class Scene : Screen
 		switch (variant)
 		{
 		case 3:
-			animator = MakeDaShakeDustAor3();
+			animator = MakeDaShakeAnimator3();
 			break;
 		case 2:
-			animator = MakeDaShakeDustAor2();
+			animator = MakeDaShakeAnimator2();
 			break;
 		default:
-			animator = MakeDaShakeDustAor1();
+			animator = MakeDaShakeAnimator1();
 			break;
 		}
 		animator.Play();
@@ -932,7 +932,7 @@ public class Scene : Screen
 		}
 	}
 
-	private Animator MakeDaShakeDustAor1()
+	private Animator MakeDaShakeAnimator1()
 	{
 		Animator animator = gameObject.AddComponent<Animator>();
 		animator.SetKey(Animator.Trace.Position, 0f, new Vector2(512f, 384f));
@@ -972,7 +972,7 @@ public class Scene : Screen
 		return animator;
 	}
 
-	private Animator MakeDaShakeDustAor2()
+	private Animator MakeDaShakeAnimator2()
 	{
 		Animator animator = gameObject.AddComponent<Animator>();
 		animator.SetKey(Animator.Trace.Position, 0f, new Vector2(512f, 384f));
@@ -1022,7 +1022,7 @@ public class Scene : Screen
 		return animator;
 	}
 
-	private Animator MakeDaShakeDustAor3()
+	private Animator MakeDaShakeAnimator3()
 	{
 		Animator animator = gameObject.AddComponent<Animator>();
 		animator.Reserve(Animator.Trace.Position, 33);

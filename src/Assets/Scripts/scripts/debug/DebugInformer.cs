@@ -4,17 +4,17 @@ public class DebugInformer : MonoBehaviourEx
 {
 	public static bool s_globalTimerEnabled = true;
 
-	private bool s_debugDraw		 	= false;
-	private bool s_logHitTest		 	= false;
-	private bool s_playingTimeTest	 	= false;
+	private bool m_debugDraw		 	= false;
+	private bool m_logHitTest		 	= false;
+	private bool m_playingTimeTest	 	= false;
 	
 	private float m_currentPlayingTime	= 0;
 	private float m_timeToUpdateTimerResult = 0;
 
-	private TextMesh s_mouseCoordsOutput = null;
-	private TextMesh s_hitTestList		 = null;
-	private TextMesh s_PlayingTime		 = null;
-	private ColorPlane s_planeTimerBg	 = null;
+	private TextMesh m_mouseCoordsOutput = null;
+	private TextMesh m_hitTestList		 = null;
+	private TextMesh m_playingTime		 = null;
+	private ColorPlane m_planeTimerBg	 = null;
 	
 	private RaycastHit[] m_rayHits = null;
 
@@ -24,10 +24,10 @@ public class DebugInformer : MonoBehaviourEx
 		{
 			m_rayHits = value;
 			
-			s_hitTestList.text = string.Empty;
+			m_hitTestList.text = string.Empty;
 			foreach (RaycastHit hit in m_rayHits)
 			{
-				s_hitTestList.text += hit.collider.name + "(" + hit.collider.transform.position.z	+ ")\n";
+				m_hitTestList.text += hit.collider.name + "(" + hit.collider.transform.position.z	+ ")\n";
 			}
 		}
 		get
@@ -39,55 +39,55 @@ public class DebugInformer : MonoBehaviourEx
 	private void Awake()
 	{
 		GameObject mouseCoordsOutputGo = new GameObject("dbg_mouse_coords");
-		s_mouseCoordsOutput = mouseCoordsOutputGo.AddComponent<TextMesh>();
-		s_mouseCoordsOutput.text = "0, 0";
-		s_mouseCoordsOutput.transform.parent = transform;
-		s_mouseCoordsOutput.transform.localPosition = new Vector3(0, 0, 1);
-		s_mouseCoordsOutput.anchor = TextAnchor.LowerLeft;
-		s_mouseCoordsOutput.characterSize = 12;
+		m_mouseCoordsOutput = mouseCoordsOutputGo.AddComponent<TextMesh>();
+		m_mouseCoordsOutput.text = "0, 0";
+		m_mouseCoordsOutput.transform.parent = transform;
+		m_mouseCoordsOutput.transform.localPosition = new Vector3(0, 0, 1);
+		m_mouseCoordsOutput.anchor = TextAnchor.LowerLeft;
+		m_mouseCoordsOutput.characterSize = 12;
 		MeshRenderer mouseCoordsRenderer = mouseCoordsOutputGo.GetComponent<MeshRenderer>();
 		mouseCoordsRenderer.castShadows = false;
 		mouseCoordsRenderer.receiveShadows = false;
-		mouseCoordsRenderer.material = new Material(s_mouseCoordsOutput.font.material);
+		mouseCoordsRenderer.material = new Material(m_mouseCoordsOutput.font.material);
 		mouseCoordsRenderer.material.color = Color.green;
 		mouseCoordsRenderer.enabled = false;
 
 		GameObject hitTestListGo = new GameObject("dbg_hit_test_list");
-		s_hitTestList = hitTestListGo.AddComponent<TextMesh>();
-		s_hitTestList.text = "0, 0";
-		s_hitTestList.transform.parent = transform;
-		s_hitTestList.transform.localPosition = new Vector3(0, 0, 1);
-		s_hitTestList.anchor = TextAnchor.UpperLeft;
-		s_hitTestList.fontStyle = FontStyle.Normal;
-		s_hitTestList.characterSize = 12;
+		m_hitTestList = hitTestListGo.AddComponent<TextMesh>();
+		m_hitTestList.text = "0, 0";
+		m_hitTestList.transform.parent = transform;
+		m_hitTestList.transform.localPosition = new Vector3(0, 0, 1);
+		m_hitTestList.anchor = TextAnchor.UpperLeft;
+		m_hitTestList.fontStyle = FontStyle.Normal;
+		m_hitTestList.characterSize = 12;
 		MeshRenderer hitTestListRenderer = hitTestListGo.GetComponent<MeshRenderer>();
 		hitTestListRenderer.castShadows = false;
 		hitTestListRenderer.receiveShadows = false;
-		hitTestListRenderer.material = new Material(s_hitTestList.font.material);
+		hitTestListRenderer.material = new Material(m_hitTestList.font.material);
 		hitTestListRenderer.material.color = Color.white;
 		hitTestListRenderer.enabled = false;
 
 		GameObject playingTimeOutputGo = new GameObject("dbg_playing_time");
-		s_PlayingTime = playingTimeOutputGo.AddComponent<TextMesh>();
-		s_PlayingTime.text = "0:0:0";
-		s_PlayingTime.transform.parent = transform;
-		s_PlayingTime.transform.localPosition = new Vector3(App.ScreenWidth / 2f - 100, App.ScreenHeight / 2f - 50, 1); 
-		s_PlayingTime.anchor = TextAnchor.UpperRight;
-		s_PlayingTime.fontStyle = FontStyle.Normal;
-		s_PlayingTime.characterSize = 12;
+		m_playingTime = playingTimeOutputGo.AddComponent<TextMesh>();
+		m_playingTime.text = "0:0:0";
+		m_playingTime.transform.parent = transform;
+		m_playingTime.transform.localPosition = new Vector3(App.ScreenWidth / 2f - 100, App.ScreenHeight / 2f - 50, 1); 
+		m_playingTime.anchor = TextAnchor.UpperRight;
+		m_playingTime.fontStyle = FontStyle.Normal;
+		m_playingTime.characterSize = 12;
 		MeshRenderer playingTimeRenderer = playingTimeOutputGo.GetComponent<MeshRenderer>();
 		playingTimeRenderer.castShadows = false;
 		playingTimeRenderer.receiveShadows = false;
-		playingTimeRenderer.material = new Material(s_PlayingTime.font.material);
+		playingTimeRenderer.material = new Material(m_playingTime.font.material);
 		playingTimeRenderer.material.color = Color.green;
 		playingTimeRenderer.enabled = false;
 
-		s_planeTimerBg = ColorPlane.Create("timer_bg", new Vector2(70, 20));
-        s_planeTimerBg.transform.parent = s_PlayingTime.transform;
-		s_planeTimerBg.transform.localPosition = new Vector3(-30, -10, 1);
-		s_planeTimerBg.color = Color.black;
-		s_planeTimerBg.opacity = 0.8f;
-		s_planeTimerBg.Hide();
+		m_planeTimerBg = ColorPlane.Create("timer_bg", new Vector2(70, 20));
+        m_planeTimerBg.transform.parent = m_playingTime.transform;
+		m_planeTimerBg.transform.localPosition = new Vector3(-30, -10, 1);
+		m_planeTimerBg.color = Color.black;
+		m_planeTimerBg.opacity = 0.8f;
+		m_planeTimerBg.Hide();
 	}
 	
 	private void Start()
@@ -108,37 +108,37 @@ public class DebugInformer : MonoBehaviourEx
 
 		if (Input.GetKeyDown(KeyCode.F10))
 		{
-			s_debugDraw = !s_debugDraw;
-			s_mouseCoordsOutput.GetComponent<Renderer>().enabled = s_debugDraw;
-			s_hitTestList.GetComponent<Renderer>().enabled = s_debugDraw && s_logHitTest;
+			m_debugDraw = !m_debugDraw;
+			m_mouseCoordsOutput.GetComponent<Renderer>().enabled = m_debugDraw;
+			m_hitTestList.GetComponent<Renderer>().enabled = m_debugDraw && m_logHitTest;
 		}
 
 		if (Input.GetKeyDown(KeyCode.F9))
 		{
-			s_logHitTest = !s_logHitTest;
-			s_hitTestList.GetComponent<Renderer>().enabled = s_debugDraw && s_logHitTest;
+			m_logHitTest = !m_logHitTest;
+			m_hitTestList.GetComponent<Renderer>().enabled = m_debugDraw && m_logHitTest;
 		}
 
 		if (Input.GetKeyDown(KeyCode.F7))
 		{
-			s_playingTimeTest = !s_playingTimeTest;
-			s_PlayingTime.GetComponent<Renderer>().enabled = s_playingTimeTest;
-            s_planeTimerBg.visible = s_playingTimeTest;
+			m_playingTimeTest = !m_playingTimeTest;
+			m_playingTime.GetComponent<Renderer>().enabled = m_playingTimeTest;
+            m_planeTimerBg.visible = m_playingTimeTest;
 		}
 		
-		if (s_debugDraw && s_mouseCoordsOutput != null)
+		if (m_debugDraw && m_mouseCoordsOutput != null)
 		{
 			Vector3 mp = App.mousePosition;
-			s_mouseCoordsOutput.text = mp.x + ", " + mp.y;
+			m_mouseCoordsOutput.text = mp.x + ", " + mp.y;
 
-			Vector3 np = s_mouseCoordsOutput.transform.position;
+			Vector3 np = m_mouseCoordsOutput.transform.position;
 			np.x = mp.x;
 			np.y = mp.y;
-			s_mouseCoordsOutput.transform.position = np;
-			s_hitTestList.transform.position = np;
+			m_mouseCoordsOutput.transform.position = np;
+			m_hitTestList.transform.position = np;
 
-			s_mouseCoordsOutput.anchor = mp.x + s_mouseCoordsOutput.GetComponent<Renderer>().bounds.size.x > App.ScreenWidth ? TextAnchor.LowerRight : TextAnchor.LowerLeft;
-			s_hitTestList.anchor = mp.x + s_hitTestList.GetComponent<Renderer>().bounds.size.x > App.ScreenWidth ? TextAnchor.UpperRight : TextAnchor.UpperLeft;
+			m_mouseCoordsOutput.anchor = mp.x + m_mouseCoordsOutput.GetComponent<Renderer>().bounds.size.x > App.ScreenWidth ? TextAnchor.LowerRight : TextAnchor.LowerLeft;
+			m_hitTestList.anchor = mp.x + m_hitTestList.GetComponent<Renderer>().bounds.size.x > App.ScreenWidth ? TextAnchor.UpperRight : TextAnchor.UpperLeft;
 		}
 
 		m_frames ++;
@@ -163,7 +163,7 @@ public class DebugInformer : MonoBehaviourEx
 				int hours   = Mathf.FloorToInt(m_currentPlayingTime / 3600F);
 				int minutes = Mathf.FloorToInt((m_currentPlayingTime - hours * 3600F) / 60F);
 				int seconds = Mathf.FloorToInt(m_currentPlayingTime - hours * 3600F - minutes * 60F);
-				s_PlayingTime.text = hours.ToString()+":"+(minutes < 10 ? "0":string.Empty) + minutes.ToString() + ":" + 
+				m_playingTime.text = hours.ToString()+":"+(minutes < 10 ? "0":string.Empty) + minutes.ToString() + ":" + 
 					(seconds < 10 ? "0" : string.Empty) + seconds.ToString(); 
 				
 				if (seconds % 10 == 0)
@@ -186,7 +186,7 @@ public class DebugInformer : MonoBehaviourEx
 
 	private void OnRenderObject()
 	{
-		if (s_debugDraw && Camera.current.name == "app_root")
+		if (m_debugDraw && Camera.current.name == "app_root")
 		{
 			Vector3 mp = App.mousePosition;	 
 			DrawingUtilities.DrawLine(new Vector2(mp.x ,0), new Vector2(mp.x , App.ScreenHeight), Color.green);
@@ -205,7 +205,7 @@ public class DebugInformer : MonoBehaviourEx
  
 	private void OnGUI()
 	{ 
-		if (s_debugDraw)
+		if (m_debugDraw)
 		{
 			GUILayout.Label("" + m_fps.ToString ("f2"), new GUILayoutOption[0]);
 		}
