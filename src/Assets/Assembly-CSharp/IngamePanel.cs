@@ -744,7 +744,7 @@ public class IngamePanel : MouseResponder
 	{
 		var st1 = ScaleBy.Create(0.3f, 1.2f);
 		var st2 = Sequence.Create(st1, st1.Reverse());
-		ge.RunAction(Cyclic.Create(st2 as ActionInterval));
+		ge.RunAction(Cyclic.Create(st2));
 	}
 
 	static void BacklightObjectUntilClick(MouseResponder m)

@@ -148,8 +148,7 @@ public class Scene : Screen
 			m_movieFade.hotSpot = new Vector2(App.ScreenWidth / 2, App.ScreenHeight / 2);
 			movieFadeObject.transform.parent = base.transform;
 			m_movieFade.Resize();
-			float num = -700f;
-			movieFadeObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, num - base.transform.localPosition.z);
+			movieFadeObject.transform.localPosition = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -700f - base.transform.localPosition.z);
 			movieFadeObject.GetComponent<Renderer>().material.color = Color.black;
 			m_movieFade.opacity = 0.5f;
 			m_movieFade.Hide();
@@ -260,8 +259,7 @@ public class Scene : Screen
 
 	public void ScrollTo(float posX, float duration, Action onFinish = null)
 	{
-		float x = this.x;
-		FloatAction action1 = FloatAction.Create("x", this, duration, x, posX);
+		FloatAction action1 = FloatAction.Create("x", this, duration, this.x, posX);
 		Sequence action = Sequence.Create(action1, CallFunc.Create(delegate
 		{
 			if (onFinish != null)
@@ -344,8 +342,7 @@ public class Scene : Screen
 		}
 		PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
 		Vector3 offset = Vector3.zero;
-		Vector2 mousePos = App.mousePosition;
-		offset.y = timeDelta * 120f * (mousePos.y - m_zoneScrolledTop.GetComponent<Collider>().bounds.min.y);
+		offset.y = timeDelta * 120f * (App.mousePosition.y - m_zoneScrolledTop.GetComponent<Collider>().bounds.min.y);
 		offset = cameraController.CorrectOffset(cameraController.transform.localPosition, cameraController.transform.localPosition + offset);
 		if (offset.y == 0f)
 		{
@@ -368,8 +365,7 @@ public class Scene : Screen
 		}
 		PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
 		Vector3 offset = Vector3.zero;
-		Vector2 mousePos = App.mousePosition;
-		offset.y = (0f - timeDelta) * 120f * (m_zoneScrolledBottom.GetComponent<Collider>().bounds.max.y - mousePos.y);
+		offset.y = (0f - timeDelta) * 120f * (m_zoneScrolledBottom.GetComponent<Collider>().bounds.max.y - App.mousePosition.y);
 		offset = cameraController.CorrectOffset(cameraController.transform.localPosition, cameraController.transform.localPosition + offset);
 		if (offset.y == 0f)
 		{
@@ -634,8 +630,7 @@ public class Scene : Screen
 	protected CharacterDialog CreateDialog(params object[] dialogData)
 	{
 		CharacterDialog characterDialog = CharacterDialog.Create(this, dialogData);
-		List<DialogFrame> frames = characterDialog.frames;
-		foreach (DialogFrame item in frames)
+		foreach (DialogFrame item in characterDialog.frames)
 		{
 			item.voice = audioHost.GetVoiceItem("dialogs/" + item.tag);
 		}
@@ -751,8 +746,7 @@ public class Scene : Screen
 		postcard.FadeIn();
 		if (postcard.transform.GetChildCount() > 0)
 		{
-			List<GameElement> objects = postcard.GetObjects<GameElement>();
-			foreach (GameElement item in objects)
+			foreach (GameElement item in postcard.GetObjects<GameElement>())
 			{
 				item.ShowAndFadeIn();
 				item.ignoreMouse = true;
@@ -787,21 +781,17 @@ public class Scene : Screen
 		if (original != null)
 		{
 			GameObject content = (GameObject)UnityEngine.Object.Instantiate(original);
-			TextMesh[] componentsInChildren = content.GetComponentsInChildren<TextMesh>();
-			foreach (TextMesh textMesh in componentsInChildren)
+			foreach (TextMesh textMesh in content.GetComponentsInChildren<TextMesh>())
 			{
 				textMesh.GetComponent<Renderer>().sharedMaterial = textMesh.font.material;
 				textMesh.GetComponent<Renderer>().material.color = new Color32(0, 0, 0, byte.MaxValue);
 			}
-			LocalizedText[] componentsInChildren2 = content.GetComponentsInChildren<LocalizedText>();
-			foreach (LocalizedText localizedText in componentsInChildren2)
+			foreach (LocalizedText localizedText in content.GetComponentsInChildren<LocalizedText>())
 			{
 				localizedText.Build();
 				localizedText.Autoalign();
 			}
-			GameElement[] componentsInChildren3 = content.GetComponentsInChildren<GameElement>();
-			GameElement[] array = componentsInChildren3;
-			foreach (GameElement gameElement in array)
+			foreach (GameElement gameElement in content.GetComponentsInChildren<GameElement>())
 			{
 				gameElement.ignoreMouse = true;
 			}
@@ -822,8 +812,7 @@ public class Scene : Screen
 			m_currentPostCard.card.FadeOutAndHide();
 			if (m_currentPostCard.card.transform.GetChildCount() > 0)
 			{
-				List<GameElement> objects = m_currentPostCard.card.GetObjects<GameElement>();
-				foreach (GameElement item in objects)
+				foreach (GameElement item in m_currentPostCard.card.GetObjects<GameElement>())
 				{
 					item.FadeOutAndHide();
 				}
@@ -853,9 +842,7 @@ public class Scene : Screen
 		item.RunAction(BezierTo.Create(flyTime, new Vector3(35f + App.ScreenOffset.x, 930f - App.ScreenOffset.y, item.transform.position.z), new Vector3(1920f, 0f, item.transform.position.z), new Vector3(0f, 0f, item.transform.position.z)));
 		item.RunAction(ScaleTo.Create(flyTime, new Vector3(0.2f, 0.2f, 1f)));
 		item.gameObject.layer = 0;
-		Sprite[] componentsInChildren = item.gameObject.GetComponentsInChildren<Sprite>();
-		Sprite[] array = componentsInChildren;
-		foreach (Sprite sprite in array)
+		foreach (Sprite sprite in item.gameObject.GetComponentsInChildren<Sprite>())
 		{
 			sprite.gameObject.layer = 0;
 		}
@@ -1077,8 +1064,7 @@ public class Scene : Screen
 	{
 		CompositionSequence compositionSequence = CompositionSequence.Create();
 		compositionSequence.manualUpdate = false;
-		float num = 2f;
-		compositionSequence.duration = num;
+		compositionSequence.duration = 2f;
 		compositionSequence.width = 1024f;
 		compositionSequence.height = 768f;
 		compositionSequence.hotSpot = compositionSequence.pos / 2f;
@@ -1195,8 +1181,7 @@ public class Scene : Screen
 			return;
 		}
 		HighlightSizes(highlight);
-		ActiveZone[] componentsInChildren = GetComponentsInChildren<ActiveZone>();
-		foreach (ActiveZone activeZone in componentsInChildren)
+		foreach (ActiveZone activeZone in GetComponentsInChildren<ActiveZone>())
 		{
 			if (highlight)
 			{
@@ -1433,9 +1418,7 @@ public class Scene : Screen
 		{
 			return;
 		}
-		Transform[] componentsInChildren = GetComponentsInChildren<Transform>();
-		Transform[] array = componentsInChildren;
-		foreach (Transform child in array)
+		foreach (Transform child in GetComponentsInChildren<Transform>())
 		{
 			if (child.name != "_camera")
 			{
@@ -1444,8 +1427,7 @@ public class Scene : Screen
 		}
 		if (m_recalculateRenderQueue)
 		{
-			Transform[] componentsInChildren2 = GetComponentsInChildren<Transform>();
-			foreach (Transform child in componentsInChildren2)
+			foreach (Transform child in GetComponentsInChildren<Transform>())
 			{
 				if (child.GetComponent<Renderer>() != null && child.GetComponent<Renderer>().sharedMaterial != null)
 				{
@@ -1543,8 +1525,8 @@ public class Scene : Screen
 	{
 		if (active)
 		{
-			m_zoneScrolledLeft = CreateScrolledZone("zone_scrolled_left", new Vector2((float)UI.leftSide + 50f - 10f, App.ScreenHeight / 2), new Vector2(ZONE_SCROLLED_WIDTH, (float)UI.viewSize.y));
-			m_zoneScrolledRight = CreateScrolledZone("zone_scrolled_right", new Vector2((float)UI.rightSide - 50f + 25f, App.ScreenHeight / 2), new Vector3(ZONE_SCROLLED_WIDTH, (float)UI.viewSize.y));
+			m_zoneScrolledLeft = CreateScrolledZone("zone_scrolled_left", new Vector2(UI.leftSide + 50f - 10f, App.ScreenHeight / 2), new Vector2(ZONE_SCROLLED_WIDTH, (float)UI.viewSize.y));
+			m_zoneScrolledRight = CreateScrolledZone("zone_scrolled_right", new Vector2(UI.rightSide - 50f + 25f, App.ScreenHeight / 2), new Vector3(ZONE_SCROLLED_WIDTH, (float)UI.viewSize.y));
 			m_zoneScrolledLeft.cursor = Cursor.Type.MoveLeft;
 			m_zoneScrolledRight.cursor = Cursor.Type.MoveRight;
 			CreateScrollArrows();
@@ -1600,7 +1582,7 @@ public class Scene : Screen
 	public void ScrollToCenter(Action onFinish)
 	{
 		Vector2 savedPos = UI.middle;
-		if (m_camera != null && (bool)m_camera.GetComponent<PanZoomCameraController>())
+		if (m_camera != null && m_camera.GetComponent<PanZoomCameraController>())
 		{
 			savedPos = m_camera.GetComponent<PanZoomCameraController>().startPos;
 		}
@@ -1877,13 +1859,13 @@ public class Scene : Screen
 			}
 			m_lastMousePos = App.mousePosition;
 			Vector2 translate = Vector2.zero;
-			if (App.mousePosition.x < (float)UI.leftSide + 150f)
+			if (App.mousePosition.x < UI.leftSide + 150f)
 			{
-				translate.x = (0f - timeDelta) * 10f * ((float)UI.leftSide + 150f - App.mousePosition.x);
+				translate.x = (0f - timeDelta) * 10f * (UI.leftSide + 150f - App.mousePosition.x);
 			}
-			else if (App.mousePosition.x > (float)UI.rightSide - 150f)
+			else if (App.mousePosition.x > UI.rightSide - 150f)
 			{
-				translate.x = timeDelta * 10f * (150f - ((float)UI.rightSide - App.mousePosition.x));
+				translate.x = timeDelta * 10f * (150f - (UI.rightSide - App.mousePosition.x));
 			}
 			if (App.mousePosition.y < 109.994995f && m_doScrollByTool)
 			{
@@ -1987,8 +1969,7 @@ public class Scene : Screen
 			CurrentScene = this;
 		}
 		Debug.Log("currentscene at start = " + CurrentScene);
-		MouseResponder[] componentsInChildren = GetComponentsInChildren<MouseResponder>();
-		foreach (MouseResponder mouseResponder in componentsInChildren)
+		foreach (MouseResponder mouseResponder in GetComponentsInChildren<MouseResponder>())
 		{
 			mouseResponder.onRightMouseDown = DropActiveTool;
 		}
@@ -2012,8 +1993,7 @@ public class Scene : Screen
 	{
 		get
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 	}
 
@@ -2214,8 +2194,7 @@ public class Scene : Screen
 	{
 		if (!zoom.enabled && m_portals.ContainsKey(zoom.name))
 		{
-			ActiveZone activeZone = m_portals[zoom.name];
-			activeZone.Hide();
+			m_portals[zoom.name].Hide();
 		}
 		Debug.Log("currentscene after zoom.close = " + CurrentScene);
 		OnZoomCloseEx();

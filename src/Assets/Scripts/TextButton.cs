@@ -123,9 +123,9 @@ public class TextButton : Button
         set {
             // dispatch signal only if value have really changed
             if (visible != value) {
-                if ((bool)GetComponent<Renderer>()) {
+                if (GetComponent<Renderer>()) {
                     GetComponent<Renderer>().enabled = value;
-                    if ((bool)m_text) {
+                    if (m_text) {
                         m_text.GetComponent<Renderer>().enabled = value;
                     }
                 }

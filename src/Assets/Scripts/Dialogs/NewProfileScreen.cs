@@ -83,8 +83,7 @@ public class NewProfileScreen : RequestDialog<string>
 	public override void FadeIn(float to)
 	{
 		base.FadeIn(to);
-		TextMesh[] componentsInChildren = GetComponentsInChildren<TextMesh>();
-		foreach (TextMesh item in componentsInChildren)
+		foreach (TextMesh item in GetComponentsInChildren<TextMesh>())
 		{
 			item.FadeInOldWay(to);
 		}
@@ -93,8 +92,7 @@ public class NewProfileScreen : RequestDialog<string>
 	public override void FadeOut()
 	{
 		base.FadeOut();
-		TextMesh[] componentsInChildren = GetComponentsInChildren<TextMesh>();
-		foreach (TextMesh item in componentsInChildren)
+		foreach (TextMesh item in GetComponentsInChildren<TextMesh>())
 		{
 			item.FadeOutOldWay();
 		}

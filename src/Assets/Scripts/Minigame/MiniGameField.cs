@@ -25,9 +25,9 @@ namespace MelsaZa
 
         public int width { get { return WIDTH; } } 
 
-        public float cellHeight { get { return (float)(bounds.yMax - bounds.yMin) / HEIGHT; } }
+        public float cellHeight { get { return (bounds.yMax - bounds.yMin) / HEIGHT; } }
 
-        public float cellWidth { get { return (float)(bounds.xMax - bounds.xMin) / WIDTH; } }
+        public float cellWidth { get { return (bounds.xMax - bounds.xMin) / WIDTH; } }
 
         public int[,] map { get { return m_map; } }
 

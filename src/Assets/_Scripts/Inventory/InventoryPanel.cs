@@ -26,8 +26,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 	{
 		get
 		{
-			Vector2 iconSeek = Vector2.zero;
-			return iconSeek;
+			return Vector2.zero;
 		}
 	}
 
@@ -35,8 +34,7 @@ public class InventoryPanel : GenericPanel<InventoryPanel>
 	{
 		get
 		{
-			Vector3 titleSeek = Vector3.zero;
-			return titleSeek;
+			return Vector3.zero;
 		}
 	}
 

@@ -2430,8 +2430,7 @@ public class App : MonoBehaviourEx
 
     private static void RegisterLogCallback()
     {
-        bool flag = CHEATS_ENABLED;
-        if (flag)
+        if (CHEATS_ENABLED)
         {
             Application.RegisterLogCallback(new Application.LogCallback(DoLogError)); 
         }

@@ -55,7 +55,7 @@ public class Script_scene_endlevel : QuestScene
 	{
 		base.Start();
 		IngamePanel.Show();
-		if ((bool)IngamePanel.instance)
+		if (IngamePanel.instance)
 		{
 			IngamePanel.instance.m_skipButton.Hide();
 			IngamePanel.instance.m_hintButton.Hide();

@@ -14,7 +14,7 @@ public class Script_scene_puzzle : QuestScene
 	{
 		base.Start();
 		IngamePanel.Show();
-		if ((bool)IngamePanel.instance)
+		if (IngamePanel.instance)
 		{
 			IngamePanel.instance.m_hintButton.Hide();
 			IngamePanel.instance.m_hintFill.Hide();

@@ -14,7 +14,7 @@ public class Script_scene_sliders : QuestScene
 	{
 		base.Start();
 		IngamePanel.Show();
-		if ((bool)IngamePanel.instance)
+		if (IngamePanel.instance)
 		{
 			IngamePanel.instance.m_skipButton.Show();
 			IngamePanel.instance.m_hintButton.Hide();

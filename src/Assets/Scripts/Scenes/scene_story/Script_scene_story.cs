@@ -39,7 +39,7 @@ public class Script_scene_story : QuestScene
 		m_textPanel.Hide();
 		m_storyText.text = string.Empty;
 		IngamePanel.Show();
-		if ((bool)IngamePanel.instance)
+		if (IngamePanel.instance)
 		{
 			IngamePanel.instance.m_skipButton.Hide();
 			IngamePanel.instance.m_hintButton.Hide();
@@ -71,8 +71,7 @@ public class Script_scene_story : QuestScene
 			group = "b";
 			chapter = LevelController.sliderAttributes.number;
 		}
-		Texture2D[] array = Resources.LoadAll<Texture2D>("story_pics/" + group + "/" + chapter);
-		foreach (Texture2D item in array)
+		foreach (Texture2D item in Resources.LoadAll<Texture2D>("story_pics/" + group + "/" + chapter))
 		{
 			allFiles.Add(item);
 		}

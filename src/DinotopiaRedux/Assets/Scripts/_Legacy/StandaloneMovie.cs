@@ -297,9 +297,7 @@ public class StandaloneMovie : Movie
 
         Sprite video = Sprite.Create(movieName, Shader.Find("vexillum/Sprites/Normal"), texture, Vector2.zero, new Vector2(App.ScreenWidth, App.ScreenHeight));
         video.z = -3000;
-        StandaloneMovie component = Create(video, duration, null);
-
-        return component;
+        return Create(video, duration, null);
     }
 
     public static StandaloneMovie Create(string movieName, float duration, string subtitles)
