@@ -191,7 +191,7 @@ public class LevelTests : EngineTest
 		// The sets taken one right after another, all but the first one laid out (z -300).
 		foreach (List<Sprite> set in Sets())
 		{
-			if (set[0].transform.position.z != -300f)
+			if (set[0].transform.position.z != HOGenerator.PAIRS_Z_OFFSET)
 			{
 				Click(set[0]);
 				Click(set[1]);
@@ -200,7 +200,7 @@ public class LevelTests : EngineTest
 		Player.Execute("wait 1");
 		List<Sprite> left = Sets()[0];
 		Assert.Single(Sets());
-		Assert.Equal(-300f, left[0].transform.position.z);
+		Assert.Equal(HOGenerator.PAIRS_Z_OFFSET, left[0].transform.position.z);
 
 		Player.Execute("click m_hintButton");
 		Player.Execute("wait 0.2");

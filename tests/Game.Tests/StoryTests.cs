@@ -16,7 +16,7 @@ public class StoryTests : EngineTest
 
 	private static int Slot(int index)
 	{
-		return 300 + 80 * index;
+		return SlidersGame.OFFSET_LEFT + 80 * index;
 	}
 
 	[Fact]
@@ -33,7 +33,7 @@ public class StoryTests : EngineTest
 		{
 			if (StripX(k) != Slot(k))
 			{
-				Player.Execute("drag " + StripX(k) + " 560 " + Slot(k) + " 560");
+				Player.Execute("drag " + StripX(k) + " " + SlidersGame.OFFSET_BOTTOM + " " + Slot(k) + " " + SlidersGame.OFFSET_BOTTOM);
 				Player.Execute("wait 0.25");
 				solved = true;
 				for (int i = 0; i < 15; i++)

@@ -228,11 +228,11 @@ public class IngamePanel : MouseResponder
 					objectsList.Add(p1);
 				}
 
-				int xm = 5;
+				int xm = HOGenerator.PAIRS_INTERVAL;
 
 				if (LevelController.levelMode != LevelController.LevelMode.Heap && LevelController.levelMode != LevelController.LevelMode.BigSmall)
 				{
-					for (int i = HOGenerator.pairsTotal * xm + 300; i >= 300; i -= xm)
+					for (int i = HOGenerator.pairsTotal * xm - HOGenerator.PAIRS_Z_OFFSET; i >= -HOGenerator.PAIRS_Z_OFFSET; i -= xm)
 					{
 
 						Debug.Log("i = " + i);
@@ -257,7 +257,7 @@ public class IngamePanel : MouseResponder
 				else if (LevelController.levelMode == LevelController.LevelMode.Heap)
 				{
 
-					for (int i = HOGenerator.pairsTotal * 2 * xm + 300; i >= 300; i -= xm)
+					for (int i = HOGenerator.pairsTotal * 2 * xm - HOGenerator.PAIRS_Z_OFFSET; i >= -HOGenerator.PAIRS_Z_OFFSET; i -= xm)
 					{
 
 						Debug.Log("i = " + i);
@@ -299,7 +299,7 @@ public class IngamePanel : MouseResponder
 				}
 				else if (LevelController.levelMode == LevelController.LevelMode.BigSmall)
 				{
-					for (int i = HOGenerator.pairsTotal * xm + 300; i >= 300; i -= xm)
+					for (int i = HOGenerator.pairsTotal * xm - HOGenerator.PAIRS_Z_OFFSET; i >= -HOGenerator.PAIRS_Z_OFFSET; i -= xm)
 					{
 
 						Debug.Log("i = " + i);

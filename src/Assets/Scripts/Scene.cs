@@ -211,7 +211,7 @@ public class Scene : Screen
 
 	private void SetupInertia()
 	{
-		m_inertiaScrollDistance = 120f * (1f / m_scrollRate) * 1.5f;
+		m_inertiaScrollDistance = SCROLL_SPEED * (1f / m_scrollRate) * SCROLL_INERTIA_ACCELERATION;
 		m_inertiaSetuped = true;
 	}
 
@@ -219,7 +219,7 @@ public class Scene : Screen
 	{
 		if (m_scrollDirection != 0)
 		{
-			m_inertiaScrollDistance -= m_inertiaScrollDistance * 0.1f;
+			m_inertiaScrollDistance -= m_inertiaScrollDistance * SCROLL_INERTIA_FRICTION;
 			float step = m_inertiaScrollDistance * dt;
 			if (m_scrollDirection > 0)
 			{
@@ -278,7 +278,7 @@ public class Scene : Screen
 		float rate = x / m_scrollLeftDistance;
 		rate = ((!(rate > 0.3f)) ? 0.3f : rate);
 		m_scrollRate = rate;
-		float newX = x + dt * 120f * (1f / rate);
+		float newX = x + dt * SCROLL_SPEED * (1f / rate);
 		if (newX > m_scrollLeftDistance)
 		{
 			ScrollLeftEndAction();
@@ -302,7 +302,7 @@ public class Scene : Screen
 		float rate = x / (0f - m_scrollRightDistance);
 		rate = ((!(rate > 0.3f)) ? 0.3f : rate);
 		m_scrollRate = rate;
-		float newX = x - dt * 120f * (1f / rate);
+		float newX = x - dt * SCROLL_SPEED * (1f / rate);
 		if (newX < 0f - m_scrollRightDistance)
 		{
 			ScrollRightEndAction();
@@ -342,7 +342,7 @@ public class Scene : Screen
 		}
 		PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
 		Vector3 offset = Vector3.zero;
-		offset.y = timeDelta * 120f * (App.mousePosition.y - m_zoneScrolledTop.GetComponent<Collider>().bounds.min.y);
+		offset.y = timeDelta * SCROLL_SPEED * (App.mousePosition.y - m_zoneScrolledTop.GetComponent<Collider>().bounds.min.y);
 		offset = cameraController.CorrectOffset(cameraController.transform.localPosition, cameraController.transform.localPosition + offset);
 		if (offset.y == 0f)
 		{
@@ -365,7 +365,7 @@ public class Scene : Screen
 		}
 		PanZoomCameraController cameraController = camera.GetComponent<PanZoomCameraController>();
 		Vector3 offset = Vector3.zero;
-		offset.y = (0f - timeDelta) * 120f * (m_zoneScrolledBottom.GetComponent<Collider>().bounds.max.y - App.mousePosition.y);
+		offset.y = (0f - timeDelta) * SCROLL_SPEED * (m_zoneScrolledBottom.GetComponent<Collider>().bounds.max.y - App.mousePosition.y);
 		offset = cameraController.CorrectOffset(cameraController.transform.localPosition, cameraController.transform.localPosition + offset);
 		if (offset.y == 0f)
 		{
@@ -1859,21 +1859,21 @@ public class Scene : Screen
 			}
 			m_lastMousePos = App.mousePosition;
 			Vector2 translate = Vector2.zero;
-			if (App.mousePosition.x < UI.leftSide + 150f)
+			if (App.mousePosition.x < UI.leftSide + c_zoneScrolledWidth)
 			{
-				translate.x = (0f - timeDelta) * 10f * (UI.leftSide + 150f - App.mousePosition.x);
+				translate.x = (0f - timeDelta) * 10f * (UI.leftSide + c_zoneScrolledWidth - App.mousePosition.x);
 			}
-			else if (App.mousePosition.x > UI.rightSide - 150f)
+			else if (App.mousePosition.x > UI.rightSide - c_zoneScrolledWidth)
 			{
-				translate.x = timeDelta * 10f * (150f - (UI.rightSide - App.mousePosition.x));
+				translate.x = timeDelta * 10f * (c_zoneScrolledWidth - (UI.rightSide - App.mousePosition.x));
 			}
 			if (App.mousePosition.y < 109.994995f && m_doScrollByTool)
 			{
-				translate.y = (0f - timeDelta) * 10f * (150f - App.mousePosition.y);
+				translate.y = (0f - timeDelta) * 10f * (c_zoneScrolledWidth - App.mousePosition.y);
 			}
-			else if (App.mousePosition.y > (float)UI.viewSize.y - 150f)
+			else if (App.mousePosition.y > (float)UI.viewSize.y - c_zoneScrolledWidth)
 			{
-				translate.y = timeDelta * 10f * (150f - ((float)UI.viewSize.y - App.mousePosition.y));
+				translate.y = timeDelta * 10f * (c_zoneScrolledWidth - ((float)UI.viewSize.y - App.mousePosition.y));
 			}
 			if (camera != null)
 			{

@@ -122,9 +122,9 @@ public class HOGenerator  {
 			imageBG.HotSpotToCenter();
 
 			//Координаты по оси Х могут меняться в пределах: 0 + 300 п отступ слева и справа  ||  1920 - 300 п
-			imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
+			imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
 		    //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
-		    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+		    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 			imageBG.transform.localPosition = new Vector3(imageX, imageY, imageZ);
 
 			float fakeRotation = UnityEngine.Random.Range(0, 360);
@@ -163,14 +163,14 @@ public class HOGenerator  {
                 imageBG.HotSpotToCenter();
 
 				//Координаты по оси Х могут меняться в пределах: 0 + 300 п отступ слева и справа  ||  1920 - 300 п
-				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
+				imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
                 //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
-                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
                 if(j != 0) {
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
-							imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-            				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+							imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+            				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 						}
 					}
 				}
@@ -343,9 +343,9 @@ public class HOGenerator  {
 				imageBG.HotSpotToCenter();
 
 				//Координаты по оси Х могут меняться в пределах: 0 + 300 п отступ слева и справа  ||  1920 - 300 п
-				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
+				imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
 				//Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
-				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 				imageBG.transform.localPosition = new Vector3(imageX, imageY, imageZ);
 
 				float fakeRotation = UnityEngine.Random.Range(0, 360);
@@ -385,14 +385,14 @@ public class HOGenerator  {
                 imageBG.HotSpotToCenter();
 
 				//Координаты по оси Х могут меняться в пределах: 0 + 300 п отступ слева и справа  ||  1920 - 300 п
-				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
+				imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
                 //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
-                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
                 if(j != 0) {
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
-							imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-            				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+							imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+            				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 						}
 					}
 				}
@@ -564,9 +564,9 @@ public class HOGenerator  {
 			imageBG.HotSpotToCenter();
 
 			//Координаты по оси Х могут меняться в пределах: 0 + 300 п отступ слева и справа  ||  1920 - 300 п
-			imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
+			imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
 		    //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
-		    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+		    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 			imageBG.transform.localPosition = new Vector3(imageX, imageY, imageZ);
 
 			float fakeRotation = UnityEngine.Random.Range(0, 360);
@@ -609,14 +609,14 @@ public class HOGenerator  {
                 imageBG.HotSpotToCenter();
 
 				//Координаты по оси Х могут меняться в пределах: 0 + 300 п отступ слева и справа  ||  1920 - 300 п
-				imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
+				imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
                 //Координаты по оси Y могут меняться в пределах: 0 + 250 п отступ снизу и сверху ||  1080 - 200 п
-                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
                 if(j != 0) {
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
-							imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-            				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+							imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+            				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 						}
 					}
 				}
@@ -796,8 +796,8 @@ public class HOGenerator  {
                 imageBG.transform.parent = Scene.CurrentScene.transform;
                 imageBG.HotSpotToCenter();
 
-                imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+                imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+                imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
                 imageBG.transform.localPosition = new Vector3(imageX, imageY, imageZ);
 
                 float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -845,14 +845,14 @@ public class HOGenerator  {
                     imageBG.HotSpotToCenter();
 
                     //Координаты по оси Х могут меняться в пределах: 0 + 380 п отступ слева и справа  ||  1920 - 300 - 80 п
-                    imageX = UnityEngine.Random.Range(380, App.ScreenWidth - 300 - HALFS_ADDITIONAL_OFFSET);
+                    imageX = UnityEngine.Random.Range(OFFSET_LEFT + HALFS_ADDITIONAL_OFFSET, App.ScreenWidth - OFFSET_RIGHT - HALFS_ADDITIONAL_OFFSET);
                     //Координаты по оси Y могут меняться в пределах: 0 + 330 п отступ снизу и сверху ||  1080 - 200 - 80 п
-                    imageY = UnityEngine.Random.Range(330, App.ScreenHeight - 200 - HALFS_ADDITIONAL_OFFSET);
+                    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM + HALFS_ADDITIONAL_OFFSET, App.ScreenHeight - OFFSET_TOP - HALFS_ADDITIONAL_OFFSET);
                     if(j != 0) {
 	                    if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 							while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
-								imageX = UnityEngine.Random.Range(380, App.ScreenWidth - 300 - HALFS_ADDITIONAL_OFFSET);
-								imageY = UnityEngine.Random.Range(330, App.ScreenHeight - 200 - HALFS_ADDITIONAL_OFFSET);
+								imageX = UnityEngine.Random.Range(OFFSET_LEFT + HALFS_ADDITIONAL_OFFSET, App.ScreenWidth - OFFSET_RIGHT - HALFS_ADDITIONAL_OFFSET);
+								imageY = UnityEngine.Random.Range(OFFSET_BOTTOM + HALFS_ADDITIONAL_OFFSET, App.ScreenHeight - OFFSET_TOP - HALFS_ADDITIONAL_OFFSET);
 							}
 	                    }
 					}
@@ -1013,8 +1013,8 @@ public class HOGenerator  {
 			imageBG.transform.parent = Scene.CurrentScene.transform;
 			imageBG.HotSpotToCenter();
 
-			imageX = (addToBW) ? UnityEngine.Random.Range(300f, UI.middle.x) : UnityEngine.Random.Range(UI.middle.x, App.ScreenWidth - 300);
-			imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+			imageX = (addToBW) ? UnityEngine.Random.Range(OFFSET_LEFT, UI.middle.x) : UnityEngine.Random.Range(UI.middle.x, App.ScreenWidth - OFFSET_RIGHT);
+			imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 			imageBG.transform.localPosition = new Vector3(imageX, imageY, imageZ);
 
 			float fakeRotation = UnityEngine.Random.Range(0, 360);
@@ -1050,8 +1050,8 @@ public class HOGenerator  {
                 imageBG.transform.parent = Scene.CurrentScene.transform;
                 imageBG.HotSpotToCenter();
 
-				imageX = (addToBW) ? UnityEngine.Random.Range(300f, UI.middle.x) : UnityEngine.Random.Range(UI.middle.x, App.ScreenWidth - 300);
-				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+				imageX = (addToBW) ? UnityEngine.Random.Range(OFFSET_LEFT, UI.middle.x) : UnityEngine.Random.Range(UI.middle.x, App.ScreenWidth - OFFSET_RIGHT);
+				imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 				imageBG.transform.localPosition = new Vector3(imageX, imageY, pairZDifference);
 
 				float pairsRotation = UnityEngine.Random.Range(0, 360);
@@ -1138,8 +1138,8 @@ public class HOGenerator  {
 			imageBG.transform.parent = Scene.CurrentScene.transform;
 			imageBG.HotSpotToCenter();
 
-			imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-		    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+			imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+		    imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 			imageBG.transform.localPosition = new Vector3(imageX, imageY, imageZ);
 
 			float fakeRotation = UnityEngine.Random.Range(0, 360);
@@ -1176,12 +1176,12 @@ public class HOGenerator  {
 					imageBG.transform.parent = Scene.CurrentScene.transform;
 					imageBG.HotSpotToCenter();
 
-					imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-					imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+					imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+					imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 					if(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
 						while(!CheckDistance(new Vector3(imageX, imageY, pairZDifference), tempList)) {
-							imageX = UnityEngine.Random.Range(300 , App.ScreenWidth - 300);
-							imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - 200);
+							imageX = UnityEngine.Random.Range(OFFSET_LEFT , App.ScreenWidth - OFFSET_RIGHT);
+							imageY = UnityEngine.Random.Range(OFFSET_BOTTOM , App.ScreenHeight - OFFSET_TOP);
 						}
 					}
 					tempList.Add(new Vector3(imageX, imageY, pairZDifference));
@@ -1395,16 +1395,16 @@ public class HOGenerator  {
 	            }
 				float trackX = p1.x;
 		        float trackY = p1.y;
-		        if (trackX < 300) {
-		            trackX = 300;
-		        } else if (trackX > App.ScreenWidth - 300) {
-		            trackX = App.ScreenWidth - 300;
+		        if (trackX < OFFSET_LEFT) {
+		            trackX = OFFSET_LEFT;
+		        } else if (trackX > App.ScreenWidth - OFFSET_RIGHT) {
+		            trackX = App.ScreenWidth - OFFSET_RIGHT;
 		        }
 
-		        if (trackY < 250) {
-		            trackY = 250;
-		        } else if (trackY > App.ScreenHeight - 200) {
-		            trackY = App.ScreenHeight - 200;
+		        if (trackY < OFFSET_BOTTOM) {
+		            trackY = OFFSET_BOTTOM;
+		        } else if (trackY > App.ScreenHeight - OFFSET_TOP) {
+		            trackY = App.ScreenHeight - OFFSET_TOP;
 		        }
 		        mr.transform.position = new Vector3(trackX, trackY, mr.transform.position.z);
 
@@ -1505,8 +1505,8 @@ public class HOGenerator  {
 				sp = pieceList[randomKey];
 			}
 			if(sp != null) {
-				int rndX = UnityEngine.Random.Range(300, App.ScreenWidth - 300);
-				int rndY = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - 200);
+				int rndX = UnityEngine.Random.Range(OFFSET_LEFT, App.ScreenWidth - OFFSET_RIGHT);
+				int rndY = UnityEngine.Random.Range(OFFSET_BOTTOM, App.ScreenHeight - OFFSET_TOP);
 				sp.RunAction(Actions.MoveTo.Create(0.5f, new Vector3(rndX, rndY, sp.z)));
 			}
 			yield return new WaitForSeconds(1f);
@@ -1584,7 +1584,7 @@ public class HOGenerator  {
 			IngamePanel.instance.m_textHintsCount.Show();
 			IngamePanel.instance.m_textLevelNumber.Show();
 			IngamePanel.instance.m_textPairsLeft.Show();
-			if(Profiles.current.options.gameType == 0) {
+			if(Profiles.current.options.gameType == GameType.Easy) {
 				IngamePanel.instance.m_textTimeLeft.Hide();
 			} else {
 				IngamePanel.instance.m_textTimeLeft.Show();

@@ -96,7 +96,7 @@ public class LinearSlider : MonoBehaviourEx
 			float scaleX = range / progressScale.width * Value;
 			progressScale.transform.localScale = new Vector3(scaleX, 1f, 1f);
 			Vector3 localPosition = progressScale.transform.localPosition;
-			progressScale.transform.localPosition = new Vector3(0f - progressScale.width - 20f, localPosition.y, localPosition.z);
+			progressScale.transform.localPosition = new Vector3(0f - progressScale.width - m_offset, localPosition.y, localPosition.z);
 		}
 	}
 

@@ -40,7 +40,7 @@ public class ProfilesScreen : Screen
 		}
 		m_btnNew.onMouseClick += delegate(MouseResponder btnNew)
 		{
-			if (_lables.Count < 6)
+			if (_lables.Count < _maxProfiles)
 			{
 				if (_lables.Count == 0)
 				{
