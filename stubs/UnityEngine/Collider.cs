@@ -59,12 +59,12 @@ namespace UnityEngine
 			float[,] inv;
 			if (!Invert(ax, ay, az, out inv))
 				return false;
-			Vector3 lo = Mul(inv, ray.origin - p0);
-			Vector3 ld = Mul(inv, ray.direction);
+			Vector3 localOrigin = Mul(inv, ray.origin - p0);
+			Vector3 localDir = Mul(inv, ray.direction);
 			float tmin;
-			if (!Bounds.SlabTest(local.min, local.max, lo, ld, 0f, maxDistance, out tmin))
+			if (!Bounds.SlabTest(local.min, local.max, localOrigin, localDir, 0f, maxDistance, out tmin))
 				return false;
-			Vector3 lp = lo + ld * tmin;
+			Vector3 lp = localOrigin + localDir * tmin;
 			Vector3 size = local.size;
 			Vector3 min = local.min;
 			hit.m_Collider = this;

@@ -464,9 +464,9 @@ namespace UnityEngine
 				c.m_done = true;
 				return;
 			}
-			object y = c.m_routine.Current;
-			c.m_waitFor = y;
-			WaitForSeconds w = y as WaitForSeconds;
+			object yielded = c.m_routine.Current;
+			c.m_waitFor = yielded;
+			WaitForSeconds w = yielded as WaitForSeconds;
 			if (w != null)
 				c.m_resumeTime = Time.time + w.m_Seconds;
 		}
@@ -483,11 +483,11 @@ namespace UnityEngine
 					c.m_done = true;
 					continue;
 				}
-				object y = c.m_waitFor;
+				object yielded = c.m_waitFor;
 				bool ready;
 				if (c.m_lastStepFrame >= Time.frameCount)
 					ready = false;
-				else if (y is WaitForSeconds)
+				else if (yielded is WaitForSeconds)
 					ready = Time.time >= c.m_resumeTime;
 				else
 					ready = true;

@@ -69,8 +69,7 @@ namespace UnityEngine
 		// Enabled colliders of active GameObjects whose layer is in the mask.
 		static IEnumerable<Collider> LiveColliders(int layerMask)
 		{
-			Object[] all = Object.FindObjectsOfType(typeof(Collider));
-			foreach (Object o in all)
+			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				Collider collider = o as Collider;
 				if (collider == null || !collider.enabled || !collider.gameObject.activeInHierarchy)

@@ -11,9 +11,9 @@ public class AudioTests : EngineTest
 	{
 		MemoryStream stream = new MemoryStream();
 		BinaryWriter w = new BinaryWriter(stream);
-		int data = 16000;
+		int dataSize = 16000;
 		w.Write(Encoding.ASCII.GetBytes("RIFF"));
-		w.Write(36 + data);
+		w.Write(36 + dataSize);
 		w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
 		w.Write(16);
 		w.Write((short)1);
@@ -23,8 +23,8 @@ public class AudioTests : EngineTest
 		w.Write((short)2);
 		w.Write((short)16);
 		w.Write(Encoding.ASCII.GetBytes("data"));
-		w.Write(data);
-		w.Write(new byte[data]);
+		w.Write(dataSize);
+		w.Write(new byte[dataSize]);
 		return stream.ToArray();
 	}
 

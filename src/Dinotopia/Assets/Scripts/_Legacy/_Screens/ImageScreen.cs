@@ -5,7 +5,7 @@ public class ImageScreen : Screen
 {
 	public ImageScreen(){}
 	
-	public static void Show (Sprite imageName, Action<ImageScreen> onFinishCallback)
+	public static void Show (Sprite image, Action<ImageScreen> onFinishCallback)
 	{
 	}
 	
