@@ -237,31 +237,31 @@ public class StandaloneMovie : Movie
     static StandaloneMovie Create(Sprite video, float duration, Action onFinish)
     {        
         GameObject handle = video.gameObject;
-        StandaloneMovie component = handle.AddComponent<StandaloneMovie>();
+        StandaloneMovie movie = handle.AddComponent<StandaloneMovie>();
 
-        component.m_videoMovie = video;
+        movie.m_videoMovie = video;
         
         if (onFinish != null)
         {
-            component.m_onFinish = onFinish;
+            movie.m_onFinish = onFinish;
         }
 
-        component.AddSkipButton();
+        movie.AddSkipButton();
 
-        if (component.m_buttonSkip != null)
+        if (movie.m_buttonSkip != null)
         {
-            component.m_buttonSkip.onMouseClick+=(a)=>
+            movie.m_buttonSkip.onMouseClick+=(a)=>
             {                    
-                component.Skipped();
-                component.StopAndHide();
-                component.Destroy();
+                movie.Skipped();
+                movie.StopAndHide();
+                movie.Destroy();
                 Resources.UnloadUnusedAssets();
             };
         }
         
-        component.m_movieDuration = duration;
+        movie.m_movieDuration = duration;
 
-        return component;
+        return movie;
     }
     
     public static StandaloneMovie Create(string movieName, float duration)
@@ -302,11 +302,11 @@ public class StandaloneMovie : Movie
 
     public static StandaloneMovie Create(string movieName, float duration, string subtitles)
     {
-        StandaloneMovie component = Create(movieName, duration);
+        StandaloneMovie movie = Create(movieName, duration);
 
-        component.LoadSubtitles(subtitles);
+        movie.LoadSubtitles(subtitles);
 
-        return component;
+        return movie;
     }
 
 	public override void Play()
